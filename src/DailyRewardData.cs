@@ -1,0 +1,18 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Reward list; tabs are consumed outside these files.
+/// </summary>
+[CreateAssetMenu(fileName = "DailyRewardData", menuName = "Data/Daily Reward", order = 3)]
+public class DailyRewardData : ScriptableObject
+{	
+	
+	[System.Serializable]
+	public class DailyReward {
+		public QnDailyReward.RewardType type;
+		public int count = 0;
+	}
+
+	public List<DailyReward> tabs = new List<DailyReward>();
+}

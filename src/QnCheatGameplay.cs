@@ -1,0 +1,30 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class QnCheatGameplay : QnBehaviour
+{
+    public string id;
+
+    public void GoToGameplayAction()
+    {
+        // DontRequireReceiver keeps a scene without a handler from raising an error.
+        game.CurrentSceneScript.SendMessage("GoToGameplayAction", id, SendMessageOptions.DontRequireReceiver);
+        hud.HideCheats();
+    }
+
+    public void GoToChapter()
+    {
+        hud.HideCheats();
+        TGlobalSingleton<QnGlobals>.Instance.ClearObjectives();
+
+        // id must be numeric here; chapter buttons get zero-padded ids like "03".
+        int cnum = int.Parse(id);
+        TGlobalSingleton<QnGlobals>.Instance.CurrentChapter = cnum;
+
+        // LastChapter is only ever raised, never lowered, by jumping.
+        if (cnum > TGlobalSingleton<QnGlobals>.Instance.LastChapter)
+            TGlobalSingleton<QnGlobals>.Instance.LastChapter = cnum;
+
+        game.SwitchScene(TGlobalSingleton<QnGlobals>.Instance.GetCaseMapLevel(id));
+    }
+}

@@ -1,0 +1,238 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class QnScene : QnSerializable
+{
+	private string _name;
+    public QnSaveState saveState;
+
+	public string name
+	{
+		get { return _name; }
+	}
+
+    private class ElementSaveInfo
+    {
+        private string _elementName;
+        private int _startOffset;
+
+        public ElementSaveInfo (string elementName, int startOffset)
+        {
+            _elementName    = elementName;
+            _startOffset    = startOffset;
+        }
+
+        public int GetStartOffset ()
+        {
+            return _startOffset;
+        }
+
+        public string GetElementName ()
+        {
+            return _elementName;
+        }
+    }
+
+    public delegate void OnSceneClosed();
+    public event OnSceneClosed _SceneClosingCallback;
+
+    private ArrayList _elementSaveInfoArray = new ArrayList();
+
+    public QnScene (string name)
+	{
+        _name = name;
+        saveState = new QnSaveState(_name, this);
+    }
+
+    public void SetSceneElements (List<QnElement> Elements)
+	{
+	}
+
+    public void InsertElementSaveInfo (string elementName, int startOffset, int endOffset)
+    {
+        ElementSaveInfo elementSaveInfo = new ElementSaveInfo(elementName, startOffset);
+
+        if (elementSaveInfo != null)
+            _elementSaveInfoArray.Add(elementSaveInfo);
+
+
+    }
+
+    public int GetStartOffsetForElement (QnElement element)
+    {
+        for (int i = 0; i < _elementSaveInfoArray.Count; i++)
+        {
+            if (_elementSaveInfoArray[i] != null)
+            {
+                ElementSaveInfo elementSaveInfo = (ElementSaveInfo)_elementSaveInfoArray[i];
+
+                if (elementSaveInfo != null)
+                {
+                    if (elementSaveInfo.GetElementName ().CompareTo (element._objectName) == 0)
+                    {
+                        return elementSaveInfo.GetStartOffset ();
+                    }
+                }
+            }
+        }
+
+        return -1;
+    }
+
+    public QnElement GetElement (string name)
+    {
+        for (int i = 0; i < QnGame.Instance.CurrentSceneScript.elements.Count;++i)
+        {
+            if(QnGame.Instance.CurrentSceneScript.elements[i]  && QnGame.Instance.CurrentSceneScript.elements[i]._objectName == name)
+                return QnGame.Instance.CurrentSceneScript.elements[i];
+        }
+
+        return null;
+    }
+
+    private void PrintElements()
+    {
+        for(int i = 0; i < QnGame.Instance.CurrentSceneScript.elements.Count; ++i)
+	    {
+            if(QnGame.Instance.CurrentSceneScript.elements[i] != null
+            && QnGame.Instance.CurrentSceneScript.elements[i]
+            && !QnGame.Instance.CurrentSceneScript.elements[i].dontSave)
+            {
+	            Debug.Log ("Element: " + QnGame.Instance.CurrentSceneScript.elements[i]._objectName);
+            }
+	    }
+    }
+
+    private bool CompareArrays (ArrayList value1, ArrayList value2)
+	{
+        if(value1.Count != value2.Count)
+            return false;
+        
+        for(int i=0; i < value1.Count; ++i)
+        {
+            if(value1[i] != value2[i])
+                return false;
+        }
+
+        return true;
+	}
+
+    public QnElement GetParentElement (QnElement element)
+    {
+        if(element.gameObject && element.gameObject.transform.root)
+        {
+            string value = element.gameObject.transform.root.name;
+            
+            if(value.CompareTo(element._objectName) != 0)
+            {
+                for(int i = 0; i < QnGame.Instance.CurrentSceneScript.elements.Count;++i)
+                {
+                    if(QnGame.Instance.CurrentSceneScript.elements[i] != null && QnGame.Instance.CurrentSceneScript.elements[i]._objectName.CompareTo(value) == 0)
+                    {
+                        if(QnGame.Instance.CurrentSceneScript.elements[i].dontSave)
+                            return null;
+                        
+						return QnGame.Instance.CurrentSceneScript.elements[i];
+                    }
+                }
+            }
+            else
+                return null;
+        }
+
+        return null;
+    }
+
+    public void Serialize (int version, QnBinaryWriter writer)
+	{
+        _elementSaveInfoArray.Clear ();
+
+        for (int i = 0; i < QnGame.Instance.CurrentSceneScript.elements.Count; i++)
+        {
+            if (QnGame.Instance.CurrentSceneScript.elements[i] && !QnGame.Instance.CurrentSceneScript.elements[i].dontSave)
+            {
+                int startOffset = (int)writer.GetCurrentPosition();
+
+                writer.WriteString(QnGame.Instance.CurrentSceneScript.elements[i]._objectName);
+
+                QnGame.Instance.CurrentSceneScript.elements[i].Serialize (version, writer, QnGame.Instance.CurrentSceneScript.elements[i]);
+
+                InsertElementSaveInfo(QnGame.Instance.CurrentSceneScript.elements[i]._objectName, startOffset, (int)writer.GetCurrentPosition());
+            }
+        }
+
+        // Write offset table
+        writer.WriteString("ElementSaveInfo");
+
+        writer.WriteInt(_elementSaveInfoArray.Count);
+
+        for (int i = 0; i < _elementSaveInfoArray.Count; i++)
+        {
+            if (_elementSaveInfoArray[i] != null)
+            {
+                ElementSaveInfo elementSaveInfo = (ElementSaveInfo)_elementSaveInfoArray[i];
+
+                if (elementSaveInfo != null)
+                {
+                    writer.WriteString(elementSaveInfo.GetElementName ());
+                    writer.WriteInt(elementSaveInfo.GetStartOffset ());
+                }
+            }
+        }
+	}
+
+	public void Deserialize (int version, QnBinaryReader reader)
+	{
+        byte[] bytes = System.Text.Encoding.UTF8.GetBytes("ElementSaveInfo");
+
+
+        long offset = reader.FindBytes(bytes);
+
+        if (offset != -1)
+        {
+            reader.SetPosition ((int)offset + bytes.Length);
+
+            int elementSaveInfoCount = reader.ReadInt();
+
+            _elementSaveInfoArray.Clear();
+
+            for (int i = 0; i < elementSaveInfoCount; i++)
+            {
+                string elementName  = reader.ReadString();
+
+                int startOffset     = reader.ReadInt();
+
+                InsertElementSaveInfo(elementName, startOffset, 0);
+            }
+        }
+
+        for (int i = 0; i < QnGame.Instance.CurrentSceneScript.elements.Count; i++)
+        {
+            QnElement element = QnGame.Instance.CurrentSceneScript.elements[i];
+
+            if (element && !element.dontSave)
+            {
+                if (!element.gameObject.activeSelf)
+                    element.SetupComponents();
+
+                int startOffset = GetStartOffsetForElement(element);
+
+                if (startOffset != -1)
+                {
+                    reader.SetPosition(startOffset);
+
+                    string elementName = reader.ReadString();
+
+                    element.Deserialize (version, reader, element);
+                }
+            }
+        }
+	}
+
+    public void OnSceneClose ()
+    {
+        if (_SceneClosingCallback != null)
+            _SceneClosingCallback ();
+    }
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Every hook is an empty override; opening the car changes no element.
+/// </summary>
+public class SceneCar : TSceneCode
+{
+
+	protected override void OnSerialize(int version, QnBinaryWriter writer)
+	{
+	}
+
+	protected override void OnDeserialize(int version, QnBinaryReader reader)
+	{
+	}
+
+	protected override void OnInit()
+	{
+	}
+
+	protected override void OnOpen()
+	{
+	}
+
+	protected override void OnUpdate()
+	{
+	}
+
+}

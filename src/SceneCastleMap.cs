@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour of its own beyond TSceneCode.
+/// </summary>
+public class SceneCastleMap : TSceneCode { }

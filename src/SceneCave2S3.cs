@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// Every hook is an empty override; opening this cave changes no element.
+/// </summary>
+public class SceneCave2S3 : TSceneCode
+{
+	protected override void OnSerialize(int version, QnBinaryWriter writer)
+	{
+	}
+
+	protected override void OnDeserialize(int version, QnBinaryReader reader)
+	{
+	}
+
+	protected override void OnInit()
+	{
+	}
+
+	protected override void OnOpen()
+	{
+	}
+
+	protected override void OnUpdate()
+	{
+	}
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Location placeholder; the hooks do nothing, so the base scene behaviour runs alone.
+/// </summary>
+public class SceneFrontOfTheHouse : TSceneCode
+{
+    protected override void OnSerialize(int version, QnBinaryWriter writer)
+    {
+
+    }
+
+    protected override void OnDeserialize(int version, QnBinaryReader reader)
+    {
+
+    }
+
+    protected override void OnInit()
+    {
+
+    }
+
+    protected override void OnOpen()
+    {
+
+    }
+
+    protected override void OnUpdate()
+    {
+
+    }
+
+    protected override void OnHoFinished()
+    {
+       
+    }
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// Every hook is an empty override, so opening this map changes no element.
+/// </summary>
+public class SceneHospitalMap : TSceneCode
+{
+	protected override void OnSerialize(int version, QnBinaryWriter writer)
+	{
+	}
+
+	protected override void OnDeserialize(int version, QnBinaryReader reader)
+	{
+	}
+
+	protected override void OnInit()
+	{
+	}
+
+	protected override void OnOpen()
+	{
+	}
+
+	protected override void OnUpdate()
+	{
+	}
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Location placeholder with empty overrides and no saved state.
+/// </summary>
+public class SceneOldHouse : TSceneCode
+{
+    protected override void OnSerialize(int version, QnBinaryWriter writer)
+    {
+
+    }
+
+    protected override void OnDeserialize(int version, QnBinaryReader reader)
+    {
+
+    }
+
+    protected override void OnInit()
+    {
+
+    }
+
+    protected override void OnOpen()
+    {
+
+    }
+
+    protected override void OnUpdate()
+    {
+
+    }
+
+    protected override void OnHoFinished()
+    {
+       
+    }
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Location placeholder; the hooks are empty, including the finish hook.
+/// </summary>
+public class ScenePrison : TSceneCode
+{
+    protected override void OnSerialize(int version, QnBinaryWriter writer)
+    {
+
+    }
+
+    protected override void OnDeserialize(int version, QnBinaryReader reader)
+    {
+
+    }
+
+    protected override void OnInit()
+    {
+
+    }
+
+    protected override void OnOpen()
+    {
+
+    }
+
+    protected override void OnHoFinished()
+    {
+      
+    }
+
+    protected override void OnUpdate()
+    {
+        
+    }
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// Every hook is an empty override, so this map keeps no saved state and changes nothing.
+/// </summary>
+public class SceneSamanthasHouseMap : TSceneCode
+{
+	protected override void OnSerialize(int version, QnBinaryWriter writer)
+	{
+	}
+
+	protected override void OnDeserialize(int version, QnBinaryReader reader)
+	{
+	}
+
+	protected override void OnInit()
+	{
+	}
+
+	protected override void OnOpen()
+	{
+	}
+
+	protected override void OnUpdate()
+	{
+	}
+}

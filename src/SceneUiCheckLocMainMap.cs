@@ -1,0 +1,34 @@
+using UnityEngine;
+
+/// <summary>
+/// Placeholder scene; every hook is empty and nothing is stored.
+/// </summary>
+public class SceneUiCheckLocMainMap : TSceneCode
+{
+
+    protected override void OnSerialize(int version, QnBinaryWriter writer)
+    {
+
+    }
+
+    protected override void OnDeserialize(int version, QnBinaryReader reader)
+    {
+
+    }
+
+    protected override void OnInit()
+    {
+        
+    }
+
+    protected override void OnOpen()
+    {
+
+    }
+
+    protected override void OnUpdate()
+    {
+
+    }
+
+}
