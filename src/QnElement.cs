@@ -27,6 +27,7 @@ public class QnElement : QnBehaviour
     [HideInInspector] public Image _image;
     public Component[] components;
     [HideInInspector] public Transform _transform;
+    public GameObject _gameObject { get { return gameObject; } }
     [HideInInspector] public RectTransform _rectTransform;
     [HideInInspector] public Camera _camera;
     [HideInInspector] public Collider _collider;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 
 using DG.Tweening;
 
-public delegate void OnSceneClosingCallback();
 
 public class QnGame : TGlobalSingleton<QnGame>
 {

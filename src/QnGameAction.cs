@@ -11,7 +11,8 @@ public class QnGameAction
 		MINIGAME,
 		LOCATION_UNLOCK,
 		CHAPTER_END,
-		CUSTOM
+		CUSTOM,
+		NONE
 	}
 
 	public string id;

@@ -1,5 +1,3 @@
-using TPSingleton;
-using TAnim;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
@@ -11,8 +9,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using TPlatform;
-using TNetworkConnection;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;
 
@@ -881,7 +877,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 			_ho[i].SetActive(true);
 		}
 
-		if (type == QnGlobals.HoType.NORMAL)
+		if (type == QnGlobals.HoType.DEFAULT)
 		{
 			_hoDefault.Show(1.0f);
 			_hoSilouette.Hide(0f, true);

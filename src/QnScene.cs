@@ -6,6 +6,7 @@ public class QnScene : QnSerializable
 {
 	private string _name;
     public QnSaveState saveState;
+    private List<QnElement> elements { get { return (QnGame.Instance.CurrentSceneScript as TSceneCode).elements; } }
 
 	public string name
 	{
@@ -82,10 +83,10 @@ public class QnScene : QnSerializable
 
     public QnElement GetElement (string name)
     {
-        for (int i = 0; i < QnGame.Instance.CurrentSceneScript.elements.Count;++i)
+        for (int i = 0; i < elements.Count;++i)
         {
-            if(QnGame.Instance.CurrentSceneScript.elements[i]  && QnGame.Instance.CurrentSceneScript.elements[i]._objectName == name)
-                return QnGame.Instance.CurrentSceneScript.elements[i];
+            if(elements[i]  && elements[i]._objectName == name)
+                return elements[i];
         }
 
         return null;
@@ -93,13 +94,13 @@ public class QnScene : QnSerializable
 
     private void PrintElements()
     {
-        for(int i = 0; i < QnGame.Instance.CurrentSceneScript.elements.Count; ++i)
+        for(int i = 0; i < elements.Count; ++i)
 	    {
-            if(QnGame.Instance.CurrentSceneScript.elements[i] != null
-            && QnGame.Instance.CurrentSceneScript.elements[i]
-            && !QnGame.Instance.CurrentSceneScript.elements[i].dontSave)
+            if(elements[i] != null
+            && elements[i]
+            && !elements[i].dontSave)
             {
-	            Debug.Log ("Element: " + QnGame.Instance.CurrentSceneScript.elements[i]._objectName);
+	            Debug.Log ("Element: " + elements[i]._objectName);
             }
 	    }
     }
@@ -126,14 +127,14 @@ public class QnScene : QnSerializable
             
             if(value.CompareTo(element._objectName) != 0)
             {
-                for(int i = 0; i < QnGame.Instance.CurrentSceneScript.elements.Count;++i)
+                for(int i = 0; i < elements.Count;++i)
                 {
-                    if(QnGame.Instance.CurrentSceneScript.elements[i] != null && QnGame.Instance.CurrentSceneScript.elements[i]._objectName.CompareTo(value) == 0)
+                    if(elements[i] != null && elements[i]._objectName.CompareTo(value) == 0)
                     {
-                        if(QnGame.Instance.CurrentSceneScript.elements[i].dontSave)
+                        if(elements[i].dontSave)
                             return null;
                         
-						return QnGame.Instance.CurrentSceneScript.elements[i];
+						return elements[i];
                     }
                 }
             }
@@ -148,17 +149,17 @@ public class QnScene : QnSerializable
 	{
         _elementSaveInfoArray.Clear ();
 
-        for (int i = 0; i < QnGame.Instance.CurrentSceneScript.elements.Count; i++)
+        for (int i = 0; i < elements.Count; i++)
         {
-            if (QnGame.Instance.CurrentSceneScript.elements[i] && !QnGame.Instance.CurrentSceneScript.elements[i].dontSave)
+            if (elements[i] && !elements[i].dontSave)
             {
                 int startOffset = (int)writer.GetCurrentPosition();
 
-                writer.WriteString(QnGame.Instance.CurrentSceneScript.elements[i]._objectName);
+                writer.WriteString(elements[i]._objectName);
 
-                QnGame.Instance.CurrentSceneScript.elements[i].Serialize (version, writer, QnGame.Instance.CurrentSceneScript.elements[i]);
+                elements[i].Serialize (version, writer, elements[i]);
 
-                InsertElementSaveInfo(QnGame.Instance.CurrentSceneScript.elements[i]._objectName, startOffset, (int)writer.GetCurrentPosition());
+                InsertElementSaveInfo(elements[i]._objectName, startOffset, (int)writer.GetCurrentPosition());
             }
         }
 
@@ -207,9 +208,9 @@ public class QnScene : QnSerializable
             }
         }
 
-        for (int i = 0; i < QnGame.Instance.CurrentSceneScript.elements.Count; i++)
+        for (int i = 0; i < elements.Count; i++)
         {
-            QnElement element = QnGame.Instance.CurrentSceneScript.elements[i];
+            QnElement element = elements[i];
 
             if (element && !element.dontSave)
             {

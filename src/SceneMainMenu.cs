@@ -95,7 +95,7 @@ public class SceneMainMenu : TSceneCode
             if (Element("case_" + a.ToString("D2")))
             {
                 Debug.Log(Element("case_" + a.ToString("D2"))._qnCase.currentState);
-                if (Element("case_" + a.ToString("D2"))._qnCase.currentState == QnCase.CaseState.Locked)
+                if (Element("case_" + a.ToString("D2"))._qnCase.currentState == QnEvent.EventState.DISABLED)
                 {
                     Element("case_" + a.ToString("D2"))._qnCase.Unlock();
 

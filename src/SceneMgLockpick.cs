@@ -106,7 +106,7 @@ public class SceneMgLockpick : TSceneCode {
 
 	private IEnumerator FadeInDelayed(float delay, int index) {
 		yield return new WaitForSeconds(delay);
-		_activeMgType.ADD_glow_red[index - 1].FadeOut(0.3f, 1f, 0f, destroyFxOnExit: true);
+		_activeMgType.ADD_glow_red[index - 1].FadeOut(0.3f, 1f, 0f, deactivate: true);
 		_activeMgType.ADD_glow_green[index - 1].FadeIn(0.3f, 1f, 0f);
 		audioSystem.PlayEffect("mg_lockpick_right");
 	}
@@ -114,7 +114,7 @@ public class SceneMgLockpick : TSceneCode {
 	private IEnumerator GearsDelayed(float delay, int index) {
 		yield return new WaitForSeconds(delay);
 		for (int i = 0; i < combinationLength; i++) {
-			_activeMgType.ADD_glow_red[i].FadeOut(1f, 1f, 0f, destroyFxOnExit: true);
+			_activeMgType.ADD_glow_red[i].FadeOut(1f, 1f, 0f, deactivate: true);
 			_activeMgType.ADD_glow_green[i].FadeIn(1f, 0f, 1f);
 		}
 		audioSystem.PlayEffect("mg_lockpick_unlocked_glow");
@@ -125,7 +125,7 @@ public class SceneMgLockpick : TSceneCode {
 	private IEnumerator FadeOutGreenDelayed(float delay, int index) {
 		yield return new WaitForSeconds(delay);
 		for (int i = 0; i < combinationLength; i++) {
-			_activeMgType.ADD_glow_green[i].FadeOut(1f, 0f, 1f, destroyFxOnExit: true);
+			_activeMgType.ADD_glow_green[i].FadeOut(1f, 0f, 1f, deactivate: true);
 			_activeMgType.ADD_glow_red[i].FadeIn(1f, 1f, 0f);
 			audioSystem.PlayEffect("mg_lockpick_wrong");
 		}

@@ -1,0 +1,46 @@
+// Plain stand-in for the Heyzap ads SDK: records what it was asked in Calls; no ad is ever available.
+using System;
+using System.Collections.Generic;
+
+namespace Heyzap
+{
+	public class HeyzapAds
+	{
+		public const int FLAG_NO_OPTIONS = 0;
+
+		public static readonly List<string> Calls = new List<string>();
+
+		public static void Start(string publisherId, int options)
+		{
+			Calls.Add("Start " + publisherId + " " + options);
+		}
+	}
+
+	public class HZIncentivizedAd
+	{
+		public delegate void AdDisplayListener(string adState, string adTag);
+
+		public static readonly List<string> Calls = new List<string>();
+
+		public static void Fetch()
+		{
+			Calls.Add("Fetch");
+		}
+
+		public static bool IsAvailable()
+		{
+			Calls.Add("IsAvailable");
+			return false;
+		}
+
+		public static void SetDisplayListener(AdDisplayListener listener)
+		{
+			Calls.Add("SetDisplayListener");
+		}
+
+		public static void Show()
+		{
+			Calls.Add("Show");
+		}
+	}
+}
