@@ -155,8 +155,8 @@ public class TSceneCode : QnBehaviour
 	}
 
 	/// <summary>
-	/// Reached from the "skip_button" element. Skipping ends the mini-game, which comes with the
-	/// mini-game's end.
+	/// Reached from the "skip_button" element. Nothing to skip here; skipping a mini-game comes
+	/// with the end of mini-games.
 	/// </summary>
 	protected virtual void OnSkipButtonPointerUp() {}
 }

@@ -134,7 +134,7 @@ namespace UnityEngine
 		public Transform transform { get { return _transform; } }
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return _activeSelf; } }
-		public Scene scene { get { return transform.root.gameObject._scene; } }
+		public Scene scene { get { return _isAsset ? default(Scene) : transform.root.gameObject._scene; } }
 
 		public bool activeInHierarchy
 		{
