@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Starts the game as the player does, in a fresh engine world with its own save folder, as a new
+/// process would.
+/// </summary>
+public static class GameRun
+{
+	public static string NewSaveFolder()
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
+		return folder;
+	}
+
+	public static void Fresh()
+	{
+		EngineHost.Reset();
+		EngineHost.Echo = false;
+		QnGlobals.CurrentScene = QnGlobals.NextScene = QnGlobals.LastScene = string.Empty;
+	}
+
+	/// <summary>
+	/// Boots the splash scene and waits until the Play button has faded in.
+	/// </summary>
+	public static void Start(string save)
+	{
+		Fresh();
+		Program.Boot(Program.FindData(), save);
+		EngineHost.RunSeconds(10f);
+	}
+
+	public static void Click(string name)
+	{
+		GameObject target = GameObject.Find(name);
+		Xunit.Assert.True(target != null, "no active object named " + name);
+		EngineHost.Click(target);
+	}
+}
