@@ -99,10 +99,13 @@ public static class SceneBuilder
 		splash.menuGroup = new GameObject("menu_group");
 		splash.menuGroup.transform.SetParent(root, false);
 		splash.menuGroup.SetActive(false);
+		// The buttons stay hidden until the start-up fades them in.
 		splash.btnPlay = Element("play_button", splash.menuGroup.transform);
 		splash.btnPlay.gameObject.AddComponent<QnDefaultEvent>();
+		splash.btnPlay.hideOnStart = true;
 		splash.btnFacebook = Element("button_facebook", splash.menuGroup.transform);
 		splash.btnFacebook.gameObject.AddComponent<QnDefaultEvent>();
+		splash.btnFacebook.hideOnStart = true;
 
 		// The HUD is switched on once QnHud has taken it.
 		GameObject hud = new GameObject("hud");
@@ -224,6 +227,11 @@ public static class SceneBuilder
 				go.AddComponent<BoxCollider2D>();
 			}
 			Component c = go.AddComponent(concrete);
+			if (concrete == typeof(QnElement) && (name.Contains("button") || name.Contains("btn")))
+			{
+				// A button element takes pointer events.
+				go.AddComponent<QnDefaultEvent>();
+			}
 			Fill(c, go.transform, depth - 1, ui);
 			return c;
 		}

@@ -124,6 +124,7 @@ public class SceneSplashScreen : MonoBehaviour
 
     private void OnTryAgainBtnPointerUp()
     {
+        TPlainSingleton<QnHudController>.Instance.HideNotifyDialog();
         try_again_btn.Hide(0f, true);
         StartCoroutine( InitGame(0f) );
     }
