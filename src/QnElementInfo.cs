@@ -82,8 +82,7 @@ public class QnElementInfo {
             bool move = element._moveEnumActive;
 			if(move){
 				writer.WriteBool(true);
-				// No time is written for a running move, but Deserialize reads a float before the
-				// position, so this block is read differently than it is written.
+				writer.WriteFloat(element._moveEnumTime);
 				writer.WriteVector3(element._moveEnumPos);
 				writer.WriteBool(element._moveEnumX);
 				writer.WriteBool(element._moveEnumY);

@@ -137,6 +137,8 @@ public class QnGame : TGlobalSingleton<QnGame>
 
                 DOTween.Init(null, null, null);
                 _saveManager = new QnSaveManager(GetInternalDataPath());
+                QnGlobals.Instance.Init();
+                _saveManager.LoadAppGlobals();
 
                 Screen.sleepTimeout = SleepTimeout.NeverSleep;
                 Application.targetFrameRate = TARGET_FPS;
@@ -191,6 +193,9 @@ public class QnGame : TGlobalSingleton<QnGame>
             QnGlobals.Instance.LastChapterInBuild = 20;
             QnGlobals.Instance.Init();
             QnAudio.Instance.LoadGlobalSounds();
+            QnShop.Instance.InitializeShop();
+            QnPurchasing.Instance.InitializePurchasing();
+            InitHeyzap();
 
             SceneManager.sceneLoaded += SceneManager_sceneLoaded;
         }

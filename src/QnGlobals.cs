@@ -782,6 +782,7 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
             TGlobalSingleton<QnGame>.Instance.CurrentSceneScript.SendMessage("UpdateObjectives");
         }
 
+        pendingActions.Clear();
         int actsize = reader.ReadInt();
         for (int i = 0; i < actsize; i++)
         {
@@ -790,9 +791,6 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
             action.id = reader.ReadString();
             action.type = (QnGameAction.QnGameActionType)reader.ReadInt();
             action.name = reader.ReadString();
-            // The dictionary is cleared inside the loop, so after loading only the last action
-            // read remains.
-            pendingActions.Clear();
             pendingActions.Add(sceneKey, action);
             int psize = reader.ReadInt();
             for (int j = 0; j < psize; j++)
@@ -922,8 +920,7 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
     }
 
     /// <summary>
-    /// Removing inside foreach is allowed here only because the loop breaks straight away. The
-    /// method also does nothing once ResetPropeties has set pendingActions to null.
+    /// Removing inside foreach is allowed here only because the loop breaks straight away.
     /// </summary>
     public void RemoveAction(string scene)
     {
@@ -1165,13 +1162,14 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
         TPlainSingleton<QnHudController>.Instance.ShowNewChapterScreen();
     }
     /// <summary>
-    /// Any tick of the countdown sets the skip price to zero. The ticker stops exactly at zero; if
-    /// the count is already zero or below when it starts, it keeps running.
+    /// Each tick keeps the skip price at the chapter's price, which also restores it after a load
+    /// (it is not saved). The ticker stops exactly at zero; if the count is already zero or below
+    /// when it starts, it keeps running.
     /// </summary>
     void NewChapterCounter()
     {
         --_newChapterActualSeconds;
-        _newChapterActualPrice = 0;
+        _newChapterActualPrice = _newChapterPrice;
         TPlainSingleton<QnHudController>.Instance.UpdateNewChapterTimer();
 
         if (_newChapterActualSeconds == 0)
@@ -1202,16 +1200,13 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
         _objectives.Clear();
     }
 
-    /// <summary>
-    /// This leaves pendingActions null, so ScheduleAction and RemoveAction do nothing after a
-    /// reset.
-    /// </summary>
     public void ResetPropeties()
     {
         locations.Clear();
         _objectives.Clear();
 
         appSettings = new QnAppSettings();
+        appSettings.Init();
 
         _lastDailyRewardIndex = 0;
         LastChapter = 1;
@@ -1224,7 +1219,7 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
         _followBgClaimed = false;
         _followGameClaimed = false;
 
-        pendingActions = null;
+        pendingActions.Clear();
 
         TPlainSingleton<QnHudController>.Instance.UpdateCoins(10);
         TPlainSingleton<QnHudController>.Instance.MaxEnergy = 0;

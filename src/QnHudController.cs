@@ -877,7 +877,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 			_ho[i].SetActive(true);
 		}
 
-		if (type == QnGlobals.HoType.DEFAULT)
+		if (type == QnGlobals.HoType.DEFAULT || type == QnGlobals.HoType.SCRAMBLED)
 		{
 			_hoDefault.Show(1.0f);
 			_hoSilouette.Hide(0f, true);
@@ -1479,7 +1479,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 		TGlobalSingleton<QnGlobals>.Instance.appSettings.musicEnabled = !TGlobalSingleton<QnGlobals>.Instance.appSettings.musicEnabled;
 		if (TGlobalSingleton<QnGlobals>.Instance.appSettings.musicEnabled)
 		{
-			TGlobalSingleton<QnAudio>.Instance.SetMusicVolume(1f, 0f);
+			TGlobalSingleton<QnAudio>.Instance.SetMusicVolume(1f, 0f, true);
 		}
 		else
 		{
@@ -2673,7 +2673,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 
 	public void ShareChapter()
 	{
-		TGlobalSingleton<QnSocial>.Instance.Share(new Uri("http://studio.example/games/hidden-investigation-who-did-it/"), TGlobalSingleton<QnGame>.Instance.GetLocalText("share_title"), TGlobalSingleton<QnGame>.Instance.GetLocalText("share_desc"), new Uri(string.Empty), OnSharedChapter);
+		TGlobalSingleton<QnSocial>.Instance.Share(new Uri("http://studio.example/games/hidden-investigation-who-did-it/"), TGlobalSingleton<QnGame>.Instance.GetLocalText("share_title"), TGlobalSingleton<QnGame>.Instance.GetLocalText("share_desc"), null, OnSharedChapter);
 	}
 
 	public void OnSharedChapter()

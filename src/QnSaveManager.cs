@@ -40,6 +40,11 @@ public class QnSaveManager
 		Save(TGlobalSingleton<QnGlobals>.Instance.appSettings._saveState);
 	}
 
+	public void LoadAppGlobals()
+	{
+		Load(TGlobalSingleton<QnGlobals>.Instance.appSettings._saveState);
+	}
+
 	/// <summary>
 	/// Saves the scene being left: QnGlobals.CurrentScene changes only once the next scene has
 	/// loaded.
@@ -58,11 +63,13 @@ public class QnSaveManager
 	}
 
 	/// <summary>
-	/// Deletes every file of the profile and stops the automatic saves until a game starts again.
+	/// Deletes every file of the profile, resets the game's globals in memory and stops the
+	/// automatic saves until a game starts again.
 	/// </summary>
 	public void ResetProfile()
 	{
 		persistentSaveGame = false;
+		TGlobalSingleton<QnGlobals>.Instance.ResetPropeties();
 		if (Directory.Exists(_folder))
 		{
 			foreach (string file in Directory.GetFiles(_folder, profileName + "_*.sav"))

@@ -44,6 +44,7 @@ public class SceneMainMenu : TSceneCode
     {
         if (QnGlobals.Instance.ShowDailyReward)
         {
+            hud.ShowDailyReward();
         }
         hud.ShowMainMenuHUD();
         hud.DisableObjectivesInfo();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -20,6 +21,7 @@ public static class GameRun
 		EngineHost.Reset();
 		EngineHost.Echo = false;
 		QnGlobals.CurrentScene = QnGlobals.NextScene = QnGlobals.LastScene = string.Empty;
+		typeof(QnPurchasing).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
 	/// <summary>

@@ -53,7 +53,7 @@ public class StartTests
 		Assert.NotNull(GameObject.Find("play_button"));
 	}
 
-	private static void CopyFolder(string from, string to)
+	internal static void CopyFolder(string from, string to)
 	{
 		foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
 			Directory.CreateDirectory(dir.Replace(from, to));

@@ -1,5 +1,6 @@
 // Plain stand-in for the Facebook SDK: records what it was asked in FB.Calls and answers at once, with nothing sent
-// anywhere. Init succeeds; log-in is cancelled, so nobody is ever logged in; shares and app requests come back cancelled.
+// anywhere. Init succeeds; log-in is cancelled, so nobody is ever logged in; shares and app requests come back cancelled,
+// unless a test's own call, setting FB.TestSendsNextDialog, makes the next one come back sent; it is reset when used.
 using System;
 using System.Collections.Generic;
 
@@ -19,6 +20,9 @@ namespace Facebook.Unity
 	public sealed class FB
 	{
 		public static readonly List<string> Calls = new List<string>();
+
+		// Set by a test to make the next share or app request come back sent; nothing else sets it.
+		public static bool TestSendsNextDialog;
 
 		public static bool IsInitialized { get; private set; }
 
@@ -65,13 +69,20 @@ namespace Facebook.Unity
 		public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
 		{
 			Calls.Add("ShareLink " + contentURL);
-			callback?.Invoke(new Result { Cancelled = true });
+			callback?.Invoke(new Result { Cancelled = !Sent() });
 		}
 
 		public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
 		{
 			Calls.Add("AppRequest " + message);
-			callback?.Invoke(new Result { Cancelled = true });
+			callback?.Invoke(new Result { Cancelled = !Sent() });
+		}
+
+		static bool Sent()
+		{
+			bool sent = TestSendsNextDialog;
+			TestSendsNextDialog = false;
+			return sent;
 		}
 
 		class Result : ILoginResult, IGraphResult, IShareResult, IAppRequestResult, IAppLinkResult

@@ -46,7 +46,7 @@ namespace UnityEngine
 		private static readonly List<Object> _toDestroy = new List<Object>();
 		private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
 		private static readonly List<InvokeEntry> _invokes = new List<InvokeEntry>();
-		private static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
+		private static readonly Dictionary<(Type, string, int, Type), MethodInfo> _methods = new Dictionary<(Type, string, int, Type), MethodInfo>();
 		internal static bool CreatingAssets;
 		internal static bool Loading;
 
@@ -91,7 +91,7 @@ namespace UnityEngine
 
 		internal static MethodInfo FindMethod(Type type, string name, int argCount, Type argType = null)
 		{
-			string key = type.FullName + "." + name + "/" + argCount + "/" + (argType != null ? argType.FullName : "");
+			(Type, string, int, Type) key = (type, name, argCount, argType);
 			MethodInfo found;
 			if (_methods.TryGetValue(key, out found)) return found;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
@@ -444,10 +444,10 @@ namespace UnityEngine
 			}
 		}
 
-		private static void Broadcast(string message)
+		private static void Broadcast(List<MonoBehaviour> behaviours, string message)
 		{
-			foreach (MonoBehaviour mb in ActiveBehaviours())
-				if (mb.isActiveAndEnabled && !mb._destroyed && mb._started) CallMessage(mb, message);
+			foreach (MonoBehaviour mb in behaviours)
+				if (mb._started && !mb._destroyed && mb.isActiveAndEnabled) CallMessage(mb, message);
 		}
 
 		internal static void Frame()
@@ -460,10 +460,11 @@ namespace UnityEngine
 				mb._started = true;
 				CallMessage(mb, "Start");
 			}
-			Broadcast("FixedUpdate");
+			List<MonoBehaviour> behaviours = new List<MonoBehaviour>(ActiveBehaviours());
+			Broadcast(behaviours, "FixedUpdate");
 			Physics2D.SendTriggers();
 			Input.BeginFrame();
-			Broadcast("Update");
+			Broadcast(behaviours, "Update");
 			RunInvokes();
 			RunCoroutines(false);
 			foreach (GameObject go in LiveObjects())
@@ -471,7 +472,7 @@ namespace UnityEngine
 				if (!go.activeInHierarchy) continue;
 				foreach (Component c in go._components.ToArray()) if (!c._destroyed && (!(c is Behaviour b) || b.enabled)) c.EngineTick(Time.deltaTime);
 			}
-			Broadcast("LateUpdate");
+			Broadcast(behaviours, "LateUpdate");
 			RunCoroutines(true);
 			FlushDestroyed();
 			Input.EndFrame();

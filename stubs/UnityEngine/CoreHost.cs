@@ -46,6 +46,7 @@ namespace UnityEngine
 			OpenedUrls.Clear();
 			QuitRequested = false;
 			_pointer = null;
+			Application.internetReachability = NetworkReachability.NotReachable;
 			Application.targetFrameRate = -1;
 		}
 

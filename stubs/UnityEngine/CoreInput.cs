@@ -203,12 +203,16 @@ namespace UnityEngine
 			List<Collider2D> all = AllColliders();
 			HashSet<KeyValuePair<Collider2D, Collider2D>> now = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
 			for (int i = 0; i < all.Count; i++)
-				for (int j = i + 1; j < all.Count; j++)
+			{
+				if (!all[i].isTrigger) continue;
+				Vector2[] shape = all[i].WorldShape();
+				for (int j = 0; j < all.Count; j++)
 				{
-					Collider2D a = all[i], b = all[j];
-					if ((!a.isTrigger && !b.isTrigger) || a.gameObject == b.gameObject) continue;
-					if (Overlap(a.WorldShape(), b.WorldShape())) now.Add(new KeyValuePair<Collider2D, Collider2D>(a, b));
+					Collider2D a = all[Math.Min(i, j)], b = all[Math.Max(i, j)];
+					if (i == j || (all[j].isTrigger && j < i) || a.gameObject == b.gameObject) continue;
+					if (Overlap(shape, all[j].WorldShape())) now.Add(new KeyValuePair<Collider2D, Collider2D>(a, b));
 				}
+			}
 			foreach (KeyValuePair<Collider2D, Collider2D> pair in now) Notify(pair, _touching.Contains(pair) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
 			foreach (KeyValuePair<Collider2D, Collider2D> pair in new List<KeyValuePair<Collider2D, Collider2D>>(_touching))
 				if (!now.Contains(pair) && pair.Key && pair.Value) Notify(pair, "OnTriggerExit2D");

@@ -338,7 +338,9 @@ namespace UnityEngine
 			if (bundle && Caching._cache.ContainsKey(cacheKey)) { _bundleEntries = Caching._cache[cacheKey]; return; }
 			if (!url.StartsWith("file://"))
 			{
-				_error = "Cannot connect to destination host";
+				// Nothing is sent anywhere: a web page answers, empty, only while the host says the network is
+				// reachable; web bundles never come.
+				if (bundle || Application.internetReachability == NetworkReachability.NotReachable) _error = "Cannot connect to destination host";
 				return;
 			}
 			string path = url.Substring("file://".Length);

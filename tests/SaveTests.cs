@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Saving and restoring progress: the globals with the HUD's counters, each scene's element state,
+// and the app settings with their language.
+public class SaveTests
+{
+	[Fact]
+	public void PauseSavesTheGlobalsOnlyAfterPlayAndResumingReadsThemBack()
+	{
+		string save = GameRun.NewSaveFolder();
+		GameRun.Start(save);
+		EngineHost.SendApplicationPause(true);
+		EngineHost.SendApplicationPause(false);
+		Assert.Empty(Directory.GetFiles(save, "*.sav", SearchOption.AllDirectories));
+
+		GameRun.Click("play_button");
+		EngineHost.RunSeconds(10f);
+		QnGlobals globals = QnGlobals.Instance;
+		QnHudController hud = QnHudController.Instance;
+		DateTime invite = new DateTime(2020, 5, 6, 7, 8, 9);
+		// Fields of versions 11, 12 and 13, and a HUD counter.
+		globals.LastChapterInBuild = 7;
+		globals.payOrWaitTutorialShown = true;
+		globals.LastInvite = invite;
+		globals.SpinPrice = 345;
+		hud.Coins = 1234;
+		globals.ScheduleAction("01_01_gate", new QnGameAction(QnGameAction.QnGameActionType.CUSTOM, "open_gate"));
+		globals.ScheduleAction("01_02_hall", new QnGameAction(QnGameAction.QnGameActionType.CUSTOM, "light_hall"));
+
+		EngineHost.SendApplicationPause(true);
+		Assert.Equal(new[] { "profile_01_00_castle_map.sav", "profile_APPGLOBALS.sav", "profile_GAMEGLOBALS.sav" },
+			Directory.GetFiles(save, "*.sav", SearchOption.AllDirectories).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
+		globals.LastChapterInBuild = 20;
+		globals.payOrWaitTutorialShown = false;
+		globals.LastInvite = DateTime.MinValue;
+		globals.SpinPrice = 0;
+		hud.Coins = 0;
+		globals.pendingActions.Clear();
+		EngineHost.SendApplicationPause(false);
+
+		Assert.Equal(7, globals.LastChapterInBuild);
+		Assert.True(globals.payOrWaitTutorialShown);
+		Assert.Equal(invite, globals.LastInvite);
+		Assert.Equal(345, globals.SpinPrice);
+		Assert.Equal(1234, hud.Coins);
+		Assert.Equal("open_gate", globals.pendingActions["01_01_gate"].name);
+		Assert.Equal("light_hall", globals.pendingActions["01_02_hall"].name);
+	}
+
+	[Fact]
+	public void AMapKeepsItsHiddenMovedAndMovingElementsThroughASceneSwitch()
+	{
+		GameRun.Start(GameRun.NewSaveFolder());
+		EngineHost.SceneBuilder = name =>
+		{
+			SceneBuilder.Build(name);
+			if (name == "01_00_castle_map")
+			{
+				foreach (string element in new[] { "clue", "door", "cart" })
+					new GameObject(element, typeof(SpriteRenderer), typeof(QnElement)).transform.SetParent(GameObject.Find(name).transform, false);
+			}
+			return true;
+		};
+		GameRun.Click("play_button");
+		EngineHost.RunSeconds(10f);
+		GameObject.Find("clue").SetActive(false);
+		GameObject.Find("door").transform.position = new Vector3(2f, 3f, 0f);
+		QnElement cart = GameObject.Find("cart").GetComponent<QnElement>();
+		cart.StartCoroutine(cart.MoveEnumerator(100f, new Vector3(50f, 0f, 0f), true, false, false));
+		EngineHost.RunSeconds(10f);
+
+		QnGame.Instance.SwitchScene("00_01_main_menu");
+		EngineHost.RunSeconds(10f);
+		QnGame.Instance.SwitchScene("01_00_castle_map");
+		EngineHost.RunSeconds(10f);
+
+		Func<string, QnElement> element = n => ((TSceneCode)QnGame.Instance.CurrentSceneScript).elements.Find(e => e.name == n);
+		Assert.False(element("clue").gameObject.activeSelf);
+		Assert.Equal(new Vector3(2f, 3f, 0f), element("door").transform.position);
+		cart = element("cart");
+		Assert.True(cart._moveEnumActive);
+		Assert.Equal(new Vector3(50f, 0f, 0f), cart._moveEnumPos);
+		Assert.InRange(cart._moveEnumTime, 70f, 89f);
+		Assert.InRange(cart.transform.position.x, 5.5f, 15f);
+	}
+
+	[Fact]
+	public void TheSavedSettingsComeBackOnTheNextStartWithTheirLanguageLoaded()
+	{
+		string save = GameRun.NewSaveFolder();
+		GameRun.Start(save);
+		GameRun.Click("play_button");
+		EngineHost.RunSeconds(10f);
+		QnHudController.Instance.ToggleSFX();
+		QnGame.Instance.ChangeLanguage("de");
+		EngineHost.SendApplicationQuit();
+
+		GameRun.Start(save);
+		QnAppSettings settings = QnGlobals.Instance.appSettings;
+		Assert.Equal("de", settings.language);
+		Assert.False(settings.soundEnabled);
+		Assert.True(settings.musicEnabled);
+		Assert.False(QnHudController.Instance._sfxToggle.activated);
+		Assert.Equal("Versteckte Gegenstände warten", QnGame.Instance.GetLocalText("notification_title"));
+	}
+}
