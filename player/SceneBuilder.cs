@@ -434,11 +434,9 @@ public static class SceneBuilder
 		{
 			Element("hatching_" + i.ToString("D2"), menu.transform);
 		}
-		// The case's popup stays hidden until a case is tapped; its Go button is wired to GoToCase
-		// and has no state to save.
+		// The case's popup stays hidden until a case is tapped; its Go button is wired to GoToCase.
 		menu.popup = Element("popup", menu.transform);
 		QnElement goButton = Element("go_button", menu.popup.transform);
-		goButton.dontSave = true;
 		QnEvent go = goButton.gameObject.AddComponent<QnDefaultEvent>();
 		go.OnClick = new UnityEngine.Events.UnityEvent();
 		go.OnClick.AddListener(menu.GoToCase);

@@ -214,7 +214,7 @@ public class QnScene : QnSerializable
 
             if (element && !element.dontSave)
             {
-                if (!element.gameObject.activeSelf)
+                if (!element.gameObject.activeInHierarchy)
                     element.SetupComponents();
 
                 int startOffset = GetStartOffsetForElement(element);
