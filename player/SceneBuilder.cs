@@ -272,8 +272,8 @@ public static class SceneBuilder
 	{
 		QnCheatGameplay button = (QnCheatGameplay)Placeholder(typeof(QnCheatGameplay), name, parent, 0, true);
 		new GameObject("label", typeof(RectTransform), typeof(TextMeshProUGUI)).transform.SetParent(button.transform, false);
-		button.gameObject.AddComponent<QnDefaultEvent>().OnClick = new UnityEngine.Events.UnityEvent();
-		button.gameObject.AddComponent<CheatButtonClick>().chapter = chapter;
+		UnityEngine.Events.UnityEvent click = button.gameObject.AddComponent<QnDefaultEvent>().OnClick = new UnityEngine.Events.UnityEvent();
+		click.AddListener(chapter ? (UnityEngine.Events.UnityAction)button.GoToChapter : button.GoToGameplayAction);
 		return button.gameObject;
 	}
 

@@ -14,15 +14,7 @@ public class TGlobalSingleton<T> : MonoBehaviour where T : MonoBehaviour
 		{
 			if (_instance == null)
 			{
-				foreach (T found in Resources.FindObjectsOfTypeAll<T>())
-				{
-					// Prefab assets have no valid scene; only live objects count.
-					if (found.gameObject.scene.IsValid())
-					{
-						_instance = found;
-						break;
-					}
-				}
+				_instance = TPlainSingleton<T>.Instance;
 			}
 			if (_instance == null)
 			{

@@ -14,14 +14,7 @@ public abstract class TSingleton<T> : QnEvent where T : QnEvent
 		{
 			if (_instance == null)
 			{
-				foreach (T found in Resources.FindObjectsOfTypeAll<T>())
-				{
-					if (found.gameObject.scene.IsValid())
-					{
-						_instance = found;
-						break;
-					}
-				}
+				_instance = TPlainSingleton<T>.Instance;
 			}
 			return _instance;
 		}

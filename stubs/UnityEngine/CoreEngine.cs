@@ -570,6 +570,8 @@ namespace UnityEngine
 				return map != null && map.TryGetValue(o, out mapped) ? mapped : o;
 			}
 			if (shallow || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum) return value;
+			if (value is UnityEngine.Events.UnityEventBase e)
+				return e.CloneFor(target => target is Object t && map != null && map.ContainsKey(t) ? map[t] : target);
 			if (value is Array a)
 			{
 				Array copy = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
