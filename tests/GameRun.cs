@@ -20,6 +20,7 @@ public static class GameRun
 	{
 		EngineHost.Reset();
 		EngineHost.Echo = false;
+		EngineHost.SetSeed(1);
 		QnGlobals.CurrentScene = QnGlobals.NextScene = QnGlobals.LastScene = string.Empty;
 		typeof(QnPurchasing).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
