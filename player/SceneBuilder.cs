@@ -156,12 +156,7 @@ public static class SceneBuilder
 		// The back portal's click leads back to its destination.
 		controller._backPortal.OnClick.AddListener(controller._backPortal.Click);
 		// The objectives panel's type icons, one for each QnObjective.ObjectiveIcon.
-		string[] icons = Enum.GetNames(typeof(QnObjective.ObjectiveIcon));
-		controller._objectiveIcons = new Sprite[icons.Length];
-		for (int i = 0; i < icons.Length; i++)
-		{
-			controller._objectiveIcons[i] = (Sprite)Placeholder(typeof(Sprite), "objective_icon_" + icons[i].ToLowerInvariant(), hud.transform, 0, true);
-		}
+		controller._objectiveIcons = Icons(typeof(QnObjective.ObjectiveIcon));
 		BuildRewards(controller);
 		BuildHo(controller);
 		BuildCheats(controller);
@@ -205,9 +200,7 @@ public static class SceneBuilder
 	{
 		QnShopItem item = (QnShopItem)Placeholder(typeof(QnShopItem), name, parent, 2, true);
 		item.gameObject.AddComponent<QnElement>();
-		QnEvent buy = item.buyBtn.AddComponent<QnDefaultEvent>();
-		buy.OnClick = new UnityEngine.Events.UnityEvent();
-		buy.OnClick.AddListener(item.Buy);
+		OnClick(item.buyBtn.AddComponent<QnDefaultEvent>(), item.Buy);
 		return item;
 	}
 
@@ -233,19 +226,11 @@ public static class SceneBuilder
 
 		// The out-of-stuff panel's clips: anim_02 hides it, anim_03 .. anim_06 show it out of stars,
 		// cash, energy or photos.
-		RuntimeAnimatorController clips = new RuntimeAnimatorController();
-		clips.animationClips = new AnimationClip[6];
-		for (int i = 0; i < clips.animationClips.Length; i++)
-		{
-			clips.animationClips[i] = new AnimationClip { name = "anim_" + (i + 1).ToString("D2"), length = 1f };
-		}
-		hud._outOfStuff.gameObject.AddComponent<Animator>().runtimeAnimatorController = clips;
+		Clips(hud._outOfStuff.gameObject, 6);
 		hud._spendTypeImages = Icons(typeof(QnHudController.SpendType));
 
 		// The free gift button opens the shop's energy tab, as the prefab wires it.
-		QnEvent gift = hud._freeGiftButton.GetComponent<QnEvent>();
-		gift.OnClick = new UnityEngine.Events.UnityEvent();
-		gift.OnClick.AddListener(hud.GetFreeGift);
+		OnClick(hud._freeGiftButton.GetComponent<QnEvent>(), hud.GetFreeGift);
 	}
 
 	// The HUD's cheats menu (QnCheats): the holders of its chapter and gameplay buttons, its reset
@@ -272,8 +257,7 @@ public static class SceneBuilder
 	{
 		QnCheatGameplay button = (QnCheatGameplay)Placeholder(typeof(QnCheatGameplay), name, parent, 0, true);
 		new GameObject("label", typeof(RectTransform), typeof(TextMeshProUGUI)).transform.SetParent(button.transform, false);
-		UnityEngine.Events.UnityEvent click = button.gameObject.AddComponent<QnDefaultEvent>().OnClick = new UnityEngine.Events.UnityEvent();
-		click.AddListener(chapter ? (UnityEngine.Events.UnityAction)button.GoToChapter : button.GoToGameplayAction);
+		OnClick(button.gameObject.AddComponent<QnDefaultEvent>(), chapter ? (UnityEngine.Events.UnityAction)button.GoToChapter : button.GoToGameplayAction);
 		return button.gameObject;
 	}
 
@@ -333,8 +317,7 @@ public static class SceneBuilder
 		results.puff.gameObject.AddComponent<ParticleSystem>();
 		foreach (QnElement back in new[] { results.continueButton, results.continueButtonGreen })
 		{
-			back.GetComponent<QnEvent>().OnClick = new UnityEngine.Events.UnityEvent();
-			back.GetComponent<QnEvent>().OnClick.AddListener(hud.ExitHO);
+			OnClick(back.GetComponent<QnEvent>(), hud.ExitHO);
 		}
 		Button("replay_button", results.transform, hud.ReplayHO);
 
@@ -361,9 +344,17 @@ public static class SceneBuilder
 
 	private static void Button(string name, Transform parent, UnityEngine.Events.UnityAction action)
 	{
-		QnEvent button = Element(name, parent).gameObject.AddComponent<QnDefaultEvent>();
-		button.OnClick = new UnityEngine.Events.UnityEvent();
-		button.OnClick.AddListener(action);
+		OnClick(Element(name, parent).gameObject.AddComponent<QnDefaultEvent>(), action);
+	}
+
+	// Wires the event's click to the action, as a prefab's inspector does.
+	private static void OnClick(QnEvent pressable, UnityEngine.Events.UnityAction action)
+	{
+		if (pressable.OnClick == null)
+		{
+			pressable.OnClick = new UnityEngine.Events.UnityEvent();
+		}
+		pressable.OnClick.AddListener(action);
 	}
 
 	// An Animator with the clips anim_01 .. anim_NN, one second each.
@@ -436,10 +427,7 @@ public static class SceneBuilder
 		}
 		// The case's popup stays hidden until a case is tapped; its Go button is wired to GoToCase.
 		menu.popup = Element("popup", menu.transform);
-		QnElement goButton = Element("go_button", menu.popup.transform);
-		QnEvent go = goButton.gameObject.AddComponent<QnDefaultEvent>();
-		go.OnClick = new UnityEngine.Events.UnityEvent();
-		go.OnClick.AddListener(menu.GoToCase);
+		Button("go_button", menu.popup.transform, menu.GoToCase);
 		menu.popup.Hide(0f, true);
 	}
 
@@ -545,7 +533,7 @@ public static class SceneBuilder
 		string name;
 		if (!_names.TryGetValue(field, out name))
 		{
-			name = SnakeCase(field);
+			name = QnUtil.ConvertLowerCase(field.TrimStart('_'));
 		}
 		if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 		{
@@ -592,22 +580,5 @@ public static class SceneBuilder
 		UnityEngine.Object asset = (UnityEngine.Object)Activator.CreateInstance(type, true);
 		asset.name = name;
 		return asset;
-	}
-
-	/// <summary>
-	/// "_loadingBar" gives "loading_bar".
-	/// </summary>
-	public static string SnakeCase(string field)
-	{
-		System.Text.StringBuilder sb = new System.Text.StringBuilder();
-		foreach (char ch in field.TrimStart('_'))
-		{
-			if (char.IsUpper(ch) && sb.Length > 0 && sb[sb.Length - 1] != '_')
-			{
-				sb.Append('_');
-			}
-			sb.Append(char.ToLowerInvariant(ch));
-		}
-		return sb.ToString();
 	}
 }

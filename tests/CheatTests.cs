@@ -20,15 +20,7 @@ public class CheatTests
 			story.actions.Add(new QnGameAction(QnGameAction.QnGameActionType.OBJECTIVE, name) { id = name });
 			story.objectives.objectives.Add(new Objective(name, 1, 0, 0, Objective.ObjectiveType.DIALOGUE, 0));
 		}
-		GameRun.Start(save);
-		EngineHost.SceneBuilder = name =>
-		{
-			bool built = SceneBuilder.Build(name);
-			if (name == Map) GameObject.Find(name).GetComponent<TSceneCode>().gameplay = story;
-			return built;
-		};
-		GameRun.Click("play_button");
-		EngineHost.RunSeconds(10f);
+		GameRun.PlayWithStory(save, story);
 	}
 
 	private static GameObject CheatButton(string id)

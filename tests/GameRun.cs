@@ -35,6 +35,33 @@ public static class GameRun
 		EngineHost.RunSeconds(10f);
 	}
 
+	/// <summary>
+	/// Boots and presses Play: a new game lands on its first chapter's map, a save continues.
+	/// </summary>
+	public static QnHudController Play(string save)
+	{
+		Start(save);
+		Click("play_button");
+		EngineHost.RunSeconds(10f);
+		return QnHudController.Instance;
+	}
+
+	/// <summary>
+	/// Plays a new game whose first chapter's map holds the given story, as the map's scene would.
+	/// </summary>
+	public static void PlayWithStory(string save, QnGameplay story)
+	{
+		Start(save);
+		EngineHost.SceneBuilder = name =>
+		{
+			bool built = SceneBuilder.Build(name);
+			if (name == "01_00_castle_map") GameObject.Find(name).GetComponent<TSceneCode>().gameplay = story;
+			return built;
+		};
+		Click("play_button");
+		EngineHost.RunSeconds(10f);
+	}
+
 	public static void Click(string name)
 	{
 		GameObject target = GameObject.Find(name);

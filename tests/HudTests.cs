@@ -18,10 +18,7 @@ public class HudTests
 	public void MusicSwitchedOffStaysOffAfterARestartAndOnAgainGetsItsVolumeBack()
 	{
 		string save = GameRun.NewSaveFolder();
-		GameRun.Start(save);
-		GameRun.Click("play_button");
-		EngineHost.RunSeconds(10f);
-		QnHudController.Instance.ToggleMusic();
+		GameRun.Play(save).ToggleMusic();
 		EngineHost.RunFrames(2);
 		Assert.Equal(0f, Music().volume);
 		EngineHost.SendApplicationQuit();

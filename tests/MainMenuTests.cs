@@ -8,20 +8,11 @@ public class MainMenuTests
 {
 	private const int NewChapter = (int)QnGlobals.NotificationID.NEW_CHAPTER;
 
-	// Boots the game and presses Play: a new game lands on its first chapter's map.
-	private static QnHudController Play(string save)
-	{
-		GameRun.Start(save);
-		GameRun.Click("play_button");
-		EngineHost.RunSeconds(10f);
-		return QnHudController.Instance;
-	}
-
 	// The game closed and continued from its save: the continue lands on the main menu.
 	private static QnHudController Continue(string save)
 	{
 		EngineHost.SendApplicationQuit();
-		Play(save);
+		GameRun.Play(save);
 		Assert.Equal("00_01_main_menu", SceneManager.GetActiveScene().name);
 		return QnHudController.Instance;
 	}
@@ -30,7 +21,7 @@ public class MainMenuTests
 	public void TheCaseBoardUnlocksTheCasesUpToTheLastChapterAndACaseOpensItsChapter()
 	{
 		string save = GameRun.NewSaveFolder();
-		Play(save);
+		GameRun.Play(save);
 		QnHudController hud = Continue(save);
 		Assert.True(hud._spinningWheelButton.gameObject.activeSelf);
 		QnCase first = GameObject.Find("case_01").GetComponent<QnCase>();
@@ -54,7 +45,7 @@ public class MainMenuTests
 	[Fact]
 	public void TheDailyRewardOpensOnTheMainMenuWhenDue()
 	{
-		QnHudController hud = Play(GameRun.NewSaveFolder());
+		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
 		QnDailyReward daily = hud._dailyReward.GetComponent<QnDailyReward>();
 		Assert.True(daily._packRewards[0].gameObject.activeSelf);
 
@@ -71,7 +62,7 @@ public class MainMenuTests
 	[Fact]
 	public void TheNextChaptersCountdownUnlocksItAfterItsTimeAndGoOpensItsMap()
 	{
-		QnHudController hud = Play(GameRun.NewSaveFolder());
+		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
 		QnGlobals.Instance.SetNewChapterCountdown(90, 50);
 		EngineHost.RunSeconds(29.5f);
 
@@ -96,7 +87,7 @@ public class MainMenuTests
 	public void PayingSkipsTheCountdownForItsPriceAndTooFewCoinsShowOutOfCash()
 	{
 		string save = GameRun.NewSaveFolder();
-		Play(save);
+		GameRun.Play(save);
 		QnGlobals.Instance.SetNewChapterCountdown(3600, 50);
 		QnHudController hud = Continue(save);
 
@@ -119,7 +110,7 @@ public class MainMenuTests
 	[Fact]
 	public void EndingChapterSevenShowsToBeContinuedAndItsButtonReturnsToTheMainMenu()
 	{
-		QnHudController hud = Play(GameRun.NewSaveFolder());
+		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
 		QnGlobals.Instance.CurrentChapter = QnGlobals.Instance.LastChapter = 7;
 		QnGlobals.Instance.SetNewChapterCountdown(60, 50);
 		EngineHost.RunSeconds(10f);

@@ -10,20 +10,6 @@ public class SceneDriverTests
 {
 	private const string Map = "01_00_castle_map";
 
-	// A new game whose case map holds the given story, as the chapter's map would hold it.
-	private static void NewGameOnMap(QnGameplay gameplay)
-	{
-		GameRun.Start(GameRun.NewSaveFolder());
-		EngineHost.SceneBuilder = name =>
-		{
-			bool built = SceneBuilder.Build(name);
-			if (name == Map) GameObject.Find(name).GetComponent<TSceneCode>().gameplay = gameplay;
-			return built;
-		};
-		GameRun.Click("play_button");
-		EngineHost.RunSeconds(10f);
-	}
-
 	private static QnGameplay Story(params QnGameAction[] actions)
 	{
 		QnGameplay gameplay = ScriptableObject.CreateInstance<QnGameplay>();
@@ -47,7 +33,7 @@ public class SceneDriverTests
 			Action("a2", QnGameAction.QnGameActionType.OBJECTIVE, "chief"),
 			Action("a3", QnGameAction.QnGameActionType.DIALOG, "ch1_chief"));
 		story.objectives.objectives.Add(new Objective("chief", 2, 0, 0, Objective.ObjectiveType.DIALOGUE, 0));
-		NewGameOnMap(story);
+		GameRun.PlayWithStory(GameRun.NewSaveFolder(), story);
 		QnHudController hud = QnHudController.Instance;
 
 		// The mini-game opens with the action's parameters, and its loading screen goes.
@@ -86,7 +72,7 @@ public class SceneDriverTests
 		QnGameplay story = Story(Action("end", QnGameAction.QnGameActionType.CHAPTER_END, "end"));
 		story.nextChapterTime = 3600;
 		story.nextChapterCost = 40;
-		NewGameOnMap(story);
+		GameRun.PlayWithStory(GameRun.NewSaveFolder(), story);
 
 		Assert.Equal(2, QnGlobals.Instance.LastChapter);
 		Assert.True(QnGlobals.Instance.IsOnChapterCountdown());
@@ -96,7 +82,7 @@ public class SceneDriverTests
 	[Fact]
 	public void ASubSceneEnteredFromItsMapGetsTheBackPortalBackToIt()
 	{
-		NewGameOnMap(Story());
+		GameRun.PlayWithStory(GameRun.NewSaveFolder(), Story());
 		QnGlobals.Instance.CurrentChapter = 2;
 		QnGame.Instance.SwitchScene("02_00_marina_map");
 		EngineHost.RunSeconds(10f);

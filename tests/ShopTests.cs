@@ -11,19 +11,10 @@ using Xunit;
 // reward, the rewarded ad, the social rewards and energy over time.
 public class ShopTests
 {
-	// Boots and presses Play: a new game, or the one in the save.
-	private static QnHudController Play(string save)
-	{
-		GameRun.Start(save);
-		GameRun.Click("play_button");
-		EngineHost.RunSeconds(10f);
-		return QnHudController.Instance;
-	}
-
 	[Fact]
 	public void ACoinItemIsBoughtOnceConfirmedAndTooFewCoinsShowOutOfCash()
 	{
-		QnHudController hud = Play(GameRun.NewSaveFolder());
+		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
 		QnShop shop = QnShop.Instance;
 
 		// A new game has 30 coins. Tab 0, item 1: 5 hints for 10 coins.
@@ -45,7 +36,7 @@ public class ShopTests
 	[Fact]
 	public void ARealMoneyPurchaseAnswersUnpaidAndGrantsOnlyWhenTheTestPays()
 	{
-		QnHudController hud = Play(GameRun.NewSaveFolder());
+		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
 		QnShop shop = QnShop.Instance;
 
 		// The store knows the catalogue's products, so the real-money tab opens with their prices.
@@ -68,7 +59,7 @@ public class ShopTests
 	[Fact]
 	public void TheDailyRewardGrantsTheDaysRewardAndAMissedDayIsRestoredForCoins()
 	{
-		QnHudController hud = Play(GameRun.NewSaveFolder());
+		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
 		QnGlobals globals = QnGlobals.Instance;
 
 		// Day 1 is 20 coins, whichever pack is chosen; the next one is due in a day.
@@ -95,7 +86,7 @@ public class ShopTests
 	public void TheRewardedAdsCompleteResultGrantsTwentyEnergyAndIsSavedTheIncompleteOneNothing()
 	{
 		string save = GameRun.NewSaveFolder();
-		QnHudController hud = Play(save);
+		QnHudController hud = GameRun.Play(save);
 		Assert.Contains("Fetch", HZIncentivizedAd.Calls);
 
 		// No ad is available, so none is shown; its results come to the listener the shop gives it.
@@ -108,13 +99,13 @@ public class ShopTests
 		listener("incentivized_result_complete", string.Empty);
 		Assert.Equal(20, hud.Energy);
 
-		Assert.Equal(20, Play(save).Energy);
+		Assert.Equal(20, GameRun.Play(save).Energy);
 	}
 
 	[Fact]
 	public void AnInviteGivesFiftyEnergyOnceADayAndAChapterShareThirty()
 	{
-		QnHudController hud = Play(GameRun.NewSaveFolder());
+		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
 		QnShop shop = QnShop.Instance;
 		// Online, and the player sends the invite and the share.
 		EngineHost.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
@@ -145,7 +136,7 @@ public class ShopTests
 	[Fact]
 	public void EnergyComesBackAPointEveryTwoMinutesUpToItsMaximum()
 	{
-		QnHudController hud = Play(GameRun.NewSaveFolder());
+		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
 		hud.Energy = 99;
 		// The day-7 reward's bar of 100.
 		QnDailyReward.Instance.Award(QnDailyReward.RewardType.EXTEND_ENERGY, 100);

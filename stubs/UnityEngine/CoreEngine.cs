@@ -101,18 +101,13 @@ namespace UnityEngine
 					if (m.Name != name || m.IsGenericMethodDefinition) continue;
 					ParameterInfo[] p = m.GetParameters();
 					if (p.Length != argCount) continue;
-					if (argCount == 1 && argType != null && !p[0].ParameterType.IsAssignableFrom(argType) && !Convertible(argType, p[0].ParameterType)) continue;
+					if (argCount == 1 && argType != null && !p[0].ParameterType.IsAssignableFrom(argType) && !(argType.IsPrimitive && p[0].ParameterType.IsPrimitive)) continue;
 					found = m;
 					break;
 				}
 			}
 			_methods[key] = found;
 			return found;
-		}
-
-		private static bool Convertible(Type from, Type to)
-		{
-			return from.IsPrimitive && to.IsPrimitive;
 		}
 
 		// Calls a message with no argument on one component, as the engine does (exceptions logged).
@@ -491,7 +486,7 @@ namespace UnityEngine
 
 		internal static Object Clone(Object original, Transform parent, bool place, Vector3 position, Quaternion rotation)
 		{
-			if (IsNullObject(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+			if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
 			if (source == null)
 			{
@@ -513,8 +508,6 @@ namespace UnityEngine
 			Activate(clone);
 			return original is Component ? map[original] : clone;
 		}
-
-		private static bool IsNullObject(Object o) { return Object.IsNull(o); }
 
 		private static GameObject CloneTree(Transform source, Dictionary<Object, Object> map)
 		{

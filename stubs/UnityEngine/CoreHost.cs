@@ -86,8 +86,6 @@ namespace UnityEngine
 			return cam != null ? cam.WorldToScreenPoint(target.transform.position) : Vector3.zero;
 		}
 
-		public static void MovePointer(Vector3 screenPosition) { Input.mousePosition = screenPosition; }
-
 		// Presses the mouse over the object: the EventSystem's pointer-down goes to it (or the first parent
 		// that handles it), then one frame runs.
 		public static void Press(GameObject target)

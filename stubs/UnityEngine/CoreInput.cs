@@ -91,28 +91,24 @@ namespace UnityEngine
 
 		public bool OverlapPoint(Vector2 point) { return Physics2D.Inside(WorldShape(), point); }
 
-		internal bool Live { get { return isActiveAndEnabled && !_destroyed; } }
+		internal static Vector2[] Rectangle(Vector2 size)
+		{
+			float x = size.x / 2f, y = size.y / 2f;
+			return new[] { new Vector2(-x, -y), new Vector2(x, -y), new Vector2(x, y), new Vector2(-x, y) };
+		}
 	}
 
 	public sealed class BoxCollider2D : Collider2D
 	{
 		public Vector2 size { get; set; } = Vector2.one;
-		internal override Vector2[] LocalShape()
-		{
-			float x = size.x / 2f, y = size.y / 2f;
-			return new[] { new Vector2(-x, -y), new Vector2(x, -y), new Vector2(x, y), new Vector2(-x, y) };
-		}
+		internal override Vector2[] LocalShape() { return Rectangle(size); }
 	}
 
 	// The capsule is taken as its bounding box.
 	public sealed class CapsuleCollider2D : Collider2D
 	{
 		public Vector2 size { get; set; } = Vector2.one;
-		internal override Vector2[] LocalShape()
-		{
-			float x = size.x / 2f, y = size.y / 2f;
-			return new[] { new Vector2(-x, -y), new Vector2(x, -y), new Vector2(x, y), new Vector2(-x, y) };
-		}
+		internal override Vector2[] LocalShape() { return Rectangle(size); }
 	}
 
 	public sealed class CircleCollider2D : Collider2D
