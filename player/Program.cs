@@ -152,6 +152,7 @@ public static class Program
 
 		EngineHost.SetPaths(Path.GetFullPath(data), save);
 		EngineHost.SceneBuilder = SceneBuilder.Build;
+		EngineHost.PrefabBuilder = SceneBuilder.Prefab;
 		EngineHost.StartScene("00_00_splash_screen");
 	}
 

@@ -13,7 +13,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using TMPro;
 
-public static class SceneBuilder
+public static partial class SceneBuilder
 {
 	private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -64,6 +64,7 @@ public static class SceneBuilder
 			BuildDialog((SceneDialog)code);
 		}
 		Fill(code, root.transform, 2, false);
+		BuildMiniGame(code);
 		if (code is TSceneCode)
 		{
 			((TSceneCode)code).gameplay = CaseMapGameplay(sceneName);
@@ -85,6 +86,15 @@ public static class SceneBuilder
 			element.Reset();
 		}
 		return true;
+	}
+
+	/// <summary>
+	/// The content of a bundle's prefab asset by its path ("bundle/asset"), as the bundle holds it;
+	/// null for one that is not built here.
+	/// </summary>
+	public static GameObject Prefab(string path)
+	{
+		return StoryPrefab(path) ?? MiniGamePrefab(path);
 	}
 
 	/// <summary>
@@ -134,131 +144,7 @@ public static class SceneBuilder
 			splash.hudObject = kept.Hud;
 			return;
 		}
-		GameObject hud = new GameObject("hud");
-		hud.SetActive(false);
-		QnHudController controller = hud.AddComponent<QnHudController>();
-		controller._shop = BuildShop(hud.transform);
-		Fill(controller, hud.transform, 2, true);
-		// Pressable elements of the HUD whose names do not say button.
-		foreach (QnElement pressable in new[] { controller._objectiveInfoEvent, controller._questionDialogYes, controller._questionDialogNo })
-		{
-			pressable.gameObject.AddComponent<QnDefaultEvent>();
-		}
-		// The question dialog is shown only when asked (a shooting mini-game ignores shots while it is).
-		controller._questionDialog.hideOnStart = true;
-		// The settings' toggles and the language menu's German button call the HUD as the prefab
-		// wires them.
-		controller._sfxToggle.OnClick.AddListener(controller.ToggleSFX);
-		controller._musicToggle.OnClick.AddListener(controller.ToggleMusic);
-		controller._cellularDataToggle.OnClick.AddListener(controller.ToggleCellularData);
-		QnDefaultEvent german = (QnDefaultEvent)Placeholder(typeof(QnDefaultEvent), "language_de", controller._languageMenu.transform, 0, true);
-		german.OnClick.AddListener(() => controller.ChangeLanguage("de"));
-		// The back portal's click leads back to its destination.
-		controller._backPortal.OnClick.AddListener(controller._backPortal.Click);
-		// The objectives panel's type icons, one for each QnObjective.ObjectiveIcon.
-		controller._objectiveIcons = Icons(typeof(QnObjective.ObjectiveIcon));
-		BuildRewards(controller);
-		BuildHo(controller);
-		BuildCheats(controller);
-		splash.hudObject = hud;
-	}
-
-	// The HUD's shop: its catalogue (data/Resources/ShopData.json), a tab for each of the
-	// catalogue's tabs, item slots in the first child of the scroll area, and the starter pack item
-	// that the store's "starter" product grants.
-	private static QnShop BuildShop(Transform hud)
-	{
-		QnShop shop = (QnShop)Placeholder(typeof(QnShop), "shop", hud, 0, true);
-		shop.shopData = Resources.Load<ShopData>("ShopData");
-		shop._tabsHolder = new GameObject("tabs_holder", typeof(RectTransform));
-		shop._tabsHolder.transform.SetParent(shop.transform, false);
-		shop._shopTabs = new QnElement[shop.shopData.tabs.Count];
-		for (int i = 0; i < shop._shopTabs.Length; i++)
-		{
-			QnShopTab tab = (QnShopTab)Placeholder(typeof(QnShopTab), "shop_tab_" + (i + 1).ToString("D2"), shop._tabsHolder.transform, 2, true);
-			tab.tabId = i;
-			shop._shopTabs[i] = tab.GetComponent<QnElement>();
-		}
-		shop._itemsHolderHolder = (ScrollRect)Placeholder(typeof(ScrollRect), "items_holder_holder", shop.transform, 0, true);
-		GameObject row = new GameObject("items_holder", typeof(RectTransform));
-		row.transform.SetParent(shop._itemsHolderHolder.transform, false);
-		shop._shopItems = new QnElement[6];
-		for (int i = 0; i < shop._shopItems.Length; i++)
-		{
-			shop._shopItems[i] = ShopItem("shop_item_" + (i + 1).ToString("D2"), row.transform).GetComponent<QnElement>();
-		}
-		QnShopItem starter = ShopItem("special_offer", row.transform);
-		starter.type = QnDailyReward.RewardType.STARTER_PACK;
-		starter._productId = "starter";
-		shop._specialOffer = starter.GetComponent<QnElement>();
-		Fill(shop, shop.transform, 1, true);
-		return shop;
-	}
-
-	// A shop item whose buy button buys it, as the prefab wires it.
-	private static QnShopItem ShopItem(string name, Transform parent)
-	{
-		QnShopItem item = (QnShopItem)Placeholder(typeof(QnShopItem), name, parent, 2, true);
-		item.gameObject.AddComponent<QnElement>();
-		OnClick(item.buyBtn.AddComponent<QnDefaultEvent>(), item.Buy);
-		return item;
-	}
-
-	// The HUD's rewards: the reward popup (QnReward) with an icon for each reward type, the daily
-	// reward panel (QnDailyReward) with its data (data/Resources/DailyRewardData.json), the seven
-	// day holders and three packs, the clips of the out-of-stuff panel and the spend icons.
-	private static void BuildRewards(QnHudController hud)
-	{
-		QnReward reward = hud._rewardAnimation.gameObject.AddComponent<QnReward>();
-		reward._rewards = Icons(typeof(QnDailyReward.RewardType));
-		Fill(reward, reward.transform, 1, true);
-
-		QnDailyReward daily = hud._dailyReward.gameObject.AddComponent<QnDailyReward>();
-		daily._data = Resources.Load<DailyRewardData>("DailyRewardData");
-		daily._icons = Icons(typeof(QnDailyReward.RewardType));
-		daily._holders = Elements(typeof(QnDailyBonusHolder), "holder", 7, daily.transform);
-		daily._packs = Elements(typeof(QnElement), "pack", 3, daily.transform);
-		daily._packRewards = Elements(typeof(QnElement), "pack_reward", 3, daily.transform);
-		daily._packRewardsText = Elements(typeof(QnElement), "pack_reward_text", 3, daily.transform);
-		daily._packRewardsPuff = Elements(typeof(QnElement), "pack_reward_puff", 3, daily.transform);
-		daily._confetti = Elements(typeof(QnElement), "confetti", 3, daily.transform);
-		Fill(daily, daily.transform, 1, true);
-
-		// The out-of-stuff panel's clips: anim_02 hides it, anim_03 .. anim_06 show it out of stars,
-		// cash, energy or photos.
-		Clips(hud._outOfStuff.gameObject, 6);
-		hud._spendTypeImages = Icons(typeof(QnHudController.SpendType));
-
-		// The free gift button opens the shop's energy tab, as the prefab wires it.
-		OnClick(hud._freeGiftButton.GetComponent<QnEvent>(), hud.GetFreeGift);
-	}
-
-	// The HUD's cheats menu (QnCheats): the holders of its chapter and gameplay buttons, its reset
-	// button, and the two button prefabs (the label in the first child), kept under an inactive
-	// object as a prefab is kept out of the scene. The HUD's cheats button switches the menu's object
-	// on (the menu switches it off in Start) and toggles the menu.
-	private static void BuildCheats(QnHudController hud)
-	{
-		QnCheats cheats = (QnCheats)Placeholder(typeof(QnCheats), "cheats", hud.transform, 0, true);
-		GameObject prefabs = new GameObject("cheat_prefabs", typeof(RectTransform));
-		prefabs.transform.SetParent(hud.transform, false);
-		prefabs.SetActive(false);
-		cheats.button = CheatButton("chapter_button", prefabs.transform, true);
-		cheats.gameplay_button = CheatButton("gameplay_button", prefabs.transform, false);
-		Fill(cheats, cheats.transform, 1, true);
-		QnDefaultEvent reset = (QnDefaultEvent)Placeholder(typeof(QnDefaultEvent), "reset_progress_button", cheats.transform, 0, true);
-		reset.OnClick.AddListener(cheats.ResetProgress);
-		QnDefaultEvent toggle = (QnDefaultEvent)Placeholder(typeof(QnDefaultEvent), "cheats_button", hud.transform, 0, true);
-		toggle.OnClick.AddListener(() => cheats.gameObject.SetActive(true));
-		toggle.OnClick.AddListener(hud.ToggleCheats);
-	}
-
-	private static GameObject CheatButton(string name, Transform parent, bool chapter)
-	{
-		QnCheatGameplay button = (QnCheatGameplay)Placeholder(typeof(QnCheatGameplay), name, parent, 0, true);
-		new GameObject("label", typeof(RectTransform), typeof(TextMeshProUGUI)).transform.SetParent(button.transform, false);
-		OnClick(button.gameObject.AddComponent<QnDefaultEvent>(), chapter ? (UnityEngine.Events.UnityAction)button.GoToChapter : button.GoToGameplayAction);
-		return button.gameObject;
+		splash.hudObject = BuildHud();
 	}
 
 	// A blank icon for each value of the enum, in its order.
@@ -287,61 +173,6 @@ public static class SceneBuilder
 		}
 		return elements;
 	}
-
-	// The HUD's hidden-object parts: six list slots (names on the default list, silhouettes on
-	// theirs), each in a frame whose clips fill (anim_03), replace (anim_01) or empty (anim_02) it;
-	// the parts a round shows (hint and magnet buttons); the location dialog (QnLocationInfo) whose
-	// Play enters the location; the results (QnHoScoreInfo, five stars) whose buttons lead back to
-	// the map or play again; the magnet's collider that follows the finger; the clips of the
-	// banners and markers.
-	private static void BuildHo(QnHudController hud)
-	{
-		hud._hoItems = new TextMeshProUGUI[6];
-		hud._hoSilItems = new QnElement[6];
-		for (int i = 0; i < hud._hoItems.Length; i++)
-		{
-			hud._hoItems[i] = Slot("ho_item_" + (i + 1).ToString("D2"), hud._hoDefault.transform).AddComponent<TextMeshProUGUI>();
-			GameObject silouette = Slot("ho_sil_item_" + (i + 1).ToString("D2"), hud._hoSilouette.transform);
-			silouette.AddComponent<Image>();
-			hud._hoSilItems[i] = silouette.AddComponent<QnElement>();
-		}
-		hud._ho = new[] { hud._hint.gameObject, hud._qnMagnet.gameObject };
-
-		QnLocationInfo info = hud._hoSearch.gameObject.AddComponent<QnLocationInfo>();
-		Fill(info, info.transform, 1, true);
-		Button("enter_location_button", info.transform, () => hud.EnterLocation());
-
-		QnHoScoreInfo results = hud._hoScoreInfo.gameObject.AddComponent<QnHoScoreInfo>();
-		Fill(results, results.transform, 1, true);
-		results.star = Elements(typeof(QnElement), "star", 5, results.transform);
-		results.puff.gameObject.AddComponent<ParticleSystem>();
-		foreach (QnElement back in new[] { results.continueButton, results.continueButtonGreen })
-		{
-			OnClick(back.GetComponent<QnEvent>(), hud.ExitHO);
-		}
-		Button("replay_button", results.transform, hud.ReplayHO);
-
-		hud._magnet.gameObject.AddComponent<QnFingerFollow>().additional = hud._magnetCollider;
-		hud._magnetCollider.tag = "Magnet";
-		hud._magnetCollider.GetComponent<BoxCollider2D>().isTrigger = true;
-		hud._magnetCollider.GetComponent<BoxCollider2D>().enabled = false;
-
-		foreach (QnElement animated in new[] { hud._hoSearch, hud._hoScoreInfo, hud._sceneCompleted, hud._hoMiss, hud._hoScoreText })
-		{
-			Clips(animated.gameObject, 3);
-		}
-	}
-
-	private static GameObject Slot(string name, Transform parent)
-	{
-		GameObject frame = new GameObject(name + "_frame", typeof(RectTransform));
-		frame.transform.SetParent(parent, false);
-		Clips(frame, 3);
-		GameObject slot = new GameObject(name, typeof(RectTransform));
-		slot.transform.SetParent(frame.transform, false);
-		return slot;
-	}
-
 	private static void Button(string name, Transform parent, UnityEngine.Events.UnityAction action)
 	{
 		OnClick(Element(name, parent).gameObject.AddComponent<QnDefaultEvent>(), action);
@@ -368,104 +199,6 @@ public static class SceneBuilder
 		}
 		target.AddComponent<Animator>().runtimeAnimatorController = clips;
 	}
-
-	// A hidden-object scene is one whose script has the round's end hook.
-	private static bool IsHoScene(Type script)
-	{
-		return script.GetMethod("OnHoFinished", Fields) != null;
-	}
-
-	// A chapter's case map holds a location pin for each hidden-object scene of the chapter, named
-	// after the scene (its localization key).
-	private static void BuildLocations(Transform root, string mapName)
-	{
-		foreach (string scene in Resources.Load<GameScenes>("GameScenes1").scenes)
-		{
-			Type script = SceneScript(scene);
-			if (scene.Substring(0, 3) == mapName.Substring(0, 3) && script != null && IsHoScene(script))
-			{
-				GameObject pin = new GameObject(scene + "_pin", typeof(SpriteRenderer), typeof(PolygonCollider2D));
-				pin.transform.SetParent(root, false);
-				QnLocation location = pin.AddComponent<QnLocation>();
-				Fill(location, pin.transform, 1, false);
-				location.locationName = scene;
-			}
-		}
-	}
-
-	// A hidden-object scene: its QnSceneInfo, the background that counts misses, and the items to
-	// find (their names are localization keys).
-	private static void BuildHoScene(Transform root)
-	{
-		root.gameObject.AddComponent<QnSceneInfo>().sceneType = QnSceneInfo.SceneType.HO;
-		GameObject background = new GameObject("background", typeof(SpriteRenderer), typeof(BoxCollider2D));
-		background.transform.SetParent(root, false);
-		background.GetComponent<BoxCollider2D>().size = new Vector2(20f, 12f);
-		background.AddComponent<QnMissclick>();
-		string[] items = { "umbrella", "teapot", "scissors", "candle", "pocket_watch", "hammer", "glasses", "key", "book", "bottle" };
-		for (int i = 0; i < items.Length; i++)
-		{
-			QnElement item = Element(items[i], root);
-			item.transform.localPosition = new Vector3(-9f + 2f * i, (i % 3) - 1f, -1f);
-			Fill(item.gameObject.AddComponent<QnHoItem>(), item.transform, 0, false);
-		}
-	}
-
-	// The case board: a case for each chapter on the draggable holder, locked until the game opens
-	// it, and the hatching over the map's areas.
-	private static void BuildMainMenu(SceneMainMenu menu)
-	{
-		menu.holder = (QnAutoDrag)Placeholder(typeof(QnAutoDrag), "holder", menu.transform, 1, false);
-		for (int i = 1; i <= 20; i++)
-		{
-			QnCase board = (QnCase)Placeholder(typeof(QnCase), "case_" + i.ToString("D2"), menu.holder.transform, 2, false);
-			board.currentState = QnEvent.EventState.DISABLED;
-		}
-		for (int i = 1; i <= 5; i++)
-		{
-			Element("hatching_" + i.ToString("D2"), menu.transform);
-		}
-		// The case's popup stays hidden until a case is tapped; its Go button is wired to GoToCase.
-		menu.popup = Element("popup", menu.transform);
-		Button("go_button", menu.popup.transform, menu.GoToCase);
-		menu.popup.Hide(0f, true);
-	}
-
-	// The dialog scene: the sentence text in its box (whose width wraps the lines), a text colour for
-	// each character id, the holders the sentence events put the chapter's items on, the frame behind
-	// a shown item, and the tap area that advances the dialog.
-	private static void BuildDialog(SceneDialog dialog)
-	{
-		GameObject text = new GameObject("dialog_text", typeof(RectTransform), typeof(TextMeshPro));
-		text.transform.SetParent(dialog.transform, false);
-		dialog.dialogText = text.AddComponent<QnElement>();
-		dialog.colors = new Color[47];
-		for (int i = 0; i < dialog.colors.Length; i++)
-		{
-			dialog.colors[i] = Color.white;
-		}
-		Element("items_holder", dialog.transform);
-		Element("items_place_holder", dialog.transform);
-		Element("bg_holder_frame", dialog.transform).hideOnStart = true;
-		Element("dialog_next_click", dialog.transform).gameObject.AddComponent<QnDefaultEvent>();
-	}
-
-	// A chapter's case map ("NN_00") holds the chapter's story; other scenes hold none. The chapters'
-	// actions and objectives are not shipped, so the story here is empty.
-	private static QnGameplay CaseMapGameplay(string sceneName)
-	{
-		if (sceneName.Substring(0, 2) == "00" || sceneName.Substring(3, 2) != "00")
-		{
-			return null;
-		}
-		QnGameplay gameplay = ScriptableObject.CreateInstance<QnGameplay>();
-		gameplay.name = "gameplay";
-		gameplay.chapter = int.Parse(sceneName.Substring(0, 2));
-		gameplay.objectives = ScriptableObject.CreateInstance<ObjectivesData>();
-		gameplay.objectives.chapter = gameplay.chapter;
-		return gameplay;
-	}
-
 	private static QnElement Element(string name, Transform parent)
 	{
 		GameObject go = new GameObject(name, typeof(SpriteRenderer), typeof(BoxCollider2D));

@@ -15,7 +15,9 @@ public class MiniGameTests
 	// parameters, then ends; build adds the game's objects to the scene as the scene holds them.
 	private static T Launch<T>(string scene, Action<T> build, params string[] parameters) where T : TSceneCode
 	{
+		Func<string, GameObject> prefabs = EngineHost.PrefabBuilder;
 		GameRun.Start(GameRun.NewSaveFolder());
+		EngineHost.PrefabBuilder = prefabs;
 		QnGameAction miniGame = new QnGameAction(QnGameAction.QnGameActionType.MINIGAME, scene) { id = "mg" };
 		miniGame.parameters.AddRange(parameters);
 		EngineHost.SceneBuilder = name =>
