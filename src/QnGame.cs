@@ -274,7 +274,8 @@ public class QnGame : TGlobalSingleton<QnGame>
             QnHudController.Instance.HideNotifyDialog();
             action(false);
             // The handle is cleared on every way out, so IsCheckingConnection lets new checks
-            // start again.
+            // start again; here a frame later, once StartCoroutine has returned and stored it.
+            yield return null;
             _checkConnectionRoutine = null;
             yield break;
         }

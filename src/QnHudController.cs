@@ -675,6 +675,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 
 	public void ShowWatchVideoButton()
 	{
+		_watchVideoButton.Show(1f);
 	}
 	
 	public void ShowSpinningWheelButton()
@@ -1935,6 +1936,8 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 		AssignBlackBackAction(null, false);
 		if (_specialOffer != null)
 		{
+			// ShowMainMenuHUD switches the offer off, and a clip plays only on an active object.
+			_specialOffer.Activate();
 			_specialOffer.Animate(1, 1f);
 		}
 	}

@@ -9,7 +9,7 @@ public class MainMenuTests
 	private const int NewChapter = (int)QnGlobals.NotificationID.NEW_CHAPTER;
 
 	// The game closed and continued from its save: the continue lands on the main menu.
-	private static QnHudController Continue(string save)
+	internal static QnHudController Continue(string save)
 	{
 		EngineHost.SendApplicationQuit();
 		GameRun.Play(save);
@@ -43,24 +43,38 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void TheDailyRewardOpensOnTheMainMenuWhenDue()
+	public void TheDailyRewardOpensWhenDueAChosenPackIsCollectedAndTheSpecialOfferFollows()
 	{
 		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
-		QnDailyReward daily = hud._dailyReward.GetComponent<QnDailyReward>();
-		Assert.True(daily._packRewards[0].gameObject.activeSelf);
+		Assert.Null(GameObject.Find("pack_01"));
 
 		QnGlobals.Instance.ShowDailyReward = true;
 		QnGame.Instance.SwitchScene("00_01_main_menu");
 		EngineHost.RunSeconds(10f);
-
-		Assert.False(daily._packRewards[0].gameObject.activeSelf);
-		Assert.True(daily._packs[0].gameObject.activeSelf);
 		Assert.True(hud._spinningWheelButton.gameObject.activeSelf);
+
+		// Day 1 is 20 coins, whichever pack is chosen; the next one is due in a day.
+		GameRun.Click("pack_02");
+		EngineHost.RunSeconds(4f);
+		Assert.Equal(50, hud.Coins);
+		Assert.Equal(1, QnGlobals.Instance.LastDailyRewardIndex);
+		Assert.Contains(UTNotifications.Manager.Instance.Scheduled, n => n.id == 2 && n.seconds == 86400);
+
+		// Closing it starts the special offer, whose button shows it and whose own button takes
+		// it in the shop's real-money tab.
+		GameRun.Click("fullscreen_click");
+		EngineHost.RunSeconds(1f);
+		Assert.Null(GameObject.Find("pack_reward_02"));
+		GameRun.Click("special_offer_button");
+		EngineHost.RunSeconds(1f);
+		GameRun.Click("get_special_offer_button");
+		EngineHost.RunSeconds(2f);
+		Assert.True(QnShop.Instance._specialOffer.gameObject.activeInHierarchy);
 		Assert.DoesNotContain(EngineHost.LogLines, l => l.StartsWith("Exception"));
 	}
 
 	[Fact]
-	public void TheNextChaptersCountdownUnlocksItAfterItsTimeAndGoOpensItsMap()
+	public void TheNextChaptersCountdownIsSharedUnlocksItAfterItsTimeAndGoOpensItsMap()
 	{
 		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
 		QnGlobals.Instance.SetNewChapterCountdown(90, 50);
@@ -70,13 +84,21 @@ public class MainMenuTests
 		Assert.Equal("00:01:00", hud._newChapterTime._textMeshProUgui.text);
 		Assert.Equal("50", hud._newChapterPrice._textMeshProUgui.text);
 		Assert.Contains(UTNotifications.Manager.Instance.Scheduled, n => n.id == NewChapter);
+		Assert.Null(GameObject.Find("go_to_chapter_button"));
+
+		EngineHost.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+		Facebook.Unity.FB.TestSendsNextDialog = true;
+		GameRun.Click("new_chapter_fb_share");
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(30, hud.Energy);
+		Assert.True(QnGlobals.Instance.sharedChapterFb);
 
 		EngineHost.RunSeconds(61f);
 		Assert.False(QnGlobals.Instance.IsOnChapterCountdown());
 		Assert.True(hud._newChapterUnlocked.gameObject.activeSelf);
 		Assert.DoesNotContain(UTNotifications.Manager.Instance.Scheduled, n => n.id == NewChapter);
 
-		hud.GoToLastChapterFromNewChapterScreen();
+		GameRun.Click("go_to_chapter_button");
 		EngineHost.RunSeconds(10f);
 		Assert.Equal("02_00_marina_map", SceneManager.GetActiveScene().name);
 		Assert.Equal(2, QnGlobals.Instance.CurrentChapter);
@@ -90,9 +112,12 @@ public class MainMenuTests
 		GameRun.Play(save);
 		QnGlobals.Instance.SetNewChapterCountdown(3600, 50);
 		QnHudController hud = Continue(save);
+		// The screen the closed daily reward shows on the main menu.
+		hud.ShowNewChapterScreen();
+		EngineHost.RunSeconds(2f);
 
 		hud.UpdateCoins(49);
-		hud.PayForNewChapter();
+		GameRun.Click("pay_button");
 		GameRun.Click("question_dialog_yes");
 		EngineHost.RunSeconds(2f);
 		Assert.True(hud._outOfStuff._animator.GetCurrentAnimatorStateInfo(0).IsName("anim_04"));
@@ -100,9 +125,12 @@ public class MainMenuTests
 		Assert.True(QnGlobals.Instance.NewChapterActualTime > 0);
 
 		hud.UpdateCoins(60);
-		hud.PayForNewChapter();
+		GameRun.Click("pay_button");
 		GameRun.Click("question_dialog_yes");
 		Assert.Equal(10, hud.Coins);
+		EngineHost.RunSeconds(1f);
+		Assert.Null(GameObject.Find("pay_button"));
+		Assert.NotNull(GameObject.Find("go_to_chapter_button"));
 		Assert.False(QnGlobals.Instance.IsOnChapterCountdown());
 		Assert.DoesNotContain(UTNotifications.Manager.Instance.Scheduled, n => n.id == NewChapter);
 	}
@@ -120,7 +148,7 @@ public class MainMenuTests
 		Assert.True(hud.toBeContinuedScreen.gameObject.activeSelf);
 		Assert.False(hud._spinningWheelButton.gameObject.activeSelf);
 
-		hud.CloseToBeContinued();
+		GameRun.Click("to_be_continued_button");
 		EngineHost.RunSeconds(10f);
 		Assert.Equal("00_01_main_menu", SceneManager.GetActiveScene().name);
 		Assert.False(hud.toBeContinuedScreen.gameObject.activeSelf);

@@ -7,30 +7,49 @@ using UnityEngine.Purchasing;
 using UTNotifications;
 using Xunit;
 
-// The shop and the free extras of a new game: buying with coins and with real money, the daily
-// reward, the rewarded ad, the social rewards and energy over time.
+// The shop and the free extras of a new game: buying with coins and with real money, a broken
+// daily streak, the rewarded ad, the invite and energy over time.
 public class ShopTests
 {
 	[Fact]
-	public void ACoinItemIsBoughtOnceConfirmedAndTooFewCoinsShowOutOfCash()
+	public void TheShopOpensPagesBuysWithCoinsAndCloses()
 	{
-		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
+		string save = GameRun.NewSaveFolder();
+		GameRun.Play(save);
+		QnHudController hud = MainMenuTests.Continue(save);
 		QnShop shop = QnShop.Instance;
+		Assert.Null(GameObject.Find("buy_btn"));
 
-		// A new game has 30 coins. Tab 0, item 1: 5 hints for 10 coins.
-		shop.ShowShop(0);
-		shop._shopItems[0]._qnShopItem.Buy();
+		// A new game has 30 coins. The hints tab shows three items a page: the follow item, 5 hints
+		// for 10 coins and 5 magnets, then on the next page 20 hints for 35 coins.
+		GameRun.Click("free_gift_button");
+		EngineHost.RunSeconds(2f);
+		GameRun.Click("shop_tab_01");
+		EngineHost.RunSeconds(2f);
+		Assert.False(shop._shopItems[2].gameObject.activeSelf);
+		GameRun.Click("right_page_button");
+		EngineHost.RunSeconds(1f);
+		EngineHost.Click(shop._shopItems[2]._qnShopItem.buyBtn);
+		Assert.True(hud._outOfStuff._animator.GetCurrentAnimatorStateInfo(0).IsName("anim_04"));
+		Assert.False(hud._questionDialog.gameObject.activeSelf);
+		EngineHost.RunSeconds(1f);
+
+		GameRun.Click("left_page_button");
+		EngineHost.RunSeconds(1f);
+		Assert.False(shop._shopItems[2].gameObject.activeSelf);
+		GameRun.Click("buy_btn");
 		GameRun.Click("question_dialog_yes");
+		EngineHost.RunSeconds(1f);
 		Assert.Equal(20, hud.Coins);
 		Assert.Equal(20, hud.Hint);
-		Assert.False(shop.IsShopVisible());
+		Assert.Null(GameObject.Find("buy_btn"));
 
-		// Item 3: 20 hints for 35 coins.
-		shop.ShowShop(0);
-		shop._shopItems[2]._qnShopItem.Buy();
-		Assert.True(hud._outOfStuff.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("anim_04"));
-		Assert.False(hud._questionDialog.gameObject.activeSelf);
-		Assert.Equal(20, hud.Hint);
+		GameRun.Click("free_gift_button");
+		EngineHost.RunSeconds(2f);
+		GameRun.Click("close_button");
+		EngineHost.RunSeconds(1f);
+		Assert.False(shop.IsShopVisible());
+		Assert.Null(GameObject.Find("buy_btn"));
 	}
 
 	[Fact]
@@ -57,41 +76,48 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void TheDailyRewardGrantsTheDaysRewardAndAMissedDayIsRestoredForCoins()
+	public void AMissedDayIsRestoredForCoinsOrTheStreakIsReset()
 	{
 		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
 		QnGlobals globals = QnGlobals.Instance;
 
-		// Day 1 is 20 coins, whichever pack is chosen; the next one is due in a day.
-		hud.ShowDailyReward();
-		QnDailyReward.Instance.ChoosePack(1);
-		EngineHost.RunSeconds(4f);
-		Assert.Equal(50, hud.Coins);
-		Assert.Equal(1, globals.LastDailyRewardIndex);
-		Assert.Contains(Manager.Instance.Scheduled, n => n.id == 2 && n.seconds == 86400);
-		hud.HideDailyReward();
-		Assert.True(globals.SpecialOfferTimerStarted);
-
+		// Two days missed after day 1: restore or reset instead of the packs.
+		globals.LastDailyRewardIndex = 1;
 		globals.MissedDays = 2;
 		hud.ShowDailyReward();
+		EngineHost.RunSeconds(1f);
+		Assert.Null(GameObject.Find("pack_01"));
 		Assert.Equal("RESTORE FOR 10", QnDailyReward.Instance.continueButtonText._textMeshProUgui.text);
-		QnDailyReward.Instance.PayToContinueChain();
+		GameRun.Click("continue_button");
 		GameRun.Click("question_dialog_yes");
-		Assert.Equal(40, hud.Coins);
+		Assert.Equal(20, hud.Coins);
 		Assert.Equal(3, globals.LastDailyRewardIndex);
 		Assert.Equal(0, globals.MissedDays);
+		EngineHost.RunSeconds(1f);
+		Assert.NotNull(GameObject.Find("pack_01"));
+
+		hud.HideDailyReward();
+		globals.MissedDays = 1;
+		hud.ShowDailyReward();
+		EngineHost.RunSeconds(1f);
+		GameRun.Click("reset_button");
+		GameRun.Click("question_dialog_yes");
+		Assert.Equal(0, globals.LastDailyRewardIndex);
+		Assert.Equal(20, hud.Coins);
 	}
 
 	[Fact]
-	public void TheRewardedAdsCompleteResultGrantsTwentyEnergyAndIsSavedTheIncompleteOneNothing()
+	public void TheVideoButtonFindsNoAdAndTheAdsCompleteResultGrantsTwentyEnergyAndIsSaved()
 	{
 		string save = GameRun.NewSaveFolder();
-		QnHudController hud = GameRun.Play(save);
+		GameRun.Play(save);
+		QnHudController hud = MainMenuTests.Continue(save);
 		Assert.Contains("Fetch", HZIncentivizedAd.Calls);
 
 		// No ad is available, so none is shown; its results come to the listener the shop gives it.
-		hud.ShowVideoAd();
-		Assert.Equal("IsAvailable", HZIncentivizedAd.Calls[HZIncentivizedAd.Calls.Count - 1]);
+		int asked = HZIncentivizedAd.Calls.Count;
+		GameRun.Click("watch_video_button");
+		Assert.Equal(new[] { "IsAvailable" }, HZIncentivizedAd.Calls.GetRange(asked, HZIncentivizedAd.Calls.Count - asked));
 		HZIncentivizedAd.AdDisplayListener listener = (HZIncentivizedAd.AdDisplayListener)typeof(QnShop)
 			.GetField("listener", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(QnShop.Instance);
 		listener("incentivized_result_incomplete", string.Empty);
@@ -102,19 +128,28 @@ public class ShopTests
 		Assert.Equal(20, GameRun.Play(save).Energy);
 	}
 
+	// An offline check lets the next one start: the invite pressed offline is not sent, the one
+	// pressed online is.
 	[Fact]
-	public void AnInviteGivesFiftyEnergyOnceADayAndAChapterShareThirty()
+	public void AnInviteAfterAnOfflineOneGivesFiftyEnergyOnceADay()
 	{
-		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
+		string save = GameRun.NewSaveFolder();
+		GameRun.Play(save);
+		QnHudController hud = MainMenuTests.Continue(save);
 		QnShop shop = QnShop.Instance;
-		// Online, and the player sends the invite and the share.
-		EngineHost.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+		GameRun.Click("free_gift_button");
+		EngineHost.RunSeconds(2f);
 
-		hud.GetFreeGift();
-		Assert.True(shop._facebookInviteFriends.gameObject.activeSelf);
-		FB.TestSendsNextDialog = true;
-		hud.InviteFacebookFriends();
+		int asked = FB.Calls.Count;
+		GameRun.Click("facebook_invite_friends");
 		EngineHost.RunSeconds(1f);
+		Assert.Equal(asked, FB.Calls.Count);
+		Assert.False(QnGame.Instance.IsCheckingConnection());
+		EngineHost.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+		FB.TestSendsNextDialog = true;
+		GameRun.Click("facebook_invite_friends");
+		EngineHost.RunSeconds(1f);
+		Assert.StartsWith("AppRequest", FB.Calls[FB.Calls.Count - 1]);
 		Assert.Equal(50, hud.Energy);
 
 		// The invite is offered again only a day later.
@@ -125,12 +160,6 @@ public class ShopTests
 		QnGlobals.Instance.LastInvite = DateTime.Now.AddHours(-24);
 		hud.GetFreeGift();
 		Assert.True(shop._facebookInviteFriends.gameObject.activeSelf);
-
-		FB.TestSendsNextDialog = true;
-		hud.ShareChapter();
-		EngineHost.RunSeconds(1f);
-		Assert.Equal(80, hud.Energy);
-		Assert.True(QnGlobals.Instance.sharedChapterFb);
 	}
 
 	[Fact]

@@ -30,6 +30,7 @@ namespace Heyzap
 		public static bool IsAvailable()
 		{
 			Calls.Add("IsAvailable");
+			UnityEngine.Debug.Log("[player] Heyzap: no ad is available");
 			return false;
 		}
 
