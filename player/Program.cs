@@ -129,6 +129,7 @@ public static class Program
 		{
 			line += string.Format(CultureInfo.InvariantCulture, " alpha {0:0.##}", alpha);
 		}
+		if (t.localScale.x != 1f) line += string.Format(CultureInfo.InvariantCulture, " scale {0:0.##}", t.localScale.x);
 		foreach (TMP_Text text in t.GetComponents<TMP_Text>())
 		{
 			if (!string.IsNullOrEmpty(text.text)) line += " \"" + text.text + "\"";

@@ -206,7 +206,7 @@ public static partial class SceneBuilder
 	}
 
 	// Puzzles "letters" and "photos": drag a piece onto the neighbouring slot to swap them, until
-	// the pieces lie in the order 3, 1, 4, 2.
+	// piece_01 .. piece_04 lie in slot_01 .. slot_04.
 	private static void BuildPuzzleOrder(SceneMgPuzzleOrder s)
 	{
 		s.AllPuzzles = new SceneMgPuzzleOrder.MgPuzzleOrder[2];
@@ -225,12 +225,12 @@ public static partial class SceneBuilder
 				slot.transform.position += new Vector3(0f, 0f, -1f);
 			}
 		}
-		s.solution = new[] { 3, 1, 4, 2 };
+		s.solution = new[] { 1, 2, 3, 4 };
 		El("ps_holder", s, 0f, -4f).hideOnStart = true;
 	}
 
 	// Games "bodyguard" and "garthy": tap the tutorial away, watch the targets light up (their
-	// highlight grows), then click them in that order.
+	// highlight grows from scale 0 to 1.1), then click them in that order.
 	private static void BuildSaymonSays(SceneMgSaymonSays s)
 	{
 		s.AllMgGames = new SceneMgSaymonSays.MgSaymonSays[2];
@@ -244,7 +244,8 @@ public static partial class SceneBuilder
 			};
 			foreach (QnElement target in s.AllMgGames[i].targets)
 			{
-				El("highlight", target, 0f, 0f);
+				// Unseen (scale 0) until it lights up.
+				El("highlight", target, 0f, 0f).transform.localScale = new Vector3(0f, 0f, 1f);
 			}
 		}
 		s.CheckBoxes = Row("check_box_", s, 2, 4f);
@@ -263,9 +264,12 @@ public static partial class SceneBuilder
 		s.bar.transform.position = new Vector3(0f, 3f, 0f);
 		s.circle_right_pos.transform.position = new Vector3(3f, 0f, 0f);
 		s.circle_left_pos.transform.position = new Vector3(-3f, 0f, 0f);
-		El("tutorial_holder", s, 0f, -4f, typeof(QnDefaultEvent)).hideOnStart = true;
-		El("tut_bar_holder", s, 0f, -4f);
-		El("tut_circle_holder", s, 0f, -4f);
+		// The shot's mark lies on the circle.
+		s.circle_point.transform.SetParent(s.circle.transform, false);
+		QnElement tutorial = El("tutorial_holder", s, 0f, -4f, typeof(QnDefaultEvent));
+		tutorial.hideOnStart = true;
+		El("tut_bar_holder", tutorial, 0f, 0f);
+		El("tut_circle_holder", tutorial, 0f, 0f);
 		Lens(El("aim", s, 0f, -3f, typeof(QnAutoDrag), typeof(MgAimHandler)));
 		GameObject canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
 		canvas.transform.SetParent(s.transform, false);
@@ -279,7 +283,7 @@ public static partial class SceneBuilder
 		}
 	}
 
-	// Drag each piece (photo_NN) onto its outline (target_NN).
+	// Drag each piece (photo_NN) onto its outline (target_NN), or skip.
 	private static void BuildTangram(SceneMgTangram s)
 	{
 		s.pieces = Row("photo_", s, 6, -3f, typeof(QnDefaultEvent));
@@ -293,9 +297,11 @@ public static partial class SceneBuilder
 		{
 			s.targets[i].tag = "p" + (i + 1).ToString("D2");
 		}
-		foreach (string name in new[] { "photo_holder", "bg", "bg_phonebook", "skip_button", "ps_holder" })
+		foreach (string name in new[] { "photo_holder", "bg", "bg_phonebook" })
 		{
-			El(name, s, 0f, -5f);
+			El(name, s, 0f, 0f);
 		}
+		El("skip_button", s, 5f, 4f, typeof(QnDefaultEvent));
+		El("ps_holder", s, 0f, 0f).hideOnStart = true;
 	}
 }
