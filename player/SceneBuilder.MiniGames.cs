@@ -48,11 +48,12 @@ public static partial class SceneBuilder
 		}
 		if (path.StartsWith("mg_tangram_"))
 		{
-			// The photo's six pieces, in a row inside the bounds a piece is dragged in (x -5 .. 5).
+			// The photo's six pieces with their art, in a row inside the bounds a piece is dragged in (x -5 .. 5).
 			GameObject photo = new GameObject(asset);
 			for (int i = 1; i <= 6; i++)
 			{
-				El(asset.Substring(2) + "_" + i.ToString("D2"), photo.transform, 2f * i - 7f, 2f);
+				QnElement piece = El(asset.Substring(2) + "_" + i.ToString("D2"), photo.transform, 2f * i - 7f, 2f);
+				piece.GetComponent<SpriteRenderer>().sprite = new Sprite { name = piece.name };
 			}
 			return photo;
 		}
