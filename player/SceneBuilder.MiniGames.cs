@@ -2,10 +2,8 @@
 // mini-games' bundle prefabs. Rows of elements are named name_01.. and lie 2.5 units apart on the
 // screen (x -6 .. 6, y -5 .. 5), so the player's clicks, drags, rays and triggers find each one.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using TMPro;
 
 public static partial class SceneBuilder
 {
@@ -48,7 +46,8 @@ public static partial class SceneBuilder
 		}
 		if (path.StartsWith("mg_tangram_"))
 		{
-			// The photo's six pieces with their art, in a row inside the bounds a piece is dragged in (x -5 .. 5).
+			// The photo's six pieces with their art, in a row within the bounds that a piece is
+			// dragged in (x -5 .. 5).
 			GameObject photo = new GameObject(asset);
 			for (int i = 1; i <= 6; i++)
 			{
