@@ -15,29 +15,143 @@ public static partial class SceneBuilder
 		hud.SetActive(false);
 		QnHudController controller = hud.AddComponent<QnHudController>();
 		controller._shop = BuildShop(hud.transform);
+		BuildSettings(controller);
+		BuildDialogs(controller);
 		Fill(controller, hud.transform, 2, true);
 		// Pressable elements of the HUD whose names do not say button.
-		foreach (QnElement pressable in new[] { controller._objectiveInfoEvent, controller._questionDialogYes, controller._questionDialogNo })
+		foreach (QnElement pressable in new[] { controller._objectiveInfoEvent, controller._blackBack })
 		{
 			pressable.gameObject.AddComponent<QnDefaultEvent>();
 		}
-		// The question dialog is shown only when asked (a shooting mini-game ignores shots while it is).
-		controller._questionDialog.hideOnStart = true;
-		// The settings' toggles and the language menu's German button call the HUD as the prefab
-		// wires them.
-		controller._sfxToggle.OnClick.AddListener(controller.ToggleSFX);
-		controller._musicToggle.OnClick.AddListener(controller.ToggleMusic);
-		controller._cellularDataToggle.OnClick.AddListener(controller.ToggleCellularData);
-		QnDefaultEvent german = (QnDefaultEvent)Placeholder(typeof(QnDefaultEvent), "language_de", controller._languageMenu.transform, 0, true);
-		german.OnClick.AddListener(() => controller.ChangeLanguage("de"));
+		OnClick(controller._objectiveInfoEvent.GetComponent<QnEvent>(), controller.ToggleObjectivesInfo);
+		OnClick(controller._exitButton.GetComponent<QnEvent>(), controller.ExitGame);
+		// The backdrop shows only while a panel has assigned it.
+		OnClick(controller._blackBack.GetComponent<QnEvent>(), controller.BlackBackClick);
+		controller._blackBack.hideOnStart = true;
 		// The back portal's click leads back to its destination.
 		controller._backPortal.OnClick.AddListener(controller._backPortal.Click);
-		// The objectives panel's type icons, one for each QnObjective.ObjectiveIcon.
+		// The objectives panel's type icons, one for each QnObjective.ObjectiveIcon, and its slots,
+		// each slot's button completing its objective.
 		controller._objectiveIcons = Icons(typeof(QnObjective.ObjectiveIcon));
+		controller._objectives.objectives = new QnElement[3];
+		for (int i = 0; i < controller._objectives.objectives.Length; i++)
+		{
+			QnObjective slot = (QnObjective)Placeholder(typeof(QnObjective), "objective_" + (i + 1).ToString("D2"), controller._objectives.transform, 2, true);
+			controller._objectives.objectives[i] = slot.gameObject.AddComponent<QnElement>();
+			slot.buttonText.transform.SetParent(HudButton("objective_button", slot.transform, slot.CompleteObjective).transform, false);
+		}
 		BuildRewards(controller);
 		BuildHo(controller);
 		BuildCheats(controller);
 		return hud;
+	}
+
+	// A pressable HUD element under parent whose click calls the actions, as the prefab wires it.
+	private static QnElement HudButton(string name, Transform parent, params UnityEngine.Events.UnityAction[] actions)
+	{
+		QnDefaultEvent button = (QnDefaultEvent)Placeholder(typeof(QnDefaultEvent), name, parent, 0, true);
+		foreach (UnityEngine.Events.UnityAction action in actions)
+		{
+			OnClick(button, action);
+		}
+		return button.GetComponent<QnElement>();
+	}
+
+	private static QnElement Panel(string name, Transform parent, bool hidden)
+	{
+		QnElement panel = (QnElement)Placeholder(typeof(QnElement), name, parent, 0, true);
+		panel.hideOnStart = hidden;
+		return panel;
+	}
+
+	// The settings panel, opened by the settings button of the main menu's bar and hidden until
+	// then (its clips only animate it): the main menu with the toggles (on in a new game), support
+	// and achievements, and the language menu with a button for each language the data ships.
+	private static void BuildSettings(QnHudController hud)
+	{
+		QnElement settings = Panel("settings", hud.transform, true);
+		hud._mainSettingsMenu = Panel("main_settings_menu", settings.transform, false);
+		hud._languageMenu = Panel("language_menu", settings.transform, false);
+		hud._musicToggle = Toggle("music_toggle", hud._mainSettingsMenu.transform, hud.ToggleMusic);
+		hud._sfxToggle = Toggle("sfx_toggle", hud._mainSettingsMenu.transform, hud.ToggleSFX);
+		hud._cellularDataToggle = Toggle("cellular_data_toggle", hud._mainSettingsMenu.transform, hud.ToggleCellularData);
+		HudButton("language_button", hud._mainSettingsMenu.transform, hud.ShowLanguageMenu);
+		HudButton("support_button", hud._mainSettingsMenu.transform, hud.ShowSupport);
+		HudButton("achievements_button", hud._mainSettingsMenu.transform, hud.ShowAchievements);
+		HudButton("language_back_button", hud._languageMenu.transform, hud.HideLanguageMenu);
+		foreach (string language in new[] { "en", "de" })
+		{
+			string chosen = language;
+			HudButton("language_" + language, hud._languageMenu.transform, () => hud.ChangeLanguage(chosen), settings.Deactivate);
+		}
+		HudButton("settings_close_button", settings.transform, hud.HideSettings, settings.Deactivate);
+		hud._settings = settings;
+
+		GameObject bar = new GameObject("main_menu_bar", typeof(RectTransform));
+		bar.transform.SetParent(hud.transform, false);
+		bar.SetActive(false);
+		HudButton("settings_button", bar.transform, () => settings.Show(), hud.ShowSettings);
+		hud._mainMenu = new[] { bar };
+	}
+
+	private static QnToggle Toggle(string name, Transform parent, UnityEngine.Events.UnityAction action)
+	{
+		QnToggle toggle = (QnToggle)Placeholder(typeof(QnToggle), name, parent, 2, true);
+		toggle.activated = true;
+		toggle.OnClick.AddListener(action);
+		return toggle;
+	}
+
+	// The HUD's dialogs with their buttons: the notify and question dialogs and their backdrop, the
+	// exit question, the pause menu, the out-of-stuff and out-of-help panels, the instructions and
+	// the pay-or-wait info, the clue and reward windows and the zoom tutorials (a tap hides them).
+	private static void BuildDialogs(QnHudController hud)
+	{
+		hud._notifyDialog = Panel("notify_dialog", hud.transform, true);
+		hud._notifyDialogBack = Panel("notify_dialog_back", hud.transform, true);
+		hud._notifyDialogButton = Panel("notify_dialog_button", hud._notifyDialog.transform, false);
+		hud._notifyDialogButtonText = Panel("notify_dialog_button_text", hud._notifyDialogButton.transform, false);
+		hud._notifyDialogText = Panel("notify_dialog_text", hud._notifyDialog.transform, false);
+		hud._notifyDialogLoading = Panel("notify_dialog_loading", hud._notifyDialog.transform, false);
+		// The question dialog's answers are set by the code that asks.
+		hud._questionDialog = Panel("question_dialog", hud.transform, true);
+		hud._questionDialogText = Panel("question_dialog_text", hud._questionDialog.transform, false);
+		hud._questionDialogYes = HudButton("question_dialog_yes", hud._questionDialog.transform);
+		hud._questionDialogNo = HudButton("question_dialog_no", hud._questionDialog.transform);
+
+		hud._areYouSureDialog = Panel("are_you_sure_dialog", hud.transform, true);
+		HudButton("exit_yes_button", hud._areYouSureDialog.transform, hud.ExitGameDialog_Yes);
+		HudButton("exit_no_button", hud._areYouSureDialog.transform, hud.ExitGameDialog_No);
+		hud._hoPausedMenu = Panel("ho_paused_menu", hud.transform, true);
+		HudButton("resume_button", hud._hoPausedMenu.transform, hud.HidePauseMenu);
+
+		hud._outOfStuff = Panel("out_of_stuff", hud.transform, false);
+		HudButton("out_of_cash_close_button", hud._outOfStuff.transform, hud.HideOutOfCash);
+		HudButton("out_of_stars_close_button", hud._outOfStuff.transform, hud.HideOutOfStars);
+		HudButton("out_of_photos_close_button", hud._outOfStuff.transform, hud.HideOutOfPhotos);
+		HudButton("to_shop_button", hud._outOfStuff.transform, hud.TransitionToShop);
+		// Out of hints or magnets: its image for each, and the shop's item that buys more.
+		hud._outOfHelp = Panel("out_of_help", hud.transform, false);
+		hud._outOfHelpImages = new[] { new Sprite { name = "hint" }, new Sprite { name = "magnet" } };
+		hud._outOfHelpShopItem = ShopItem("out_of_help_shop_item", hud._outOfHelp.transform).GetComponent<QnElement>();
+		hud._instructions = Panel("instructions", hud.transform, false);
+		HudButton("instructions_close_button", hud._instructions.transform, hud.HideInstructions);
+		HudButton("pay_or_wait_button", hud._instructions.transform, hud.ShowPayOrWait);
+		hud._payOrWaitInstruction = Panel("pay_or_wait_instruction", hud.transform, true);
+		HudButton("pay_or_wait_close_button", hud._payOrWaitInstruction.transform, hud.HidePayOrWait);
+		hud._hoClueWindow = Panel("ho_clue_window", hud.transform, false);
+		HudButton("ho_clue_window_close_button", hud._hoClueWindow.transform, hud.HideHoClueWindow);
+		hud._rewardWindow = Panel("reward_window", hud.transform, false);
+		HudButton("reward_window_close_button", hud._rewardWindow.transform, hud.HideRewardWindow);
+
+		hud._hoZoomInTut = HudButton("ho_zoom_in_tut", hud.transform, hud.HideZoomInTutorial);
+		hud._hoZoomInTutMouse = HudButton("ho_zoom_in_tut_mouse", hud.transform, hud.HideZoomInTutorial);
+		hud._hoZoomOutTut = HudButton("ho_zoom_out_tut", hud.transform, hud.HideZoomOutTutorial);
+		hud._hoZoomOutTutMouse = HudButton("ho_zoom_out_tut_mouse", hud.transform, hud.HideZoomOutTutorial);
+		foreach (QnElement tutorial in new[] { hud._hoZoomInTut, hud._hoZoomInTutMouse, hud._hoZoomOutTut, hud._hoZoomOutTutMouse })
+		{
+			tutorial.hideOnStart = true;
+		}
 	}
 
 	// The HUD's cheats menu (QnCheats): the holders of its chapter and gameplay buttons, its reset
@@ -85,11 +199,17 @@ public static partial class SceneBuilder
 			silouette.AddComponent<Image>();
 			hud._hoSilItems[i] = silouette.AddComponent<QnElement>();
 		}
-		hud._ho = new[] { hud._hint.gameObject, hud._qnMagnet.gameObject };
+		// The round's HUD, which leaves with the round: the list, hint and magnet (each with its
+		// "more" button), the pause button and the results (score, play again, back to the map).
+		hud._ho = new[] { hud._hoDefault.gameObject, hud._hoSilouette.gameObject, hud._hoCollectionFrame.gameObject, hud._hint.gameObject,
+			hud._qnMagnet.gameObject, hud._hoScoreInfo.gameObject, HudButton("pause_button", hud.transform, hud.ShowPauseMenu).gameObject };
+		HudButton("hint_more_button", hud._hint.transform, () => hud.ShowOutOfHelp(0));
+		HudButton("magnet_more_button", hud._qnMagnet.transform, () => hud.ShowOutOfHelp(1));
 
 		QnLocationInfo info = hud._hoSearch.gameObject.AddComponent<QnLocationInfo>();
 		Fill(info, info.transform, 1, true);
 		Button("enter_location_button", info.transform, () => hud.EnterLocation());
+		HudButton("ho_search_close_button", info.transform, hud.HideHoSearch);
 
 		QnHoScoreInfo results = hud._hoScoreInfo.gameObject.AddComponent<QnHoScoreInfo>();
 		Fill(results, results.transform, 1, true);

@@ -76,6 +76,10 @@ public class TSceneCode : QnBehaviour
 		{
 			StartHo();
 		}
+		else
+		{
+			hud.HideHOHUD();
+		}
 
 		// A scene that keeps the loading screen up (asked in OnInit or OnOpen) hides it itself.
 		if (!glbs.keepLoadingShown)

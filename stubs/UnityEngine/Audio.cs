@@ -1,12 +1,13 @@
 // Stand-in for the Unity engine: AudioSource and AudioClip. Headless: silent; a playing source's time
-// advances each frame and it stops at the clip's end unless it loops.
+// advances each frame and it stops at the clip's end unless it loops. A blank clip (loaded from a bundle
+// or Resources) lasts one second.
 using System;
 
 namespace UnityEngine
 {
 	public sealed class AudioClip : Object
 	{
-		private float _length;
+		private float _length = 1f;
 
 		public float length { get { return _length; } }
 		public bool preloadAudioData { get; private set; } = true;
@@ -71,8 +72,8 @@ namespace UnityEngine
 			if (clip == null) { Stop(); return; }
 			_time += deltaTime * pitch;
 			if (_time < clip.length) return;
-			if (loop && clip.length > 0f) _time %= clip.length;
-			else Stop();
+			if (!loop) Stop();
+			else if (clip.length > 0f) _time %= clip.length;
 		}
 	}
 }
