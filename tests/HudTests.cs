@@ -4,8 +4,9 @@ using UnityEngine.SceneManagement;
 using UnityEngine.Video;
 using Xunit;
 
-// The HUD's services: the settings' music toggle, the language change and the localization file,
-// the notify and question dialogs, a cutscene video and the camera shake.
+// The HUD's services: the settings and their music toggle, the language menu, the localization
+// file, the exit question, the notify and question dialogs, the pause menu and the round's HUD, the
+// music, a cutscene video and the camera shake.
 public class HudTests
 {
 	// The music source is the first one QnAudio adds.
@@ -14,22 +15,71 @@ public class HudTests
 		return QnAudio.Instance.GetComponents<AudioSource>()[0];
 	}
 
+	// A new game closed and continued: the continue lands on the main menu.
+	private static QnHudController MainMenu(string save)
+	{
+		GameRun.Play(save);
+		EngineHost.SendApplicationQuit();
+		return GameRun.Play(save);
+	}
+
 	[Fact]
-	public void MusicSwitchedOffStaysOffAfterARestartAndOnAgainGetsItsVolumeBack()
+	public void TheSettingsOpenFromTheMainMenuAndTheMusicSwitchedOffThereStaysOffAfterARestart()
 	{
 		string save = GameRun.NewSaveFolder();
-		GameRun.Play(save).ToggleMusic();
+		QnHudController hud = MainMenu(save);
+		Assert.Null(GameObject.Find("music_toggle"));
+
+		GameRun.Click("settings_button");
+		EngineHost.RunSeconds(1.5f);
+		Assert.True(hud._musicToggle.on.gameObject.activeSelf);
+		GameRun.Click("music_toggle");
+		GameRun.Click("settings_close_button");
 		EngineHost.RunFrames(2);
 		Assert.Equal(0f, Music().volume);
+		Assert.Null(GameObject.Find("music_toggle"));
 		EngineHost.SendApplicationQuit();
 
 		GameRun.Start(save);
-		Assert.False(QnGlobals.Instance.appSettings.musicEnabled);
-		Assert.False(QnHudController.Instance._musicToggle.activated);
+		hud = QnHudController.Instance;
+		Assert.False(hud._musicToggle.activated);
 		Assert.Equal(0f, Music().volume);
-		QnHudController.Instance.ToggleMusic();
+		hud.ToggleMusic();
 		EngineHost.RunFrames(2);
 		Assert.Equal(1f, Music().volume);
+	}
+
+	[Fact]
+	public void TheLanguageMenusGermanButtonRestartsTheGameWithEveryTextInGerman()
+	{
+		MainMenu(GameRun.NewSaveFolder());
+		GameRun.Click("settings_button");
+		EngineHost.RunSeconds(1.5f);
+		GameRun.Click("language_button");
+		GameRun.Click("language_de");
+		EngineHost.RunSeconds(10f);
+
+		Assert.Equal("00_00_splash_screen", SceneManager.GetActiveScene().name);
+		Assert.Null(GameObject.Find("language_menu"));
+		foreach (string line in File.ReadAllLines(Path.Combine(Program.FindData(), "Resources", "_localization.txt")))
+		{
+			Assert.True(QnGame.Instance.HasLocalText(line.Split('\t')[0]), line);
+		}
+		Assert.Equal("Regenschirm", QnGame.Instance.GetLocalText("umbrella"));
+	}
+
+	[Fact]
+	public void TheMainMenusExitAsksFirstAndQuitsOnYes()
+	{
+		MainMenu(GameRun.NewSaveFolder());
+		GameRun.Click("exit_button");
+		GameRun.Click("exit_no_button");
+		Assert.Null(GameObject.Find("are_you_sure_dialog"));
+		Assert.False(EngineHost.QuitRequested);
+
+		GameRun.Click("exit_button");
+		GameRun.Click("exit_yes_button");
+		Assert.True(EngineHost.QuitRequested);
 	}
 
 	// A copy of data/ with a language file "xx".
@@ -79,6 +129,7 @@ public class HudTests
 		GameRun.Start(GameRun.NewSaveFolder());
 		QnHudController hud = QnHudController.Instance;
 		string ran = null;
+		Assert.Null(GameObject.Find("notify_dialog"));
 
 		hud.ShowNotifyDialog("Saved", true, "Go", () => ran = "notify");
 		Assert.Equal("Go", hud._notifyDialogButtonText._textMeshProUgui.text);
@@ -96,6 +147,61 @@ public class HudTests
 		hud.AssignQuestionDialogAction("Sure?", () => ran = "yes");
 		GameRun.Click("question_dialog_no");
 		Assert.False(hud._questionDialog.gameObject.activeSelf);
+	}
+
+	// The castle map's first location entered from its pin.
+	private static QnHudController EnterLocation()
+	{
+		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
+		GameRun.Click("01_01_front_of_the_house_pin");
+		EngineHost.RunSeconds(2f);
+		GameRun.Click("enter_location_button");
+		EngineHost.RunSeconds(10f);
+		Assert.Equal("01_01_front_of_the_house", SceneManager.GetActiveScene().name);
+		return hud;
+	}
+
+	[Fact]
+	public void ThePauseMenuStopsTheRoundsClockUntilResumed()
+	{
+		QnHudController hud = EnterLocation();
+		Assert.Null(GameObject.Find("resume_button"));
+
+		GameRun.Click("pause_button");
+		Assert.True(hud.IsHoPaused());
+		GameRun.Click("resume_button");
+
+		Assert.False(hud.IsHoPaused());
+		Assert.Null(GameObject.Find("ho_paused_menu"));
+	}
+
+	[Fact]
+	public void TheRoundsHudLeavesWithTheRound()
+	{
+		QnHudController hud = EnterLocation();
+		Assert.True(hud._hint.gameObject.activeSelf);
+		foreach (QnHoItem item in Object.FindObjectsOfType<QnHoItem>())
+		{
+			GameRun.Click(item.name);
+		}
+		EngineHost.RunSeconds(10f);
+		GameRun.Click("continue_button");
+		EngineHost.RunSeconds(10f);
+
+		Assert.Equal("01_00_castle_map", SceneManager.GetActiveScene().name);
+		Assert.Null(GameObject.Find("replay_button"));
+		Assert.False(hud._hint.gameObject.activeSelf);
+		Assert.False(hud._hoDefault.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheSplashMusicLoopsOn()
+	{
+		GameRun.Start(GameRun.NewSaveFolder());
+		EngineHost.RunSeconds(5f);
+
+		Assert.True(Music().isPlaying);
+		Assert.True(Music().clip.length > 0f);
 	}
 
 	// A scene script that receives the cutscene's end.

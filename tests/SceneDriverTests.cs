@@ -48,15 +48,11 @@ public class SceneDriverTests
 		Assert.Equal(1, QnGlobals.Instance.mgsCompleted);
 		Assert.Equal("chief", QnGlobals.Instance.GetActiveObjective(0).name);
 
-		// The objectives panel shows it; completing it spends its stars and signals the map, whose
-		// coroutine takes the action's id and starts the dialog.
-		GameObject slot = new GameObject("objective_01", typeof(RectTransform), typeof(Image), typeof(QnObjective));
-		SceneBuilder.Fill(slot.GetComponent<QnObjective>(), slot.transform, 1, true);
-		hud._objectives.objectives = new[] { slot.AddComponent<QnElement>() };
-		QnGame.Instance.CurrentSceneScript.SendMessage("UpdateObjectives");
-		Assert.Equal("2", slot.GetComponent<QnObjective>().starCount._textMeshProUgui.text);
+		// The objectives panel's slot shows it; its button completes it, which spends its stars and
+		// signals the map, whose coroutine takes the action's id and starts the dialog.
+		Assert.Equal("2", hud._objectives.objectives[0].GetComponent<QnObjective>().starCount._textMeshProUgui.text);
 		hud.UpdateStars(3);
-		slot.GetComponent<QnObjective>().CompleteObjective();
+		GameRun.Click("objective_button");
 		EngineHost.RunSeconds(0.5f);
 
 		Assert.Equal(1, hud.Stars);
