@@ -27,7 +27,7 @@ public static partial class SceneBuilder
 		OnClick(controller._exitButton.GetComponent<QnEvent>(), controller.ExitGame);
 		// The backdrop shows only while a panel has assigned it.
 		OnClick(controller._blackBack.GetComponent<QnEvent>(), controller.BlackBackClick);
-		controller._blackBack.hideOnStart = true;
+		controller._blackBack.gameObject.SetActive(false);
 		// The back portal's click leads back to its destination.
 		controller._backPortal.OnClick.AddListener(controller._backPortal.Click);
 		// The objectives panel's type icons, one for each QnObjective.ObjectiveIcon, and its slots,
@@ -57,10 +57,11 @@ public static partial class SceneBuilder
 		return button.GetComponent<QnElement>();
 	}
 
+	// A HUD panel, hidden until the code shows it where it is hidden.
 	private static QnElement Panel(string name, Transform parent, bool hidden)
 	{
 		QnElement panel = (QnElement)Placeholder(typeof(QnElement), name, parent, 0, true);
-		panel.hideOnStart = hidden;
+		panel.gameObject.SetActive(!hidden);
 		return panel;
 	}
 
@@ -90,7 +91,7 @@ public static partial class SceneBuilder
 		GameObject bar = new GameObject("main_menu_bar", typeof(RectTransform));
 		bar.transform.SetParent(hud.transform, false);
 		bar.SetActive(false);
-		HudButton("settings_button", bar.transform, () => settings.Show(), hud.ShowSettings);
+		HudButton("settings_button", bar.transform, settings.Activate, hud.ShowSettings);
 		hud._mainMenu = new[] { bar };
 	}
 
@@ -150,7 +151,7 @@ public static partial class SceneBuilder
 		hud._hoZoomOutTutMouse = HudButton("ho_zoom_out_tut_mouse", hud.transform, hud.HideZoomOutTutorial);
 		foreach (QnElement tutorial in new[] { hud._hoZoomInTut, hud._hoZoomInTutMouse, hud._hoZoomOutTut, hud._hoZoomOutTutMouse })
 		{
-			tutorial.hideOnStart = true;
+			tutorial.gameObject.SetActive(false);
 		}
 	}
 
