@@ -57,7 +57,7 @@ public static partial class SceneBuilder
 		return button.GetComponent<QnElement>();
 	}
 
-	// A HUD panel, hidden until the code shows it where it is hidden.
+	// A HUD panel; a hidden one stays switched off until the code shows it.
 	private static QnElement Panel(string name, Transform parent, bool hidden)
 	{
 		QnElement panel = (QnElement)Placeholder(typeof(QnElement), name, parent, 0, true);

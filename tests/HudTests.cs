@@ -5,8 +5,8 @@ using UnityEngine.Video;
 using Xunit;
 
 // The HUD's services: the settings and their music toggle, the language menu, the localization
-// file, the exit question, the notify and question dialogs, the pause menu and the round's HUD, the
-// music, a cutscene video and the camera shake.
+// file, the exit question, the notify and question dialogs, the pause menu, the out-of-help panel
+// and the round's HUD, the music, a cutscene video and the camera shake.
 public class HudTests
 {
 	// The music source is the first one QnAudio adds.
@@ -173,6 +173,20 @@ public class HudTests
 
 		Assert.False(hud.IsHoPaused());
 		Assert.Null(GameObject.Find("ho_paused_menu"));
+	}
+
+	[Fact]
+	public void TheHintsMoreButtonOffersTheShopsHintsAndTheBackdropClosesIt()
+	{
+		QnHudController hud = EnterLocation();
+		Assert.Null(GameObject.Find("black_back"));
+
+		GameRun.Click("hint_more_button");
+		Assert.Equal("You are out of hints.", hud._outOfHelpText._textMeshProUgui.text);
+		GameRun.Click("black_back");
+
+		Assert.Null(GameObject.Find("black_back"));
+		Assert.False(hud.BlackBackActive());
 	}
 
 	[Fact]
