@@ -58,7 +58,7 @@ public static partial class SceneBuilder
 	}
 
 	// A HUD panel; a hidden one stays switched off until the code shows it.
-	private static QnElement Panel(string name, Transform parent, bool hidden)
+	private static QnElement HudPanel(string name, Transform parent, bool hidden)
 	{
 		QnElement panel = (QnElement)Placeholder(typeof(QnElement), name, parent, 0, true);
 		panel.gameObject.SetActive(!hidden);
@@ -70,9 +70,9 @@ public static partial class SceneBuilder
 	// and achievements, and the language menu with a button for each language the data ships.
 	private static void BuildSettings(QnHudController hud)
 	{
-		QnElement settings = Panel("settings", hud.transform, true);
-		hud._mainSettingsMenu = Panel("main_settings_menu", settings.transform, false);
-		hud._languageMenu = Panel("language_menu", settings.transform, false);
+		QnElement settings = HudPanel("settings", hud.transform, true);
+		hud._mainSettingsMenu = HudPanel("main_settings_menu", settings.transform, false);
+		hud._languageMenu = HudPanel("language_menu", settings.transform, false);
 		hud._musicToggle = Toggle("music_toggle", hud._mainSettingsMenu.transform, hud.ToggleMusic);
 		hud._sfxToggle = Toggle("sfx_toggle", hud._mainSettingsMenu.transform, hud.ToggleSFX);
 		hud._cellularDataToggle = Toggle("cellular_data_toggle", hud._mainSettingsMenu.transform, hud.ToggleCellularData);
@@ -108,41 +108,41 @@ public static partial class SceneBuilder
 	// the pay-or-wait info, the clue and reward windows and the zoom tutorials (a tap hides them).
 	private static void BuildDialogs(QnHudController hud)
 	{
-		hud._notifyDialog = Panel("notify_dialog", hud.transform, true);
-		hud._notifyDialogBack = Panel("notify_dialog_back", hud.transform, true);
-		hud._notifyDialogButton = Panel("notify_dialog_button", hud._notifyDialog.transform, false);
-		hud._notifyDialogButtonText = Panel("notify_dialog_button_text", hud._notifyDialogButton.transform, false);
-		hud._notifyDialogText = Panel("notify_dialog_text", hud._notifyDialog.transform, false);
-		hud._notifyDialogLoading = Panel("notify_dialog_loading", hud._notifyDialog.transform, false);
+		hud._notifyDialog = HudPanel("notify_dialog", hud.transform, true);
+		hud._notifyDialogBack = HudPanel("notify_dialog_back", hud.transform, true);
+		hud._notifyDialogButton = HudPanel("notify_dialog_button", hud._notifyDialog.transform, false);
+		hud._notifyDialogButtonText = HudPanel("notify_dialog_button_text", hud._notifyDialogButton.transform, false);
+		hud._notifyDialogText = HudPanel("notify_dialog_text", hud._notifyDialog.transform, false);
+		hud._notifyDialogLoading = HudPanel("notify_dialog_loading", hud._notifyDialog.transform, false);
 		// The question dialog's answers are set by the code that asks.
-		hud._questionDialog = Panel("question_dialog", hud.transform, true);
-		hud._questionDialogText = Panel("question_dialog_text", hud._questionDialog.transform, false);
+		hud._questionDialog = HudPanel("question_dialog", hud.transform, true);
+		hud._questionDialogText = HudPanel("question_dialog_text", hud._questionDialog.transform, false);
 		hud._questionDialogYes = HudButton("question_dialog_yes", hud._questionDialog.transform);
 		hud._questionDialogNo = HudButton("question_dialog_no", hud._questionDialog.transform);
 
-		hud._areYouSureDialog = Panel("are_you_sure_dialog", hud.transform, true);
+		hud._areYouSureDialog = HudPanel("are_you_sure_dialog", hud.transform, true);
 		HudButton("exit_yes_button", hud._areYouSureDialog.transform, hud.ExitGameDialog_Yes);
 		HudButton("exit_no_button", hud._areYouSureDialog.transform, hud.ExitGameDialog_No);
-		hud._hoPausedMenu = Panel("ho_paused_menu", hud.transform, true);
+		hud._hoPausedMenu = HudPanel("ho_paused_menu", hud.transform, true);
 		HudButton("resume_button", hud._hoPausedMenu.transform, hud.HidePauseMenu);
 
-		hud._outOfStuff = Panel("out_of_stuff", hud.transform, false);
+		hud._outOfStuff = HudPanel("out_of_stuff", hud.transform, false);
 		HudButton("out_of_cash_close_button", hud._outOfStuff.transform, hud.HideOutOfCash);
 		HudButton("out_of_stars_close_button", hud._outOfStuff.transform, hud.HideOutOfStars);
 		HudButton("out_of_photos_close_button", hud._outOfStuff.transform, hud.HideOutOfPhotos);
 		HudButton("to_shop_button", hud._outOfStuff.transform, hud.TransitionToShop);
 		// Out of hints or magnets: its image for each, and the shop's item that buys more.
-		hud._outOfHelp = Panel("out_of_help", hud.transform, false);
+		hud._outOfHelp = HudPanel("out_of_help", hud.transform, false);
 		hud._outOfHelpImages = new[] { new Sprite { name = "hint" }, new Sprite { name = "magnet" } };
-		hud._outOfHelpShopItem = ShopItem("out_of_help_shop_item", hud._outOfHelp.transform).GetComponent<QnElement>();
-		hud._instructions = Panel("instructions", hud.transform, false);
+		hud._outOfHelpShopItem = ShopItem("out_of_help_shop_item", Panel(hud._outOfHelp, 2, "anim_01")).GetComponent<QnElement>();
+		hud._instructions = HudPanel("instructions", hud.transform, false);
 		HudButton("instructions_close_button", hud._instructions.transform, hud.HideInstructions);
 		HudButton("pay_or_wait_button", hud._instructions.transform, hud.ShowPayOrWait);
-		hud._payOrWaitInstruction = Panel("pay_or_wait_instruction", hud.transform, true);
+		hud._payOrWaitInstruction = HudPanel("pay_or_wait_instruction", hud.transform, true);
 		HudButton("pay_or_wait_close_button", hud._payOrWaitInstruction.transform, hud.HidePayOrWait);
-		hud._hoClueWindow = Panel("ho_clue_window", hud.transform, false);
+		hud._hoClueWindow = HudPanel("ho_clue_window", hud.transform, false);
 		HudButton("ho_clue_window_close_button", hud._hoClueWindow.transform, hud.HideHoClueWindow);
-		hud._rewardWindow = Panel("reward_window", hud.transform, false);
+		hud._rewardWindow = HudPanel("reward_window", hud.transform, false);
 		HudButton("reward_window_close_button", hud._rewardWindow.transform, hud.HideRewardWindow);
 
 		hud._hoZoomInTut = HudButton("ho_zoom_in_tut", hud.transform, hud.HideZoomInTutorial);

@@ -183,6 +183,8 @@ public class HudTests
 
 		GameRun.Click("hint_more_button");
 		Assert.Equal("You are out of hints.", hud._outOfHelpText._textMeshProUgui.text);
+		// Input waits while the panel's clip shows it.
+		EngineHost.RunSeconds(1f);
 		GameRun.Click("black_back");
 
 		Assert.Null(GameObject.Find("black_back"));
