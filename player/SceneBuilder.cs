@@ -78,6 +78,7 @@ public static partial class SceneBuilder
 			{
 				BuildHoScene(root.transform);
 			}
+			BuildStoryParts(root.transform, sceneName);
 		}
 
 		foreach (QnElement element in root.GetComponentsInChildren<QnElement>(true))

@@ -278,7 +278,7 @@ public class TSceneCode : QnBehaviour
 	/// <summary>
 	/// The round of a scene whose QnSceneInfo says HO, for the location entered from the map: the
 	/// HUD for its type lists as many of the scene's items (clue items aside) as it has slots; only
-	/// listed items can be found.
+	/// listed items, and the item of the active clue objective, can be found.
 	/// </summary>
 	private void StartHo()
 	{
@@ -292,6 +292,11 @@ public class TSceneCode : QnBehaviour
 			{
 				item.Disable();
 				_hoWaiting.Add(item);
+			}
+			else if (item && item.name != _clueItem)
+			{
+				// A clue item is found only while its clue objective is active.
+				item.Disable();
 			}
 		}
 		_hoItemCount = _hoWaiting.Count;

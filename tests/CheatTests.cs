@@ -10,19 +10,6 @@ public class CheatTests
 {
 	private const string Map = "01_00_castle_map";
 
-	// A new game whose case map holds two objectives, one after the other, as its story.
-	private static void NewGameOnMap(string save)
-	{
-		QnGameplay story = ScriptableObject.CreateInstance<QnGameplay>();
-		story.objectives = ScriptableObject.CreateInstance<ObjectivesData>();
-		foreach (string name in new[] { "chief", "butler" })
-		{
-			story.actions.Add(new QnGameAction(QnGameAction.QnGameActionType.OBJECTIVE, name) { id = name });
-			story.objectives.objectives.Add(new Objective(name, 1, 0, 0, Objective.ObjectiveType.DIALOGUE, 0));
-		}
-		GameRun.PlayWithStory(save, story);
-	}
-
 	private static GameObject CheatButton(string id)
 	{
 		return Object.FindObjectsOfType<QnCheatGameplay>().Single(b => b.id == id).gameObject;
@@ -36,26 +23,37 @@ public class CheatTests
 	[Fact]
 	public void TheCheatsListTheMapsActionsAndAnActionsButtonMakesItCurrent()
 	{
-		NewGameOnMap(GameRun.NewSaveFolder());
-		Assert.Equal("chief", QnGlobals.Instance.pendingActions[Map].id);
+		GameRun.Play(GameRun.NewSaveFolder());
+		QnHudController hud = GameRun.SkipOpening();
+		Assert.Equal("butler", QnGlobals.Instance.pendingActions[Map].id);
 
 		GameRun.Click("cheats_button");
 		Assert.True(QnCheats.Instance.IsVisible());
-		Assert.Equal(new[] { "chief", "butler" }, QnCheats.Instance.gameplay_holder.GetComponentsInChildren<QnCheatGameplay>().Select(b => b.id));
+		Assert.Equal(TSceneCode.Instance.gameplay.actions.Select(a => a.id), QnCheats.Instance.gameplay_holder.GetComponentsInChildren<QnCheatGameplay>().Select(b => b.id));
 		GameRun.Click("cheats_button");
 		Assert.False(QnCheats.Instance.IsVisible());
 
 		GameRun.Click("cheats_button");
-		EngineHost.Click(CheatButton("butler"));
+		EngineHost.Click(CheatButton("investigate_house"));
 		Assert.False(QnCheats.Instance.IsVisible());
-		Assert.Equal("butler", QnGlobals.Instance.pendingActions[Map].id);
-		Assert.Equal(new[] { "chief", "butler" }, Objectives());
+		Assert.Equal("investigate_house", QnGlobals.Instance.pendingActions[Map].id);
+		Assert.Equal(new[] { "Butler", "Investigate house" }, Objectives());
+
+		// The chapter's end starts the next chapter's countdown at the story's time and price.
+		GameRun.Click("cheats_button");
+		EngineHost.Click(CheatButton("end"));
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(2, QnGlobals.Instance.LastChapter);
+		Assert.True(QnGlobals.Instance.IsOnChapterCountdown());
+		Assert.Equal("40", hud._newChapterPrice._textMeshProUgui.text);
+		Assert.Contains(UTNotifications.Manager.Instance.Scheduled, n => n.id == (int)QnGlobals.NotificationID.NEW_CHAPTER && n.seconds == 86400);
 	}
 
 	[Fact]
 	public void AChapterButtonOpensItsMapAndRaisesTheLastChapterOnly()
 	{
-		NewGameOnMap(GameRun.NewSaveFolder());
+		GameRun.Play(GameRun.NewSaveFolder());
+		GameRun.SkipOpening();
 		GameRun.Click("cheats_button");
 		EngineHost.Click(CheatButton("05"));
 		EngineHost.RunSeconds(10f);
@@ -77,7 +75,8 @@ public class CheatTests
 	public void ResetProgressThenPlayStartsANewGameAtChapterOne()
 	{
 		string save = GameRun.NewSaveFolder();
-		NewGameOnMap(save);
+		GameRun.Play(save);
+		GameRun.SkipOpening();
 		GameRun.Click("cheats_button");
 		EngineHost.Click(CheatButton("03"));
 		EngineHost.RunSeconds(10f);
@@ -90,11 +89,11 @@ public class CheatTests
 		GameRun.Click("play_button");
 		EngineHost.RunSeconds(10f);
 
-		Assert.Equal(Map, SceneManager.GetActiveScene().name);
+		Assert.Equal("00_00_dialog", SceneManager.GetActiveScene().name);
 		Assert.Equal(1, QnGlobals.Instance.CurrentChapter);
 		Assert.Equal(1, QnGlobals.Instance.LastChapter);
-		Assert.Equal("chief", QnGlobals.Instance.pendingActions[Map].id);
-		Assert.Equal(new[] { "chief" }, Objectives());
+		Assert.Equal("opening", QnGlobals.Instance.pendingActions[Map].id);
+		Assert.Empty(Objectives());
 		EngineHost.SendApplicationQuit();
 		Assert.DoesNotContain(EngineHost.LogLines, l => l.StartsWith("Exception"));
 	}

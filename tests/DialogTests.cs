@@ -6,41 +6,6 @@ using Xunit;
 // A character dialog: opened from the chapter's DIALOG action, played line by line, back to the case map.
 public class DialogTests
 {
-	// The bundles' prefabs as they hold them: the dialog (Tina left, the officer right, three sentences),
-	// the chapter's dialog items and the officer with a renderer on each layer.
-	private static GameObject Prefab(string path)
-	{
-		if (path == "dialogs/ch1_opening1")
-		{
-			QnDialog dialog = new GameObject("ch1_opening1").AddComponent<QnDialog>();
-			SceneBuilder.Fill(dialog, dialog.transform, 0, false);
-			dialog.leftCharacter = 4;
-			dialog.rightCharacter = 1;
-			foreach (int speaker in new[] { 0, 1, 0 })
-				dialog.sentences.Add(new QnDialog.QnDialogSentence { character = speaker, expression = (QnCharacter.CharacterExpression)speaker });
-			return dialog.gameObject;
-		}
-		if (path == "dialog_items_01/items_01")
-		{
-			GameObject items = new GameObject("items_01");
-			GameObject footprint = new GameObject("01_footprint", typeof(SpriteRenderer), typeof(QnElement));
-			footprint.transform.SetParent(items.transform, false);
-			footprint.transform.localPosition = new Vector3(50f, 0f, 0f);
-			return items;
-		}
-		if (path == "characters_officer_c/officer_c")
-		{
-			QnCharacter officer = new GameObject("officer_c", typeof(QnElement)).AddComponent<QnCharacter>();
-			SceneBuilder.Fill(officer, officer.transform, 0, false);
-			officer.defaultLayers = new[] { new GameObject("default", typeof(SpriteRenderer)) };
-			officer.scaredLayers = new[] { new GameObject("scared", typeof(SpriteRenderer)) };
-			officer.defaultLayers[0].transform.SetParent(officer.transform, false);
-			officer.scaredLayers[0].transform.SetParent(officer.transform, false);
-			return officer.gameObject;
-		}
-		return null;
-	}
-
 	[Fact]
 	public void ADialogActionPlaysItsSentencesLineByLineAndReturnsToTheCaseMapsNextAction()
 	{
@@ -50,16 +15,11 @@ public class DialogTests
 		Program.Boot(data, GameRun.NewSaveFolder());
 		EngineHost.RunSeconds(10f);
 
-		QnGameplay story = ScriptableObject.CreateInstance<QnGameplay>();
-		story.actions.Add(new QnGameAction(QnGameAction.QnGameActionType.DIALOG, "ch1_opening1") { id = "opening" });
-		story.actions.Add(new QnGameAction(QnGameAction.QnGameActionType.CHAPTER_END, "end") { id = "end" });
-		EngineHost.PrefabBuilder = Prefab;
 		EngineHost.SceneBuilder = name =>
 		{
 			bool built = SceneBuilder.Build(name);
 			if (name == "01_00_castle_map")
 			{
-				GameObject.Find(name).GetComponent<TSceneCode>().gameplay = story;
 				// The chapter's preload has cached its bundles: the dialog finds them there.
 				File.Delete(Path.Combine(data, "StreamingAssets", "StandaloneWindows", "characters_officer_c"));
 			}
@@ -100,7 +60,7 @@ public class DialogTests
 		EngineHost.RunSeconds(10f);
 		Assert.Equal("01_00_castle_map", SceneManager.GetActiveScene().name);
 		Assert.Equal(string.Empty, QnGlobals.Instance.selectedDialog);
-		Assert.Equal("end", QnGlobals.Instance.pendingActions["01_00_castle_map"].id);
+		Assert.Equal("unlock_old_house", QnGlobals.Instance.pendingActions["01_00_castle_map"].id);
 		Assert.DoesNotContain(EngineHost.LogLines, l => l.StartsWith("Exception"));
 	}
 }

@@ -15,6 +15,7 @@ public class EngineJoinTests
 		// play_button -> SceneSplashScreen.OnPlayButtonPointerUp, which starts a new game.
 		GameRun.Click("play_button");
 		EngineHost.RunSeconds(10f);
+		GameRun.SkipOpening();
 		Assert.Equal("01_00_castle_map", SceneManager.GetActiveScene().name);
 
 		// case_03 -> SceneMainMenu.OnCasePointerUp(3), which opens the popup for location 3.

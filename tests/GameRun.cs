@@ -36,7 +36,8 @@ public static class GameRun
 	}
 
 	/// <summary>
-	/// Boots and presses Play: a new game lands on its first chapter's map, a save continues.
+	/// Boots and presses Play: a new game lands on its first chapter's map, which opens the
+	/// chapter's opening dialog; a save continues.
 	/// </summary>
 	public static QnHudController Play(string save)
 	{
@@ -47,19 +48,20 @@ public static class GameRun
 	}
 
 	/// <summary>
-	/// Plays a new game whose first chapter's map holds the given story, as the map's scene would.
+	/// Past a new game's opening, as its taps get there: the opening dialog ends; back on the first
+	/// chapter's map, taps on the backdrop close the unlock dialog, then fold the objectives that
+	/// the story's next action unfolds.
 	/// </summary>
-	public static void PlayWithStory(string save, QnGameplay story)
+	public static QnHudController SkipOpening()
 	{
-		Start(save);
-		EngineHost.SceneBuilder = name =>
-		{
-			bool built = SceneBuilder.Build(name);
-			if (name == "01_00_castle_map") GameObject.Find(name).GetComponent<TSceneCode>().gameplay = story;
-			return built;
-		};
-		Click("play_button");
+		QnGame.Instance.CurrentSceneScript.SendMessage("OnDialogEnd");
 		EngineHost.RunSeconds(10f);
+		for (int i = 0; i < 2; i++)
+		{
+			QnHudController.Instance.BlackBackClick();
+			EngineHost.RunSeconds(1f);
+		}
+		return QnHudController.Instance;
 	}
 
 	public static void Click(string name)

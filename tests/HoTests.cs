@@ -48,6 +48,7 @@ public class HoTests
 		};
 		GameRun.Click("play_button");
 		EngineHost.RunSeconds(10f);
+		GameRun.SkipOpening();
 		GameRun.Click("hospital_pin");
 		EngineHost.RunSeconds(2f);
 		QnHudController hud = QnHudController.Instance;
@@ -91,7 +92,8 @@ public class HoTests
 		QnHoScoreInfo results = hud._hoScoreInfo._qnHoScoreInfo;
 		Assert.Equal(new[] { "610,000", "450,000", "100,000", "60,000" }, new[] { results.scoreValue.text, results.baseScore.text, results.accuracyScore.text, results.timeScore.text });
 
-		GameRun.Click("continue_button");
+		// The star pays for the story's objective: the results offer to solve it.
+		GameRun.Click("continue_button_green");
 		EngineHost.RunSeconds(10f);
 		Assert.Equal(Map, SceneManager.GetActiveScene().name);
 		Assert.Null(QnGlobals.Instance.selectedLocation);

@@ -38,6 +38,7 @@ public class MainMenuTests
 
 		GameRun.Click("go_button");
 		EngineHost.RunSeconds(10f);
+		GameRun.SkipOpening();
 		Assert.Equal("01_00_castle_map", SceneManager.GetActiveScene().name);
 		Assert.Equal(1, QnGlobals.Instance.CurrentChapter);
 	}

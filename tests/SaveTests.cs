@@ -67,6 +67,7 @@ public class SaveTests
 		};
 		GameRun.Click("play_button");
 		EngineHost.RunSeconds(10f);
+		GameRun.SkipOpening();
 		GameObject.Find("clue").SetActive(false);
 		GameObject.Find("door").transform.position = new Vector3(2f, 3f, 0f);
 		QnElement cart = GameObject.Find("cart").GetComponent<QnElement>();

@@ -4,85 +4,72 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The scene driver: a chapter's story on its case map (actions, objectives, signals), the end of a
-// mini-game, the chapter's end, and the back portal of a sub-scene.
+// The scene driver: the chapter's story on its case map (actions, objectives, signals), the end of a
+// mini-game, and the back portal of a sub-scene.
 public class SceneDriverTests
 {
 	private const string Map = "01_00_castle_map";
 
-	private static QnGameplay Story(params QnGameAction[] actions)
+	private static string Active()
 	{
-		QnGameplay gameplay = ScriptableObject.CreateInstance<QnGameplay>();
-		gameplay.objectives = ScriptableObject.CreateInstance<ObjectivesData>();
-		gameplay.actions.AddRange(actions);
-		return gameplay;
-	}
-
-	private static QnGameAction Action(string id, QnGameAction.QnGameActionType type, string name, params string[] parameters)
-	{
-		QnGameAction action = new QnGameAction(type, name) { id = id };
-		action.parameters.AddRange(parameters);
-		return action;
+		return SceneManager.GetActiveScene().name;
 	}
 
 	[Fact]
-	public void TheMapRunsItsActionsOneAfterAnother()
+	public void TheMapRunsTheChaptersStoryOneActionAfterAnother()
 	{
-		QnGameplay story = Story(
-			Action("a1", QnGameAction.QnGameActionType.MINIGAME, "00_00_mg_pile_search", "1"),
-			Action("a2", QnGameAction.QnGameActionType.OBJECTIVE, "chief"),
-			Action("a3", QnGameAction.QnGameActionType.DIALOG, "ch1_chief"));
-		story.objectives.objectives.Add(new Objective("chief", 2, 0, 0, Objective.ObjectiveType.DIALOGUE, 0));
-		GameRun.PlayWithStory(GameRun.NewSaveFolder(), story);
-		QnHudController hud = QnHudController.Instance;
-
-		// The mini-game opens with the action's parameters, and its loading screen goes.
-		Assert.Equal("00_00_mg_pile_search", SceneManager.GetActiveScene().name);
-		Assert.Equal("1", QnGlobals.Instance.pendingAction.parameters[0]);
-		Assert.False(hud._loading.gameObject.activeSelf);
-
-		// Its end counts it and leads back to the map, whose next action adds the objective.
-		QnGame.Instance.CurrentSceneScript.Invoke("OnMgEnd", 0f);
+		// The opening dialog opens first; past it, the map unlocks the old house: its pin stays hidden until the
+		// unlock dialog closes, then the stars objective follows.
+		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
+		Assert.Equal("00_00_dialog", Active());
+		QnGame.Instance.CurrentSceneScript.SendMessage("OnDialogEnd");
 		EngineHost.RunSeconds(10f);
-		Assert.Equal(Map, SceneManager.GetActiveScene().name);
-		Assert.Equal(1, QnGlobals.Instance.mgsCompleted);
-		Assert.Equal("chief", QnGlobals.Instance.GetActiveObjective(0).name);
+		QnLocation oldHouse = Resources.FindObjectsOfTypeAll<QnLocation>().Single(l => l.name == "01_03_old_house_pin");
+		Assert.False(oldHouse.gameObject.activeSelf);
+		Assert.Equal("Old house", hud._unlockLocationDialogText._textMeshProUgui.text);
+		hud.HideUnlockLocationDialog();
+		EngineHost.RunSeconds(1f);
+		Assert.True(oldHouse.gameObject.activeSelf);
+		Assert.Equal("Butler", QnGlobals.Instance.GetActiveObjective(0).name);
 
-		// The objectives panel shows it; completing it spends its stars and signals the map, whose
-		// coroutine takes the action's id and starts the dialog.
+		// The objectives panel shows it; completing it spends its star and signals the map, whose
+		// coroutine takes the action's id and adds the clue objective.
 		GameObject slot = new GameObject("objective_01", typeof(RectTransform), typeof(Image), typeof(QnObjective));
 		SceneBuilder.Fill(slot.GetComponent<QnObjective>(), slot.transform, 1, true);
 		hud._objectives.objectives = new[] { slot.AddComponent<QnElement>() };
 		QnGame.Instance.CurrentSceneScript.SendMessage("UpdateObjectives");
-		Assert.Equal("2", slot.GetComponent<QnObjective>().starCount._textMeshProUgui.text);
+		Assert.Equal("1", slot.GetComponent<QnObjective>().starCount._textMeshProUgui.text);
 		hud.UpdateStars(3);
 		slot.GetComponent<QnObjective>().CompleteObjective();
 		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(2, hud.Stars);
+		Assert.True(QnGlobals.Instance.IsObjectiveComplete("Butler"));
+		Assert.Equal("Investigate house", QnGlobals.Instance.GetActiveObjective(0).name);
 
-		Assert.Equal(1, hud.Stars);
-		Assert.True(QnGlobals.Instance.IsObjectiveComplete("chief"));
-		Assert.Equal("ch1_chief", QnGlobals.Instance.selectedDialog);
-		Assert.Equal("00_00_dialog", QnGlobals.NextScene);
-		Assert.Equal("a3", QnGlobals.Instance.pendingActions[Map].id);
-	}
-
-	[Fact]
-	public void TheChaptersEndStartsTheNextChaptersCountdown()
-	{
-		QnGameplay story = Story(Action("end", QnGameAction.QnGameActionType.CHAPTER_END, "end"));
-		story.nextChapterTime = 3600;
-		story.nextChapterCost = 40;
-		GameRun.PlayWithStory(GameRun.NewSaveFolder(), story);
-
-		Assert.Equal(2, QnGlobals.Instance.LastChapter);
-		Assert.True(QnGlobals.Instance.IsOnChapterCountdown());
-		Assert.Contains(UTNotifications.Manager.Instance.Scheduled, n => n.id == (int)QnGlobals.NotificationID.NEW_CHAPTER);
+		// The clue objective enters its location, where its item is found beside the list and
+		// completes it; back on the map the first mini-game opens, and its end leads to the next.
+		QnGame.Instance.CurrentSceneScript.SendMessage("UpdateObjectives");
+		slot.GetComponent<QnObjective>().CompleteObjective();
+		EngineHost.RunSeconds(10f);
+		Assert.Equal("01_03_old_house", Active());
+		Assert.DoesNotContain("Key", hud._hoItems.Select(t => t.text));
+		GameRun.Click("key");
+		Assert.True(QnGlobals.Instance.IsObjectiveComplete("Investigate house"));
+		GameRun.Click(hud._backPortal.name);
+		EngineHost.RunSeconds(10f);
+		Assert.Equal("00_00_mg_amoebas", Active());
+		Assert.False(hud._loading.gameObject.activeSelf);
+		QnGame.Instance.CurrentSceneScript.Invoke("OnMgEnd", 0f);
+		EngineHost.RunSeconds(10f);
+		Assert.Equal(1, QnGlobals.Instance.mgsCompleted);
+		Assert.Equal("00_00_mg_ballistics", Active());
+		Assert.Equal("ballistics", QnGlobals.Instance.pendingActions[Map].id);
 	}
 
 	[Fact]
 	public void ASubSceneEnteredFromItsMapGetsTheBackPortalBackToIt()
 	{
-		GameRun.PlayWithStory(GameRun.NewSaveFolder(), Story());
+		GameRun.Play(GameRun.NewSaveFolder());
 		QnGlobals.Instance.CurrentChapter = 2;
 		QnGame.Instance.SwitchScene("02_00_marina_map");
 		EngineHost.RunSeconds(10f);

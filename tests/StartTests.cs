@@ -14,6 +14,7 @@ public class StartTests
 		GameRun.Start(save);
 		GameRun.Click("play_button");
 		EngineHost.RunSeconds(10f);
+		GameRun.SkipOpening();
 
 		Assert.Equal("01_00_castle_map", SceneManager.GetActiveScene().name);
 		Assert.IsType<SceneCastleMap>(QnGame.Instance.CurrentSceneScript);

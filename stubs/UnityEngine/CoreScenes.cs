@@ -196,7 +196,8 @@ namespace UnityEngine
 		}
 	}
 
-	// Fills the public (and [SerializeField]) fields of a ScriptableObject from a plain JSON object.
+	// Fills the public (and [SerializeField]) fields of a ScriptableObject from a plain JSON object; a string
+	// in an asset's place is the Resources path of the asset it references.
 	internal static class Json
 	{
 		internal static Object Read(string text, Type type)
@@ -238,7 +239,7 @@ namespace UnityEngine
 				foreach (JsonElement item in json.EnumerateArray()) list.Add(Convert(item, type.GetGenericArguments()[0]));
 				return list;
 			}
-			if (typeof(Object).IsAssignableFrom(type)) return json.ValueKind == JsonValueKind.String ? Placeholders.Create(type, json.GetString()) : null;
+			if (typeof(Object).IsAssignableFrom(type)) return json.ValueKind == JsonValueKind.String ? Resources.Load(json.GetString(), type) : null;
 			object result = Activator.CreateInstance(type, true);
 			Fill(result, json);
 			return result;
