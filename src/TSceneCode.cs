@@ -362,7 +362,8 @@ public class TSceneCode : QnBehaviour
 			hud.ShowScoreText(item, -1);
 			glbs.CompleteObjective(clue.name, null);
 			hud.PauseHo();
-			hud.ShowHoClueWindow(clue.cluePopup, game.GetLocalText("objective_" + QnUtil.ConvertLowerCase(clue.name)));
+			// Saving clears the objective's popup on the way here; the objectives panel keeps it.
+			hud.ShowHoClueWindow(glbs.currentObjective, game.GetLocalText("objective_" + QnUtil.ConvertLowerCase(clue.name)));
 			OnHoItemFound(item);
 			return;
 		}

@@ -18,8 +18,8 @@ public class SceneDriverTests
 	[Fact]
 	public void TheMapRunsTheChaptersStoryOneActionAfterAnother()
 	{
-		// The opening dialog opens first; past it, the map unlocks the old house: its pin stays hidden until the
-		// unlock dialog closes, then the stars objective follows.
+		// The opening dialog opens first; past it, the map unlocks the old house: its pin stays
+		// hidden until the unlock dialog closes, then the stars objective follows.
 		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
 		Assert.Equal("00_00_dialog", Active());
 		QnGame.Instance.CurrentSceneScript.SendMessage("OnDialogEnd");
@@ -55,6 +55,7 @@ public class SceneDriverTests
 		Assert.DoesNotContain("Key", hud._hoItems.Select(t => t.text));
 		GameRun.Click("key");
 		Assert.True(QnGlobals.Instance.IsObjectiveComplete("Investigate house"));
+		Assert.Equal("key", hud._hoClueWindowItem._image.sprite.name);
 		GameRun.Click(hud._backPortal.name);
 		EngineHost.RunSeconds(10f);
 		Assert.Equal("00_00_mg_amoebas", Active());
@@ -64,6 +65,7 @@ public class SceneDriverTests
 		Assert.Equal(1, QnGlobals.Instance.mgsCompleted);
 		Assert.Equal("00_00_mg_ballistics", Active());
 		Assert.Equal("ballistics", QnGlobals.Instance.pendingActions[Map].id);
+		Assert.DoesNotContain(EngineHost.LogLines, l => l.StartsWith("Exception"));
 	}
 
 	[Fact]
