@@ -282,7 +282,7 @@ public class TSceneCode : QnBehaviour
 	/// <summary>
 	/// The round of a scene whose QnSceneInfo says HO, for the location entered from the map: the
 	/// HUD for its type lists as many of the scene's items (clue items aside) as it has slots; only
-	/// listed items can be found.
+	/// listed items, and the item of the active clue objective, can be found.
 	/// </summary>
 	private void StartHo()
 	{
@@ -296,6 +296,11 @@ public class TSceneCode : QnBehaviour
 			{
 				item.Disable();
 				_hoWaiting.Add(item);
+			}
+			else if (item && item.name != _clueItem)
+			{
+				// A clue item is found only while its clue objective is active.
+				item.Disable();
 			}
 		}
 		_hoItemCount = _hoWaiting.Count;
@@ -361,7 +366,8 @@ public class TSceneCode : QnBehaviour
 			hud.ShowScoreText(item, -1);
 			glbs.CompleteObjective(clue.name, null);
 			hud.PauseHo();
-			hud.ShowHoClueWindow(clue.cluePopup, game.GetLocalText("objective_" + QnUtil.ConvertLowerCase(clue.name)));
+			// Saving clears the objective's popup on the way here; the objectives panel keeps it.
+			hud.ShowHoClueWindow(glbs.currentObjective, game.GetLocalText("objective_" + QnUtil.ConvertLowerCase(clue.name)));
 			OnHoItemFound(item);
 			return;
 		}

@@ -153,6 +153,7 @@ public class HudTests
 	private static QnHudController EnterLocation()
 	{
 		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
+		GameRun.SkipOpening();
 		GameRun.Click("01_01_front_of_the_house_pin");
 		EngineHost.RunSeconds(2f);
 		GameRun.Click("enter_location_button");
@@ -201,7 +202,7 @@ public class HudTests
 			GameRun.Click(item.name);
 		}
 		EngineHost.RunSeconds(10f);
-		GameRun.Click("continue_button");
+		GameRun.Click("continue_button_green");
 		EngineHost.RunSeconds(10f);
 
 		Assert.Equal("01_00_castle_map", SceneManager.GetActiveScene().name);

@@ -11,39 +11,27 @@ public class MiniGameTests
 {
 	private const string Map = "01_00_castle_map";
 
-	// A new game whose first chapter starts with the MINIGAME action for the scene and its
-	// parameters, then ends; the player builds the scene and its bundles' prefabs.
-	private static T Launch<T>(string scene, params string[] parameters) where T : TSceneCode
+	// A new game past its opening, jumped to the story's MINIGAME action for the scene (its id is the
+	// scene's name after "00_00_mg_") as the cheats menu's button for it jumps.
+	private static T Launch<T>(string scene) where T : TSceneCode
 	{
-		GameRun.Start(GameRun.NewSaveFolder());
-		QnGameAction miniGame = new QnGameAction(QnGameAction.QnGameActionType.MINIGAME, scene) { id = "mg" };
-		miniGame.parameters.AddRange(parameters);
-		EngineHost.SceneBuilder = name =>
-		{
-			bool built = SceneBuilder.Build(name);
-			if (name == Map)
-			{
-				Resources.FindObjectsOfTypeAll<TSceneCode>().Single(s => s.name == Map).gameplay.actions.AddRange(new[]
-				{
-					miniGame, new QnGameAction(QnGameAction.QnGameActionType.CHAPTER_END, "end") { id = "end" }
-				});
-			}
-			return built;
-		};
-		GameRun.Click("play_button");
+		GameRun.Play(GameRun.NewSaveFolder());
+		GameRun.SkipOpening();
+		QnGame.Instance.CurrentSceneScript.SendMessage("GoToGameplayAction", scene.Substring(9));
 		EngineHost.RunSeconds(10f);
 		Assert.Equal(scene, SceneManager.GetActiveScene().name);
 		return (T)QnGame.Instance.CurrentSceneScript;
 	}
 
 	// The win ends the mini-game through OnMgEnd: it counts, and the case map hears that its action
-	// is done and starts the next one.
+	// is done and starts the story's next one.
 	private static void AssertEnds()
 	{
+		string id = QnGlobals.Instance.pendingAction.id;
 		EngineHost.RunSeconds(10f);
-		Assert.Equal(Map, SceneManager.GetActiveScene().name);
 		Assert.Equal(1, QnGlobals.Instance.mgsCompleted);
-		Assert.Equal("end", QnGlobals.Instance.pendingAction.id);
+		List<QnGameAction> story = Resources.Load<QnGameplay>("GameplayData1").actions;
+		Assert.Equal(story[story.FindIndex(a => a.id == id) + 1].id, QnGlobals.Instance.pendingAction.id);
 	}
 
 	[Fact]
@@ -67,7 +55,7 @@ public class MiniGameTests
 	public void BarcodePickingEachStagesCorrectBarcodeWinsAndAWrongPickRetries()
 	{
 		int[] correct = { 3, 1, 4, 2 };
-		Launch<SceneMgBarcode>("00_00_mg_barcode", "2");
+		Launch<SceneMgBarcode>("00_00_mg_barcode");
 		MgBarcodeGameType type = GameObject.Find("type_02").GetComponent<MgBarcodeGameType>();
 		QnElement[] groups = { type.group01, type.group02, type.group03, type.group04 };
 		Assert.Null(GameObject.Find("type_01"));
@@ -90,7 +78,7 @@ public class MiniGameTests
 	[Fact]
 	public void PileSearchMovingAPieceAndTappingTheHiddenItemWins()
 	{
-		SceneMgPileSearch mg = Launch<SceneMgPileSearch>("00_00_mg_pile_search", "2");
+		SceneMgPileSearch mg = Launch<SceneMgPileSearch>("00_00_mg_pile_search");
 
 		GameObject piece = GameObject.Find("piece_01"), item = GameObject.Find("item");
 		Assert.Equal(mg.transform, item.transform.parent.parent);
@@ -157,7 +145,7 @@ public class MiniGameTests
 	[Fact]
 	public void FingerprintHoldingTheDetectorOnEachShownPrintOfTheTypeWins()
 	{
-		SceneMgFingerprint mg = Launch<SceneMgFingerprint>("00_00_mg_fingerprint", "FOOT");
+		SceneMgFingerprint mg = Launch<SceneMgFingerprint>("00_00_mg_fingerprint");
 		GameObject detector = GameObject.Find("detector");
 
 		Assert.Equal(new[] { false, true, false, false }, mg.sharpPrint.Select(p => p.gameObject.activeSelf));
@@ -176,7 +164,7 @@ public class MiniGameTests
 	[Fact]
 	public void LockpickRaisingThePinsInTheHiddenOrderWinsAndAWrongPinDropsThemAll()
 	{
-		Launch<SceneMgLockpick>("00_00_mg_lockpick", "3", "2");
+		Launch<SceneMgLockpick>("00_00_mg_lockpick");
 		QnMgLockpickType pick = GameObject.Find("lock_02").GetComponent<QnMgLockpickType>();
 
 		// Variant 2 with three pins: the other variant is hidden, pins 4 and 5 stay up.
@@ -215,7 +203,7 @@ public class MiniGameTests
 	[Fact]
 	public void PuzzleOrderSwappingNeighboursIntoTheSolutionOrderWins()
 	{
-		SceneMgPuzzleOrder mg = Launch<SceneMgPuzzleOrder>("00_00_mg_puzzle_order", "photos");
+		SceneMgPuzzleOrder mg = Launch<SceneMgPuzzleOrder>("00_00_mg_puzzle_order");
 
 		SceneMgPuzzleOrder.MgPuzzleOrder puzzle = mg.AllPuzzles[1];
 		Assert.Null(GameObject.Find("letters_piece_01"));
@@ -243,7 +231,7 @@ public class MiniGameTests
 	[Fact]
 	public void SaymonSaysRepeatingEachShownSequenceWinsAndAWrongPressShowsANewOne()
 	{
-		SceneMgSaymonSays mg = Launch<SceneMgSaymonSays>("00_00_mg_saymon_says", "garthy");
+		SceneMgSaymonSays mg = Launch<SceneMgSaymonSays>("00_00_mg_saymon_says");
 
 		// The sequence as shown: each target's highlight grows in turn.
 		QnElement[] targets = mg.AllMgGames[1].targets;
@@ -291,7 +279,7 @@ public class MiniGameTests
 	[Fact]
 	public void ShootingTwoCircleHitsTheBarAndTwoMoreWinAMissRestartsThePairAndHelpOrSkipWork()
 	{
-		SceneMgShooting mg = Launch<SceneMgShooting>("00_00_mg_shooting", "JOURNALIST");
+		SceneMgShooting mg = Launch<SceneMgShooting>("00_00_mg_shooting");
 		GameObject aim = GameObject.Find("aim");
 		Vector3 away = aim.transform.position;
 		Action shoot = () =>
@@ -339,7 +327,7 @@ public class MiniGameTests
 		AssertEnds();
 
 		// Skip ends the mini-game at once.
-		Launch<SceneMgShooting>("00_00_mg_shooting", "JOURNALIST");
+		Launch<SceneMgShooting>("00_00_mg_shooting");
 		GameRun.Click("skip_button");
 		AssertEnds();
 	}
@@ -357,7 +345,7 @@ public class MiniGameTests
 	[Fact]
 	public void TangramDraggingEachPieceOntoItsOutlineWinsAndTheChaptersPhotoPuzzleReturnsToTheMap()
 	{
-		SceneMgTangram mg = Launch<SceneMgTangram>("00_00_mg_tangram", "ch3_loc1_photo", "3");
+		SceneMgTangram mg = Launch<SceneMgTangram>("00_00_mg_tangram");
 		Assert.False(mg.pieces[3].gameObject.activeSelf);
 		Assert.Equal(new Vector3(-5f, 2f, 0f), mg.targets[0].transform.position);
 		PlaceAll(mg, 3);

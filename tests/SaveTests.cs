@@ -67,9 +67,11 @@ public class SaveTests
 		};
 		GameRun.Click("play_button");
 		EngineHost.RunSeconds(10f);
-		GameObject.Find("clue").SetActive(false);
-		GameObject.Find("door").transform.position = new Vector3(2f, 3f, 0f);
-		QnElement cart = GameObject.Find("cart").GetComponent<QnElement>();
+		GameRun.SkipOpening();
+		Func<string, QnElement> element = n => ((TSceneCode)QnGame.Instance.CurrentSceneScript).elements.Find(e => e.name == n);
+		element("clue").gameObject.SetActive(false);
+		element("door").transform.position = new Vector3(2f, 3f, 0f);
+		QnElement cart = element("cart");
 		cart.StartCoroutine(cart.MoveEnumerator(100f, new Vector3(50f, 0f, 0f), true, false, false));
 		EngineHost.RunSeconds(10f);
 
@@ -78,7 +80,6 @@ public class SaveTests
 		QnGame.Instance.SwitchScene("01_00_castle_map");
 		EngineHost.RunSeconds(10f);
 
-		Func<string, QnElement> element = n => ((TSceneCode)QnGame.Instance.CurrentSceneScript).elements.Find(e => e.name == n);
 		Assert.False(element("clue").gameObject.activeSelf);
 		Assert.Equal(new Vector3(2f, 3f, 0f), element("door").transform.position);
 		cart = element("cart");
