@@ -8,7 +8,6 @@ using System.Collections.Generic;
 
 using DG.Tweening;
 
-
 public class QnGame : TGlobalSingleton<QnGame>
 {
     private const int TARGET_FPS = 30;

@@ -35,10 +35,15 @@ public class DialogTests
 		TMPro.TextMeshPro text = scene.dialogText._textMeshPro;
 
 		// A tap on a line being typed shows it whole; the next tap goes on to the next line.
-		string[] lines = new string[3];
+		// The first line is wrapped to the box's width.
+		string[] lines =
+		{
+			"Officer, look at these footprints. They lead from the\ngate straight to the door.",
+			"Then someone was here before us.",
+			"Let us find out who it was.",
+		};
 		for (int i = 0; i < 3; i++)
 		{
-			lines[i] = QnUtil.WrapTMPString(text, QnGame.Instance.GetLocalText("dlg_ch1_opening1_0" + (i + 1)));
 			if (i > 0)
 				GameRun.Click("dialog_next_click");
 			EngineHost.RunSeconds(0.2f);
@@ -47,7 +52,6 @@ public class DialogTests
 			GameRun.Click("dialog_next_click");
 			Assert.Equal(lines[i], text.text);
 		}
-		Assert.Contains("\n", lines[0]);
 		// The officer said the second line scared and keeps that face while listening.
 		QnCharacter officer = GameObject.Find("officer_c(Clone)").GetComponent<QnCharacter>();
 		Assert.True(officer.scaredLayers[0].activeSelf);

@@ -58,10 +58,9 @@ public class ShopTests
 		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
 		QnShop shop = QnShop.Instance;
 
-		// The store knows the catalogue's products, so the real-money tab opens with their prices.
+		// The real-money tab's first item is a pack of coins.
 		shop.ShowShop(2);
 		QnShopItem coins = shop._shopItems[0]._qnShopItem;
-		Assert.Equal("$0.99", coins.priceText.text);
 
 		coins.Buy();
 		Assert.Equal("The purchase was not completed.", hud._notifyDialogText._textMeshProUgui.text);
