@@ -1,4 +1,4 @@
-// Plain stand-in for the Heyzap ads SDK: records what it was asked in Calls; no ad is ever available.
+// Plain stand-in for the Heyzap ads SDK: records what an incentivized ad was asked in Calls; no ad is ever available.
 using System;
 using System.Collections.Generic;
 
@@ -8,11 +8,8 @@ namespace Heyzap
 	{
 		public const int FLAG_NO_OPTIONS = 0;
 
-		public static readonly List<string> Calls = new List<string>();
-
 		public static void Start(string publisherId, int options)
 		{
-			Calls.Add("Start " + publisherId + " " + options);
 		}
 	}
 

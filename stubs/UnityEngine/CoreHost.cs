@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the host's side of the headless engine, for the player and the tests
-// only (the game never calls it): paths, seed, the scene builder, frames and game time, pointer and key
-// input delivered to objects, application pause / focus / quit, and the log.
+// only (the game never calls it): paths, seed, the scene builder, frames and game time, pointer input
+// delivered to objects, application pause and quit, and the log.
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -17,7 +17,6 @@ namespace UnityEngine
 		// Builds the content of a prefab asset by path ("bundle/asset" or a Resources path); may be null.
 		public static Func<string, GameObject> PrefabBuilder;
 		public static readonly List<string> LogLines = new List<string>();
-		public static readonly List<string> OpenedUrls = new List<string>();
 		public static bool Echo = true;
 		public static bool QuitRequested;
 
@@ -43,7 +42,6 @@ namespace UnityEngine
 			AssetBundle.Reset();
 			Caching._cache.Clear();
 			LogLines.Clear();
-			OpenedUrls.Clear();
 			QuitRequested = false;
 			_pointer = null;
 			Application.internetReachability = NetworkReachability.NotReachable;
@@ -150,10 +148,7 @@ namespace UnityEngine
 			RunFrames(1);
 		}
 
-		public static void SetKey(KeyCode key, bool pressed) { Input.SetKey(key, pressed); }
-
 		public static void SendApplicationPause(bool paused) { Engine.SendToAll("OnApplicationPause", paused); }
-		public static void SendApplicationFocus(bool focused) { Engine.SendToAll("OnApplicationFocus", focused); }
 
 		public static void SendApplicationQuit()
 		{

@@ -18,7 +18,6 @@ namespace UnityEngine
 	public static class Input
 	{
 		private static readonly bool[] _held = new bool[3], _down = new bool[3], _up = new bool[3];
-		private static readonly HashSet<KeyCode> _keys = new HashSet<KeyCode>();
 		private static bool _clearDown, _clearUp;
 
 		public static Vector3 mousePosition { get; internal set; }
@@ -28,15 +27,14 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return _held[button]; }
 		public static bool GetMouseButtonDown(int button) { return _down[button]; }
 		public static bool GetMouseButtonUp(int button) { return _up[button]; }
-		public static bool GetKey(KeyCode key) { return _keys.Contains(key); }
+		// No host holds a key down.
+		public static bool GetKey(KeyCode key) { return false; }
 
 		internal static void SetButton(int button, bool pressed)
 		{
 			if (pressed) { _held[button] = true; _down[button] = true; _clearDown = false; }
 			else { _held[button] = false; _up[button] = true; _clearUp = false; }
 		}
-
-		internal static void SetKey(KeyCode key, bool pressed) { if (pressed) _keys.Add(key); else _keys.Remove(key); }
 
 		// A press or release counts for the one frame that follows it.
 		internal static void BeginFrame() { _clearDown = _down[0] || _down[1] || _down[2]; _clearUp = _up[0] || _up[1] || _up[2]; }
@@ -51,7 +49,6 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			Array.Clear(_held, 0, 3); Array.Clear(_down, 0, 3); Array.Clear(_up, 0, 3);
-			_keys.Clear();
 			mousePosition = Vector3.zero;
 		}
 	}

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: vectors, quaternions, colours, Mathf, Rect, Bounds, Ray, RectOffset and
-// Random, with Unity's formulas (approximate ==, clamped Lerp, ZXY Euler order, seedable Random).
+// Random, with Unity's formulas (approximate ==, clamped Lerp, seedable Random).
 using System;
 using System.Globalization;
 
@@ -178,47 +178,6 @@ namespace UnityEngine
 			float n = Dot(q, q);
 			if (n == 0f) return q;
 			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
-		}
-
-		// Unity's order: rotate about z, then x, then y (degrees).
-		public static Quaternion Euler(float x, float y, float z)
-		{
-			float hx = x * Mathf.Deg2Rad * 0.5f, hy = y * Mathf.Deg2Rad * 0.5f, hz = z * Mathf.Deg2Rad * 0.5f;
-			Quaternion qx = new Quaternion((float)Math.Sin(hx), 0f, 0f, (float)Math.Cos(hx));
-			Quaternion qy = new Quaternion(0f, (float)Math.Sin(hy), 0f, (float)Math.Cos(hy));
-			Quaternion qz = new Quaternion(0f, 0f, (float)Math.Sin(hz), (float)Math.Cos(hz));
-			return qy * qx * qz;
-		}
-
-		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
-
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				double qx = x, qy = y, qz = z, qw = w;
-				double sinX = Math.Max(-1.0, Math.Min(1.0, 2.0 * (qw * qx - qy * qz)));
-				double m02 = 2.0 * (qx * qz + qw * qy), m22 = 1.0 - 2.0 * (qx * qx + qy * qy);
-				double ex = Math.Atan2(sinX, Math.Sqrt(m02 * m02 + m22 * m22)), ey, ez;
-				if (Math.Abs(sinX) < 0.9999)
-				{
-					ey = Math.Atan2(m02, m22);
-					ez = Math.Atan2(2.0 * (qx * qy + qw * qz), 1.0 - 2.0 * (qx * qx + qz * qz));
-				}
-				else
-				{
-					ey = Math.Atan2(-2.0 * (qx * qz - qw * qy), 1.0 - 2.0 * (qy * qy + qz * qz));
-					ez = 0.0;
-				}
-				return new Vector3(Wrap360((float)(ex * Mathf.Rad2Deg)), Wrap360((float)(ey * Mathf.Rad2Deg)), Wrap360((float)(ez * Mathf.Rad2Deg)));
-			}
-			set { this = Euler(value); }
-		}
-
-		private static float Wrap360(float angle)
-		{
-			angle %= 360f;
-			return angle < 0f ? angle + 360f : angle;
 		}
 
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)

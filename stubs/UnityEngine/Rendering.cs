@@ -191,29 +191,13 @@ namespace UnityEngine
 
 	public sealed class ParticleSystem : Component
 	{
-		// Unity's default start lifetime of an emitted particle, in seconds.
-		private const float Lifetime = 5f;
-
-		private readonly List<float> _ages = new List<float>();
 		private bool _emissionEnabled = true;
-		private bool _playing = true;
 
-		public bool isPlaying { get { return _playing; } }
-		public int particleCount { get { return _ages.Count; } }
 		public EmissionModule emission { get { return new EmissionModule(this); } }
 
-		public void Emit(int count) { for (int i = 0; i < count; i++) _ages.Add(0f); }
-		public void Play() { _playing = true; }
-		public void Stop() { _playing = false; }
-
-		internal override void EngineTick(float deltaTime)
-		{
-			for (int i = _ages.Count - 1; i >= 0; i--)
-			{
-				_ages[i] += deltaTime;
-				if (_ages[i] >= Lifetime) _ages.RemoveAt(i);
-			}
-		}
+		public void Emit(int count) { }
+		public void Play() { }
+		public void Stop() { }
 
 		// A handle back to its system: writing through a copy changes the system, as in Unity.
 		public struct EmissionModule

@@ -1,4 +1,4 @@
-// Plain stand-in for Unity Analytics: nothing is sent; each custom event is kept in Analytics.Events.
+// Plain stand-in for Unity Analytics: nothing is sent.
 using System;
 using System.Collections.Generic;
 
@@ -11,11 +11,8 @@ namespace UnityEngine.Analytics
 
 	public static class Analytics
 	{
-		public static readonly List<KeyValuePair<string, IDictionary<string, object>>> Events = new List<KeyValuePair<string, IDictionary<string, object>>>();
-
 		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
 		{
-			Events.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData));
 			return AnalyticsResult.Ok;
 		}
 	}
