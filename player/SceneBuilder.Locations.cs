@@ -8,32 +8,60 @@ using TMPro;
 
 public static partial class SceneBuilder
 {
-	// A hidden-object scene is one whose script has the round's end hook.
-	private static bool IsHoScene(Type script)
+	// A hidden-object scene is a location of a chapter: any scene of the chapter but its case map
+	// ("NN_00").
+	private static bool IsHoScene(string sceneName)
 	{
-		return script.GetMethod("OnHoFinished", Fields) != null;
+		return sceneName.Substring(0, 2) != "00" && sceneName.Substring(3, 2) != "00";
 	}
 
+	// The props that a location's script shows, hides or animates by name.
+	private static readonly Dictionary<Type, string[]> _props = new Dictionary<Type, string[]>
+	{
+		{ typeof(SceneBasement), new[] { "door" } },
+		{ typeof(SceneBathroomS3), new[] { "siluete" } },
+		{ typeof(SceneCave1S3), new[] { "agent" } },
+		{ typeof(SceneDocks2S3), new[] { "door_closed", "door_opened" } },
+		{ typeof(SceneDocksS3), new[] { "rick" } },
+		{ typeof(SceneDoctorsOfficeS3), new[] { "smoke" } },
+		{ typeof(SceneGasStationS3), new[] { "trgovac" } },
+		{ typeof(SceneHospitalRoom), new[] { "broken_window" } },
+		{ typeof(SceneHospitalStorage), new[] { "clue_item_airvent" } },
+		{ typeof(SceneMysterioStreetNightS3), new[] { "gate_closed", "gate_open", "lock" } },
+		{ typeof(SceneMysterioStreetS3), new[] { "gate_closed", "gate_open" } },
+		{ typeof(SceneOperatingRoom), new[] { "journalist" } },
+		{ typeof(SceneReportersLivingRoom), new[] { "clue_item_eyelash_second" } },
+		{ typeof(SceneShip1S3), new[] { "truck_open" } },
+	};
+
 	// A chapter's case map holds a location pin for each hidden-object scene of the chapter, named
-	// after the scene (its localization key).
+	// after the scene (its localization key). The chapter's locations take the round types in the
+	// enum's order, one after the other: default, silhouette, collection, scrambled, default, ...
+	// The pin's parts carry its name, as the scene's elements are saved by name.
 	private static void BuildLocations(Transform root, string mapName)
 	{
+		int count = 0;
 		foreach (string scene in Resources.Load<GameScenes>("GameScenes1").scenes)
 		{
-			Type script = SceneScript(scene);
-			if (scene.Substring(0, 3) == mapName.Substring(0, 3) && script != null && IsHoScene(script))
+			if (scene.Substring(0, 3) == mapName.Substring(0, 3) && IsHoScene(scene) && SceneScript(scene) != null)
 			{
 				GameObject pin = new GameObject(scene + "_pin", typeof(SpriteRenderer), typeof(PolygonCollider2D));
 				pin.transform.SetParent(root, false);
 				QnLocation location = pin.AddComponent<QnLocation>();
 				Fill(location, pin.transform, 1, false);
 				location.locationName = scene;
+				location.type = (QnGlobals.HoType)(count++ % 4);
+				foreach (Transform part in pin.transform)
+				{
+					part.name = pin.name + "_" + part.name;
+				}
 			}
 		}
 	}
 
-	// A hidden-object scene: its QnSceneInfo, the background that counts misses, and the items to
-	// find (their names are localization keys).
+	// A hidden-object scene: its QnSceneInfo, the background that counts misses, the props its
+	// script looks up, and the items to find (their names are localization keys) with their
+	// silhouettes.
 	private static void BuildHoScene(Transform root)
 	{
 		root.gameObject.AddComponent<QnSceneInfo>().sceneType = QnSceneInfo.SceneType.HO;
@@ -41,12 +69,22 @@ public static partial class SceneBuilder
 		background.transform.SetParent(root, false);
 		background.GetComponent<BoxCollider2D>().size = new Vector2(20f, 12f);
 		background.AddComponent<QnMissclick>();
+		string[] props;
+		if (_props.TryGetValue(root.GetComponent<TSceneCode>().GetType(), out props))
+		{
+			foreach (string prop in props)
+			{
+				Element(prop, root);
+			}
+		}
 		string[] items = { "umbrella", "teapot", "scissors", "candle", "pocket_watch", "hammer", "glasses", "key", "book", "bottle" };
 		for (int i = 0; i < items.Length; i++)
 		{
 			QnElement item = Element(items[i], root);
 			item.transform.localPosition = new Vector3(-9f + 2f * i, (i % 3) - 1f, -1f);
-			Fill(item.gameObject.AddComponent<QnHoItem>(), item.transform, 0, false);
+			QnHoItem hoItem = item.gameObject.AddComponent<QnHoItem>();
+			Fill(hoItem, item.transform, 0, false);
+			hoItem.silouette = new Sprite { name = items[i] + "_silouette" };
 		}
 	}
 

@@ -74,7 +74,7 @@ public static partial class SceneBuilder
 			{
 				BuildLocations(root.transform, sceneName);
 			}
-			if (IsHoScene(script))
+			if (IsHoScene(sceneName))
 			{
 				BuildHoScene(root.transform);
 			}

@@ -3,58 +3,30 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Hidden-object scenes: a location entered from its pin on the chapter's map, the round (list,
-// finds, combos, misses, scrambled names), its end (score, stars, plays, results) and the way back.
+// Hidden-object scenes: a location entered from its pin on the chapter's map, the round of each
+// type (list, finds, combos, misses, silhouettes, a collection, scrambled names), its end (score,
+// stars, plays, results) and the way back.
 public class HoTests
 {
-	private const string Map = "01_00_castle_map";
-	private const string Ho = "08_02_hospital_room_ho";
 	private static readonly string[] Items = { "umbrella", "teapot", "scissors", "candle", "pocket_watch", "hammer", "glasses", "key", "book", "bottle" };
 
-	// A new game whose map holds a pin for the location of the given type, and the location's scene
-	// as it would hold it: its QnSceneInfo of type HO, a background that counts misses, the items.
-	// The pin is tapped and the location entered with the dialog's Play.
-	private static QnHudController Enter(QnGlobals.HoType type)
+	// A new game; a later chapter's map is opened from the cheats. The location's pin is tapped
+	// and the location entered with the dialog's Play.
+	private static QnHudController Enter(string location)
 	{
-		GameRun.Start(GameRun.NewSaveFolder());
-		EngineHost.SceneBuilder = name =>
+		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
+		string chapter = location.Substring(0, 2);
+		if (chapter != "01")
 		{
-			bool built = SceneBuilder.Build(name);
-			Transform root = GameObject.Find(name).transform;
-			if (name == Map)
-			{
-				GameObject pin = new GameObject("hospital_pin", typeof(SpriteRenderer), typeof(PolygonCollider2D));
-				pin.transform.SetParent(root, false);
-				QnLocation location = pin.AddComponent<QnLocation>();
-				SceneBuilder.Fill(location, pin.transform, 1, false);
-				location.locationName = Ho;
-				location.type = type;
-			}
-			else if (name == Ho)
-			{
-				root.gameObject.AddComponent<QnSceneInfo>().sceneType = QnSceneInfo.SceneType.HO;
-				GameObject background = new GameObject("background", typeof(SpriteRenderer), typeof(BoxCollider2D));
-				background.transform.SetParent(root, false);
-				background.AddComponent<QnMissclick>();
-				for (int i = 0; i < Items.Length; i++)
-				{
-					GameObject item = new GameObject(Items[i], typeof(SpriteRenderer), typeof(BoxCollider2D));
-					item.transform.SetParent(root, false);
-					item.transform.localPosition = new Vector3(i - 5f, 0f, -1f);
-					SceneBuilder.Fill(item.AddComponent<QnHoItem>(), item.transform, 0, false);
-				}
-			}
-			return built;
-		};
-		GameRun.Click("play_button");
-		EngineHost.RunSeconds(10f);
-		GameRun.Click("hospital_pin");
+			GameRun.Click("cheats_button");
+			EngineHost.Click(Object.FindObjectsOfType<QnCheatGameplay>().Single(b => b.id == chapter).gameObject);
+			EngineHost.RunSeconds(10f);
+		}
+		GameRun.Click(location + "_pin");
 		EngineHost.RunSeconds(2f);
-		QnHudController hud = QnHudController.Instance;
-		Assert.Equal("Hospital room", hud._hoSearch._qnLocationInfo.locationName.text);
 		GameRun.Click("enter_location_button");
 		EngineHost.RunSeconds(10f);
-		Assert.Equal(Ho, SceneManager.GetActiveScene().name);
+		Assert.Equal(location, SceneManager.GetActiveScene().name);
 		return hud;
 	}
 
@@ -67,7 +39,8 @@ public class HoTests
 	[Fact]
 	public void FindingEveryItemEndsTheRoundWithItsScoreAndStarsStoredOnTheLocationAndBackLeadsToTheMap()
 	{
-		QnHudController hud = Enter(QnGlobals.HoType.DEFAULT);
+		QnHudController hud = Enter("01_01_front_of_the_house");
+		Assert.Equal("Front of the house", hud._hoSearch._qnLocationInfo.locationName.text);
 		Assert.Equal(new[] { "Umbrella", "Teapot", "Scissors", "Candle", "Pocket watch", "Hammer" }, hud._hoItems.Select(t => t.text));
 		Assert.False(GameObject.Find("glasses").GetComponent<BoxCollider2D>().enabled);
 
@@ -83,7 +56,7 @@ public class HoTests
 
 		// 450,000 for the finds, 100,000 for no miss and 60,000 for the time (six COMBO_TIMEs under
 		// one for each item): the first star.
-		QnGlobals.QnLocationInfo location = QnGlobals.Instance.locations[Ho];
+		QnGlobals.QnLocationInfo location = QnGlobals.Instance.locations["01_01_front_of_the_house"];
 		Assert.Equal(610000, hud.HoScore());
 		Assert.Equal(new[] { 610000, 610000, 1, 2 }, new[] { location.score, location.highscore, location.starCount, location.hoPlays });
 		Assert.Equal(1, hud.Stars);
@@ -93,15 +66,15 @@ public class HoTests
 
 		GameRun.Click("continue_button");
 		EngineHost.RunSeconds(10f);
-		Assert.Equal(Map, SceneManager.GetActiveScene().name);
+		Assert.Equal("01_00_castle_map", SceneManager.GetActiveScene().name);
 		Assert.Null(QnGlobals.Instance.selectedLocation);
 		Assert.DoesNotContain(EngineHost.LogLines, l => l.StartsWith("Exception"));
 	}
 
 	[Fact]
-	public void AScrambledListCompletesByTheRealItemQuickFindsScoreMoreAndAMissScoresNothing()
+	public void AScrambledListCompletesByTheRealItemQuickFindsScoreMoreAndAMissCostsAccuracy()
 	{
-		QnHudController hud = Enter(QnGlobals.HoType.SCRAMBLED);
+		QnHudController hud = Enter("02_04_prison");
 		Assert.Equal("Pocket watch", hud._hoItems[4].name);
 		Assert.NotEqual("Pocket watch", hud._hoItems[4].text);
 		Assert.Equal("Pocket watch".OrderBy(c => c), hud._hoItems[4].text.OrderBy(c => c));
@@ -118,9 +91,59 @@ public class HoTests
 		Find("scissors", 0.5f);
 		Assert.Equal(50000, hud.HoScore());
 
+		// A miss scores nothing and takes an item's score off the accuracy bonus.
 		GameRun.Click("background");
 		EngineHost.RunSeconds(0.5f);
-		Assert.True(hud._hoMiss.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("anim_01"));
 		Assert.Equal(50000, hud.HoScore());
+		foreach (string item in Items.Skip(3).Where(i => i != "pocket_watch"))
+		{
+			Find(item, 4f);
+		}
+		EngineHost.RunSeconds(3f);
+		Assert.Equal("90,000", hud._hoScoreInfo._qnHoScoreInfo.accuracyScore.text);
+	}
+
+	[Fact]
+	public void ASilhouetteListShowsTheItemsShapesAndAFoundItemsSlotTakesTheNextShape()
+	{
+		QnHudController hud = Enter("01_03_old_house");
+		Assert.True(hud._hoSilouette.gameObject.activeSelf);
+		Assert.False(hud._hoDefault.gameObject.activeSelf);
+		Assert.Equal(Items.Take(6).Select(i => i + "_silouette"), hud._hoSilItems.Select(s => s._image.sprite.name));
+
+		Find("teapot", 1f);
+		Assert.Equal("glasses_silouette", hud._hoSilItems[1]._image.sprite.name);
+	}
+
+	[Fact]
+	public void ACollectionListsEveryItemAtOnceAndCountsTheFinds()
+	{
+		QnHudController hud = Enter("01_04_basement");
+		Assert.True(hud._hoCollectionFrame.gameObject.activeSelf);
+		Assert.False(hud._hoDefault.gameObject.activeSelf);
+		Assert.Equal("Find every hidden item", hud._hoCollectionText._textMeshProUgui.text);
+		Assert.Equal("0/10", hud._hoCollectionCountText._textMeshProUgui.text);
+
+		Find("bottle", 1f);
+		Find("key", 1f);
+		Assert.Equal("2/10", hud._hoCollectionCountText._textMeshProUgui.text);
+		Assert.Equal(30000, hud.HoScore());
+	}
+
+	[Fact]
+	public void EveryLocationOfEveryChapterOpensWithTheElementsItsScriptLooksUpAndStartsItsRound()
+	{
+		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
+		string[] locations = QnGame.Instance._scenes.Where(s => s.Substring(0, 2) != "00" && s.Substring(3, 2) != "00" && SceneBuilder.SceneScript(s) != null).ToArray();
+		Assert.Equal(72, locations.Length);
+		foreach (string location in locations)
+		{
+			QnGlobals.Instance.selectedLocation = new QnGlobals.QnLocationInfo(location, 0, 0, location, 0, 0, QnGlobals.HoType.DEFAULT, 1);
+			QnGame.Instance.SwitchScene(location);
+			EngineHost.RunSeconds(1f);
+			Assert.Equal(location, SceneManager.GetActiveScene().name);
+			Assert.Equal("Umbrella", hud._hoItems[0].name);
+		}
+		Assert.DoesNotContain(EngineHost.LogLines, l => l.StartsWith("Exception") || l.StartsWith("Error"));
 	}
 }

@@ -89,6 +89,27 @@ public class SaveTests
 	}
 
 	[Fact]
+	public void EachPinOfARestoredMapComesBackAsItWasLeft()
+	{
+		string save = GameRun.NewSaveFolder();
+		GameRun.Play(save);
+		// The tapped pin stays lit under the location's dialog, and the map is saved on the way in.
+		GameRun.Click("01_04_basement_pin");
+		EngineHost.RunSeconds(2f);
+		GameRun.Click("enter_location_button");
+		EngineHost.RunSeconds(10f);
+		EngineHost.SendApplicationQuit();
+
+		GameRun.Play(save);
+		GameRun.Click("case_01");
+		EngineHost.RunSeconds(2f);
+		GameRun.Click("go_button");
+		EngineHost.RunSeconds(10f);
+		Assert.Equal("01_00_castle_map", QnGame.Instance.CurrentSceneScript.name);
+		Assert.Equal(new[] { false, false, true }, UnityEngine.Object.FindObjectsOfType<QnLocation>().OrderBy(l => l.name).Select(l => l.pressed.gameObject.activeSelf));
+	}
+
+	[Fact]
 	public void TheSavedSettingsComeBackOnTheNextStartWithTheirLanguageLoaded()
 	{
 		string save = GameRun.NewSaveFolder();
