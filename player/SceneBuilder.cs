@@ -119,11 +119,13 @@ public static partial class SceneBuilder
 		bar.gameObject.AddComponent<SpriteRenderer>().sharedMaterial.SetFloat("_FillX", 0f);
 		splash.loading_bar = bar;
 
-		// The OBB button is hit by a 2D raycast under the mouse, by its name.
+		// The OBB button is hit by a 2D raycast under the mouse, by its name: it lies in front of
+		// the splash's other pieces.
 		splash.obbGroup = new GameObject("obb_group");
 		splash.obbGroup.transform.SetParent(root, false);
 		GameObject obb = new GameObject("obb_button", typeof(BoxCollider2D));
 		obb.transform.SetParent(splash.obbGroup.transform, false);
+		obb.transform.localPosition = new Vector3(0f, 0f, -1f);
 
 		splash.menuGroup = new GameObject("menu_group");
 		splash.menuGroup.transform.SetParent(root, false);

@@ -53,6 +53,17 @@ public class StartTests
 		Assert.NotNull(GameObject.Find("play_button"));
 	}
 
+	[Fact]
+	public void TheObbButtonUnderTheMouseFetchesTheExpansionFile()
+	{
+		GameRun.Fresh();
+		GooglePlayDownloader.Calls.Clear();
+		Program.Boot(Program.FindData(), GameRun.NewSaveFolder());
+		EngineHost.RunFrames(1);
+		GameRun.Click("obb_button");
+		Assert.Contains("FetchOBB", GooglePlayDownloader.Calls);
+	}
+
 	internal static void CopyFolder(string from, string to)
 	{
 		foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))

@@ -22,5 +22,6 @@ public static class GooglePlayDownloader
 	public static void FetchOBB()
 	{
 		Calls.Add("FetchOBB");
+		UnityEngine.Debug.Log("[GooglePlayDownloader] FetchOBB");
 	}
 }
