@@ -89,7 +89,9 @@ public class SceneDriverTests
 		GameObject portal = QnHudController.Instance._backPortal.gameObject;
 		Assert.False(portal.activeSelf);
 
-		QnGame.Instance.SwitchScene("02_01_street");
+		GameRun.Click("02_01_street_pin");
+		EngineHost.RunSeconds(2f);
+		GameRun.Click("enter_location_button");
 		EngineHost.RunSeconds(10f);
 		Assert.Equal("02_01_street", SceneManager.GetActiveScene().name);
 		Assert.True(portal.activeSelf);
