@@ -225,7 +225,8 @@ public class TSceneCode : QnBehaviour
 		QnLocation location = Element(glbs.pendingAction.name).GetComponent<QnLocation>();
 		location.Enable();
 		location.PlayUnlockAnim();
-		Signal(_activeSceneName, "OnActionComplete", glbs.pendingAction.id);
+		// The story goes on once the pin's unlock animation has played and the backdrop has faded.
+		glbs.Signal(_activeSceneName, "OnActionComplete", 1f, glbs.pendingAction.id);
 	}
 
 	/// <summary>

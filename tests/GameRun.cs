@@ -58,8 +58,8 @@ public static class GameRun
 		EngineHost.RunSeconds(10f);
 		for (int i = 0; i < 2; i++)
 		{
-			QnHudController.Instance.BlackBackClick();
-			EngineHost.RunSeconds(1f);
+			Click("black_back");
+			EngineHost.RunSeconds(2f);
 		}
 		return QnHudController.Instance;
 	}
