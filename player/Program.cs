@@ -82,7 +82,7 @@ public static class Program
 				}
 				else
 				{
-					Console.WriteLine("[player] drag to what? drag OBJECT_NAME TO_OBJECT or drag OBJECT_NAME X Y");
+					Console.WriteLine(parts.Length == 2 ? "[player] no active object named " + parts[1] : "[player] drag to what? drag OBJECT_NAME TO_OBJECT or drag OBJECT_NAME X Y");
 				}
 			}
 			else if (words[0] == "quit")
