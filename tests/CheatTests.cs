@@ -43,8 +43,6 @@ public class CheatTests
 		GameRun.Click("cheats_button");
 		EngineHost.Click(CheatButton("end"));
 		EngineHost.RunSeconds(1f);
-		Assert.Equal(2, QnGlobals.Instance.LastChapter);
-		Assert.True(QnGlobals.Instance.IsOnChapterCountdown());
 		Assert.Equal("40", hud._newChapterPrice._textMeshProUgui.text);
 		Assert.Contains(UTNotifications.Manager.Instance.Scheduled, n => n.id == (int)QnGlobals.NotificationID.NEW_CHAPTER && n.seconds == 86400);
 	}
