@@ -112,9 +112,7 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) { _parameters[name] = value; }
 		public void SetFloat(string name, float value) { _parameters[name] = value; }
 		public void SetInteger(string name, int value) { _parameters[name] = value; }
-		public bool GetBool(string name) { object v; return _parameters.TryGetValue(name, out v) && v is bool b && b; }
 		public float GetFloat(string name) { object v; return _parameters.TryGetValue(name, out v) && v is float f ? f : 0f; }
-		public int GetInteger(string name) { object v; return _parameters.TryGetValue(name, out v) && v is int i ? i : 0; }
 
 		internal override void EngineTick(float deltaTime)
 		{

@@ -9,7 +9,6 @@ namespace UnityEngine
 {
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
@@ -227,7 +226,6 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 		public bool orthographic { get; set; } = true;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public int eventMask { get; set; } = -1;
 		public float aspect { get { return (float)pixelWidth / pixelHeight; } set { } }
 		public int pixelWidth { get { return Screen.width; } }

@@ -41,7 +41,6 @@ namespace UnityEngine.Events
 			Listeners().Add(call);
 			if (Persisting) _persistent.Add(call);
 		}
-		public void RemoveListener(UnityAction call) { Listeners().Remove(call); }
 
 		public void Invoke() { foreach (UnityAction call in Listeners().ToArray()) call(); }
 
@@ -67,7 +66,6 @@ namespace UnityEngine.Events
 			Listeners().Add(call);
 			if (Persisting) _persistent.Add(call);
 		}
-		public void RemoveListener(UnityAction<T0> call) { Listeners().Remove(call); }
 
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in Listeners().ToArray()) call(arg0); }
 
