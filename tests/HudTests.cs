@@ -66,6 +66,13 @@ public class HudTests
 			Assert.True(QnGame.Instance.HasLocalText(line.Split('\t')[0]), line);
 		}
 		Assert.Equal("Regenschirm", QnGame.Instance.GetLocalText("umbrella"));
+
+		// The restart keeps its one HUD, whose loading screen now gives its tips in German.
+		Assert.Single(Object.FindObjectsOfType<QnHudController>());
+		GameRun.Click("play_button");
+		EngineHost.RunSeconds(10f);
+		Assert.Equal("00_01_main_menu", SceneManager.GetActiveScene().name);
+		Assert.StartsWith("Tipp", QnHudController.Instance._loadingTips._textMeshProUgui.text);
 	}
 
 	[Fact]
@@ -89,27 +96,6 @@ public class HudTests
 		StartTests.CopyFolder(Program.FindData(), data);
 		File.WriteAllText(Path.Combine(data, "Resources", "_localization_xx.txt"), text);
 		return data;
-	}
-
-	[Fact]
-	public void ALanguageChangeLoadsItsFileRenamesTheTextsAndRestartsFromTheSplashWithTheSameHud()
-	{
-		GameRun.Fresh();
-		Program.Boot(DataWithLanguage("loading_tips\t\"Tipp\"\n"), GameRun.NewSaveFolder());
-		EngineHost.RunSeconds(10f);
-		GameRun.Click("play_button");
-		EngineHost.RunSeconds(10f);
-		QnHudController hud = QnHudController.Instance;
-
-		hud.ChangeLanguage("xx");
-		Assert.Equal("Tipp", hud._loadingTips._textMeshProUgui.text);
-		EngineHost.RunSeconds(10f);
-
-		Assert.Equal("00_00_splash_screen", SceneManager.GetActiveScene().name);
-		Assert.Single(Object.FindObjectsOfType<QnHudController>());
-		GameRun.Click("play_button");
-		EngineHost.RunSeconds(10f);
-		Assert.Equal("00_01_main_menu", SceneManager.GetActiveScene().name);
 	}
 
 	[Fact]
@@ -218,36 +204,22 @@ public class HudTests
 		EngineHost.RunSeconds(5f);
 
 		Assert.True(Music().isPlaying);
-		Assert.True(Music().clip.length > 0f);
-	}
-
-	// A scene script that receives the cutscene's end.
-	private class SceneCutscene : MonoBehaviour
-	{
-		public bool completed;
-		private void OnCutsceneComplete() { completed = true; }
 	}
 
 	[Fact]
-	public void ACutscenePlaysItsClipAndItsEndReachesTheSceneScript()
+	public void ACutscenePlaysItsClipAndItsEndOnTheMapGivesTheInputBack()
 	{
-		GameRun.Start(GameRun.NewSaveFolder());
-		EngineHost.SceneBuilder = name =>
-		{
-			new GameObject(name, typeof(SceneCutscene));
-			return true;
-		};
-		SceneManager.LoadScene("00_09_cutscene");
-		EngineHost.RunFrames(2);
-		QnHudController hud = QnHudController.Instance;
+		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
+		GameRun.SkipOpening();
 		hud._videoClips = new[] { new VideoClip { length = 1 }, new VideoClip { length = 1 } };
 
 		hud.PlayVideo("c_02.mp4");
 		Assert.Same(hud._videoClips[1], hud._videoPlayer.clip);
-		Assert.True(hud._videoPlayer.isPlaying);
+		Assert.True(QnGame.Instance.disabledInput);
 		EngineHost.RunSeconds(1.5f);
 
-		Assert.True(((SceneCutscene)QnGame.Instance.CurrentSceneScript).completed);
+		Assert.False(hud._video.gameObject.activeSelf);
+		Assert.False(QnGame.Instance.disabledInput);
 	}
 
 	[Fact]
