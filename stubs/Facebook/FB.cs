@@ -52,7 +52,7 @@ namespace Facebook.Unity
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
 		{
 			Calls.Add("LogInWithReadPermissions");
-			UnityEngine.Debug.Log("[player] Facebook log-in: cancelled");
+			UnityEngine.Debug.Log("[FB] log-in: cancelled");
 			callback?.Invoke(new Result { Cancelled = true });
 		}
 
@@ -83,7 +83,7 @@ namespace Facebook.Unity
 		{
 			bool sent = TestSendsNextDialog;
 			TestSendsNextDialog = false;
-			UnityEngine.Debug.Log("[player] Facebook " + Calls[Calls.Count - 1] + (sent ? ": sent" : ": cancelled"));
+			UnityEngine.Debug.Log("[FB] " + Calls[Calls.Count - 1] + (sent ? ": sent" : ": cancelled"));
 			return sent;
 		}
 

@@ -27,7 +27,7 @@ namespace Heyzap
 		public static bool IsAvailable()
 		{
 			Calls.Add("IsAvailable");
-			UnityEngine.Debug.Log("[player] Heyzap: no ad is available");
+			UnityEngine.Debug.Log("[HeyzapAds] no ad is available");
 			return false;
 		}
 

@@ -626,7 +626,7 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool isPlaying { get { return true; } }
 		public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.NotReachable;
-		public static void OpenURL(string url) { Debug.Log("[player] open URL " + url); }
+		public static void OpenURL(string url) { Debug.Log("[Application] open URL " + url); }
 		public static void Quit() { EngineHost.QuitRequested = true; }
 	}
 
