@@ -202,6 +202,53 @@ public static partial class SceneBuilder
 		}
 		target.AddComponent<Animator>().runtimeAnimatorController = clips;
 	}
+	// A panel whose clips anim_01 .. anim_NN show its content (returned, a child "panel") while one
+	// of the given clips plays, and hide it under the others and the idle state it rests in.
+	private static Transform Panel(QnElement panel, int clips, params string[] shows)
+	{
+		GameObject content = new GameObject("panel", typeof(RectTransform));
+		content.transform.SetParent(panel.transform, false);
+		Clips(panel.gameObject, clips);
+		Idle(panel);
+		Shows(panel, content, shows);
+		return content.transform;
+	}
+
+	// An Animator rests in its first state until a clip is played: here an idle one.
+	private static void Idle(QnElement animated)
+	{
+		RuntimeAnimatorController clips = animated.GetComponent<Animator>().runtimeAnimatorController;
+		List<AnimationClip> states = new List<AnimationClip>(clips.animationClips);
+		states.Insert(0, new AnimationClip { name = "idle", length = 1f });
+		clips.animationClips = states.ToArray();
+	}
+
+	private static void Shows(QnElement animated, GameObject content, params string[] shows)
+	{
+		ClipCurves curves = animated.gameObject.AddComponent<ClipCurves>();
+		curves.content = content;
+		curves.shows = shows;
+	}
+
+	// What the prefab's clips do to a part, applied at the start of the frame after a clip is played
+	// (as an Animator applies its curves on its next update, before the frame's coroutines go on):
+	// the part shows while one of the given clips plays, and hides otherwise.
+	private class ClipCurves : MonoBehaviour
+	{
+		public GameObject content;
+		public string[] shows;
+
+		private void Update()
+		{
+			AnimatorStateInfo state = GetComponent<Animator>().GetCurrentAnimatorStateInfo(0);
+			bool shown = Array.Exists(shows, state.IsName);
+			if (content.activeSelf != shown)
+			{
+				content.SetActive(shown);
+			}
+		}
+	}
+
 	private static QnElement Element(string name, Transform parent)
 	{
 		GameObject go = new GameObject(name, typeof(SpriteRenderer), typeof(BoxCollider2D));
