@@ -50,6 +50,7 @@ public static partial class SceneBuilder
 		Inside(shop._facebookFollowBg.transform, shop._facebookFollowBgButton, shop._facebookFollowBgButtonText);
 		Inside(shop._facebookFollowGame.transform, shop._facebookFollowGameButton, shop._facebookFollowGameButtonText);
 		Inside(shop._rateUsHolder.transform, shop._rateUsButton, shop._rateUsText);
+		Inside(shop._specialOffer.transform, shop._specialOfferTimer);
 		OnClick(shop._facebookFollowBgButton.GetComponent<QnEvent>(), controller.OpenFollowBgOnFacebook);
 		OnClick(shop._facebookFollowGameButton.GetComponent<QnEvent>(), controller.OpenFollowGameOnFacebook);
 		OnClick(shop._rateUsButton.GetComponent<QnEvent>(), controller.RateApp);

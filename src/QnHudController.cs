@@ -1957,6 +1957,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 				_specialOfferCountdown._textMeshProUgui.text = v;
 			}
 		}
+		_shop.UpdateSpecialOfferCountdown(v);
 	}
 
 	public void GetSpecialOffer()

@@ -242,8 +242,11 @@ public class TSceneCode : QnBehaviour
 
 	private void GoToGameplayAction(string id)
 	{
-		glbs.RemoveAction(_activeSceneName);
-		StartAction(gameplay.actions.Find(a => a.id == id));
+		if (gameplay)
+		{
+			glbs.RemoveAction(_activeSceneName);
+			StartAction(gameplay.actions.Find(a => a.id == id));
+		}
 	}
 
 	/// <summary>

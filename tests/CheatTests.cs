@@ -48,6 +48,24 @@ public class CheatTests
 	}
 
 	[Fact]
+	public void AStoryActionPressedInAMiniGameIsLeftAloneAndTheMenuCloses()
+	{
+		GameRun.Play(GameRun.NewSaveFolder());
+		GameRun.SkipOpening();
+		GameRun.Click("cheats_button");
+		EngineHost.Click(CheatButton("amoebas"));
+		EngineHost.RunSeconds(10f);
+		Assert.Equal("00_00_mg_amoebas", SceneManager.GetActiveScene().name);
+
+		GameRun.Click("cheats_button");
+		EngineHost.Click(CheatButton("butler"));
+		EngineHost.RunSeconds(1f);
+		Assert.False(QnCheats.Instance.IsVisible());
+		Assert.Equal("00_00_mg_amoebas", SceneManager.GetActiveScene().name);
+		Assert.DoesNotContain(EngineHost.LogLines, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
 	public void AChapterButtonOpensItsMapAndRaisesTheLastChapterOnly()
 	{
 		GameRun.Play(GameRun.NewSaveFolder());

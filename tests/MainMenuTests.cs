@@ -71,6 +71,10 @@ public class MainMenuTests
 		GameRun.Click("get_special_offer_button");
 		EngineHost.RunSeconds(2f);
 		Assert.True(QnShop.Instance._specialOffer.gameObject.activeInHierarchy);
+		string left = QnShop.Instance._specialOfferTimer._textMeshProUgui.text;
+		Assert.StartsWith("23:59:", left);
+		EngineHost.RunSeconds(5f);
+		Assert.NotEqual(left, QnShop.Instance._specialOfferTimer._textMeshProUgui.text);
 		Assert.DoesNotContain(EngineHost.LogLines, l => l.StartsWith("Exception"));
 	}
 
