@@ -4,7 +4,7 @@
 //   wait SECONDS       run the game for that many seconds of game time
 //   click OBJECT_NAME  press and release the mouse on the active object of that name
 //   drag OBJECT_NAME TO     press the object, drag it onto the active object TO (or the world point X Y), release
-//   show OBJECT_NAME   print what the screen would show of the object: its texts, and its children
+//   show OBJECT_NAME   print what the screen would show of the object: its texts, its sounds, and its children
 //   network on|off     let the stand-in's network answer, or not
 //   quit               send OnApplicationQuit and exit (so does the end of input)
 // An OBJECT_NAME may end in #N for the Nth active object of that name (click buy_btn#2).
@@ -111,7 +111,8 @@ public static class Program
 		return UnityEngine.Object.FindObjectsOfType<GameObject>().Where(go => go.name == name).Skip(n - 1).FirstOrDefault();
 	}
 
-	// One line for the object: its name, its place, how faint it is, its text; then its children,
+	// One line for the object: its name, its place, how faint it is, its text; a line for each audio
+	// source: its clip, whether it plays, its volume, whether it loops; then its children,
 	// or "hidden" where it is switched off.
 	private static void Show(Transform t, string indent)
 	{
@@ -133,6 +134,10 @@ public static class Program
 		foreach (TMP_Text text in t.GetComponents<TMP_Text>())
 		{
 			if (!string.IsNullOrEmpty(text.text)) line += " \"" + text.text + "\"";
+		}
+		foreach (AudioSource audio in t.GetComponents<AudioSource>())
+		{
+			line += string.Format(CultureInfo.InvariantCulture, "\n{0}  audio \"{1}\" {2} volume {3:0.##}{4}", indent, audio.clip != null ? audio.clip.name : "", audio.isPlaying ? "playing" : "stopped", audio.volume, audio.loop ? " looping" : "");
 		}
 		Console.WriteLine(line);
 		for (int i = 0; i < t.childCount; i++)

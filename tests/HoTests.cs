@@ -70,7 +70,7 @@ public class HoTests
 		EngineHost.RunSeconds(10f);
 		Assert.Equal("01_00_castle_map", SceneManager.GetActiveScene().name);
 		Assert.Null(QnGlobals.Instance.selectedLocation);
-		Assert.DoesNotContain(EngineHost.LogLines, l => l.StartsWith("Exception"));
+		Assert.DoesNotContain(EngineHost.LogLines, l => l.StartsWith("Exception") || l.StartsWith("Warning"));
 	}
 
 	[Fact]

@@ -56,6 +56,7 @@ public class MiniGameTests
 	{
 		int[] correct = { 3, 1, 4, 2 };
 		Launch<SceneMgBarcode>("00_00_mg_barcode");
+		Assert.Equal("DH2_Track005_MiniGame_Take001", QnAudio.Instance.GetComponents<AudioSource>()[0].clip.name);
 		MgBarcodeGameType type = GameObject.Find("type_02").GetComponent<MgBarcodeGameType>();
 		QnElement[] groups = { type.group01, type.group02, type.group03, type.group04 };
 		Assert.Null(GameObject.Find("type_01"));

@@ -1,4 +1,4 @@
-// Plain stand-in for UTNotifications: nothing is shown; scheduled notifications are kept in Manager.Instance.Scheduled.
+// Plain stand-in for UTNotifications: nothing is shown; scheduled notifications are logged and kept in Manager.Instance.Scheduled.
 using System;
 using System.Collections.Generic;
 
@@ -44,12 +44,14 @@ namespace UTNotifications
 		// A notification scheduled under an id already in use replaces the earlier one.
 		public void ScheduleNotification(int triggerInSeconds, string title, string text, int id, IDictionary<string, string> userData = null, string notificationProfile = null, int badgeNumber = -1)
 		{
-			CancelNotification(id);
+			Scheduled.RemoveAll(n => n.id == id);
 			Scheduled.Add(new Notification { id = id, seconds = triggerInSeconds, title = title, text = text });
+			UnityEngine.Debug.Log("[UTNotifications] scheduled " + id + " in " + triggerInSeconds + " s: " + title + ": " + text);
 		}
 
 		public void CancelNotification(int id)
 		{
+			UnityEngine.Debug.Log("[UTNotifications] cancelled " + id);
 			Scheduled.RemoveAll(n => n.id == id);
 		}
 	}
