@@ -105,7 +105,8 @@ public static partial class SceneBuilder
 
 	// The HUD's dialogs with their buttons: the notify and question dialogs and their backdrop, the
 	// exit question, the pause menu, the out-of-stuff and out-of-help panels, the instructions and
-	// the pay-or-wait info, the clue and reward windows and the zoom tutorials (a tap hides them).
+	// the pay-or-wait info, the clue and reward windows (each shown by its clips) and the zoom
+	// tutorials (a tap hides them).
 	private static void BuildDialogs(QnHudController hud)
 	{
 		hud._notifyDialog = HudPanel("notify_dialog", hud.transform, true);
@@ -126,24 +127,44 @@ public static partial class SceneBuilder
 		hud._hoPausedMenu = HudPanel("ho_paused_menu", hud.transform, true);
 		HudButton("resume_button", hud._hoPausedMenu.transform, hud.HidePauseMenu);
 
+		// The out-of-stuff panel: anim_02 hides it, anim_03 .. anim_06 show its part out of stars,
+		// cash, energy (whose button leads to the shop's energy tab) or photos.
 		hud._outOfStuff = HudPanel("out_of_stuff", hud.transform, false);
-		HudButton("out_of_cash_close_button", hud._outOfStuff.transform, hud.HideOutOfCash);
-		HudButton("out_of_stars_close_button", hud._outOfStuff.transform, hud.HideOutOfStars);
-		HudButton("out_of_photos_close_button", hud._outOfStuff.transform, hud.HideOutOfPhotos);
-		HudButton("to_shop_button", hud._outOfStuff.transform, hud.TransitionToShop);
-		// Out of hints or magnets: its image for each, and the shop's item that buys more.
+		Clips(hud._outOfStuff.gameObject, 6);
+		Idle(hud._outOfStuff);
+		HudButton("out_of_stars_close_button", Part(hud._outOfStuff, "out_of_stars", "anim_03"), hud.HideOutOfStars);
+		HudButton("out_of_cash_close_button", Part(hud._outOfStuff, "out_of_cash", "anim_04"), hud.HideOutOfCash);
+		Transform energy = Part(hud._outOfStuff, "out_of_energy", "anim_05");
+		HudButton("out_of_energy_close_button", energy, hud.HideOutOfEnergy);
+		HudButton("to_shop_button", energy, hud.TransitionToShop);
+		HudButton("out_of_photos_close_button", Part(hud._outOfStuff, "out_of_photos", "anim_06"), hud.HideOutOfPhotos);
+		// Out of hints or magnets: its image for each, and the shop's item that buys more (the
+		// hints tab of ShopData.json: 5 hints first, 5 magnets second).
 		hud._outOfHelp = HudPanel("out_of_help", hud.transform, false);
 		hud._outOfHelpImages = new[] { new Sprite { name = "hint" }, new Sprite { name = "magnet" } };
-		hud._outOfHelpShopItem = ShopItem("out_of_help_shop_item", Panel(hud._outOfHelp, 2, "anim_01")).GetComponent<QnElement>();
+		hud._outOfHelpMagnetItem = 1;
+		Transform help = Panel(hud._outOfHelp, 2, "anim_01");
+		hud._outOfHelpImage = HudPanel("out_of_help_image", help, false);
+		hud._outOfHelpText = HudPanel("out_of_help_text", help, false);
+		hud._outOfHelpShopItem = ShopItem("out_of_help_shop_item", help).GetComponent<QnElement>();
+		// The instructions, the clue window and the reward window show under anim_01 and hide
+		// under anim_02; the pay-or-wait info is switched on and off.
 		hud._instructions = HudPanel("instructions", hud.transform, false);
-		HudButton("instructions_close_button", hud._instructions.transform, hud.HideInstructions);
-		HudButton("pay_or_wait_button", hud._instructions.transform, hud.ShowPayOrWait);
+		Transform instructions = Panel(hud._instructions, 2, "anim_01");
+		HudButton("instructions_close_button", instructions, hud.HideInstructions);
+		HudButton("pay_or_wait_button", instructions, hud.ShowPayOrWait);
 		hud._payOrWaitInstruction = HudPanel("pay_or_wait_instruction", hud.transform, true);
 		HudButton("pay_or_wait_close_button", hud._payOrWaitInstruction.transform, hud.HidePayOrWait);
 		hud._hoClueWindow = HudPanel("ho_clue_window", hud.transform, false);
-		HudButton("ho_clue_window_close_button", hud._hoClueWindow.transform, hud.HideHoClueWindow);
+		Transform clue = Panel(hud._hoClueWindow, 2, "anim_01");
+		hud._hoClueWindowItem = HudPanel("ho_clue_window_item", clue, false);
+		hud._hoClueWindowTitle = HudPanel("ho_clue_window_title", clue, false);
+		HudButton("ho_clue_window_close_button", clue, hud.HideHoClueWindow);
 		hud._rewardWindow = HudPanel("reward_window", hud.transform, false);
-		HudButton("reward_window_close_button", hud._rewardWindow.transform, hud.HideRewardWindow);
+		Transform reward = Panel(hud._rewardWindow, 2, "anim_01");
+		hud._rewardWindowTitle = HudPanel("reward_window_title", reward, false);
+		hud._rewardWindowRewardItem = HudPanel("reward_window_reward_item", reward, false);
+		HudButton("reward_window_close_button", reward, hud.HideRewardWindow);
 
 		hud._hoZoomInTut = HudButton("ho_zoom_in_tut", hud.transform, hud.HideZoomInTutorial);
 		hud._hoZoomInTutMouse = HudButton("ho_zoom_in_tut_mouse", hud.transform, hud.HideZoomInTutorial);
@@ -207,10 +228,20 @@ public static partial class SceneBuilder
 		HudButton("hint_more_button", hud._hint.transform, () => hud.ShowOutOfHelp(0));
 		HudButton("magnet_more_button", hud._qnMagnet.transform, () => hud.ShowOutOfHelp(1));
 
+		// The location dialog shows under anim_01 and hides under anim_02; its first child is the
+		// content, whose state the code reads.
 		QnLocationInfo info = hud._hoSearch.gameObject.AddComponent<QnLocationInfo>();
-		Fill(info, info.transform, 1, true);
-		Button("enter_location_button", info.transform, () => hud.EnterLocation());
-		HudButton("ho_search_close_button", info.transform, hud.HideHoSearch);
+		Transform search = Panel(hud._hoSearch, 3, "anim_01");
+		Fill(info, search, 1, true);
+		Inside(search, hud._hoSearchBack);
+		Button("enter_location_button", search, () => hud.EnterLocation());
+		HudButton("ho_search_close_button", search, hud.HideHoSearch);
+		// The round's end banner shows while its clip plays; the zoom tutorial's scroll and mouse
+		// pieces are off until the tutorial shows them.
+		Panel(hud._sceneCompleted, 3, "anim_01");
+		hud._sceneCompleted.GetComponent<ClipCurves>().once = true;
+		hud._hoZoomScroll.gameObject.SetActive(false);
+		hud._hoZoomMoveMouse.gameObject.SetActive(false);
 
 		QnHoScoreInfo results = hud._hoScoreInfo.gameObject.AddComponent<QnHoScoreInfo>();
 		Fill(results, results.transform, 1, true);
@@ -227,7 +258,7 @@ public static partial class SceneBuilder
 		hud._magnetCollider.GetComponent<BoxCollider2D>().isTrigger = true;
 		hud._magnetCollider.GetComponent<BoxCollider2D>().enabled = false;
 
-		foreach (QnElement animated in new[] { hud._hoSearch, hud._hoScoreInfo, hud._sceneCompleted, hud._hoMiss, hud._hoScoreText })
+		foreach (QnElement animated in new[] { hud._hoScoreInfo, hud._hoMiss, hud._hoScoreText })
 		{
 			Clips(animated.gameObject, 3);
 		}

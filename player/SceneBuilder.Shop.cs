@@ -70,7 +70,7 @@ public static partial class SceneBuilder
 
 	// The HUD's rewards: the reward popup (QnReward) with an icon for each reward type, the daily
 	// reward panel (QnDailyReward) with its data (data/Resources/DailyRewardData.json), the seven
-	// day holders and three packs, the clips of the out-of-stuff panel and the spend icons.
+	// day holders and three packs, and the spend icons.
 	private static void BuildRewards(QnHudController hud)
 	{
 		QnReward reward = hud._rewardAnimation.gameObject.AddComponent<QnReward>();
@@ -107,9 +107,6 @@ public static partial class SceneBuilder
 		OnClick(daily._claimButton.GetComponent<QnEvent>(), daily.ClaimReward);
 		OnClick(daily._fullscreenClick.gameObject.AddComponent<QnDefaultEvent>(), hud.HideDailyReward);
 
-		// The out-of-stuff panel's clips: anim_02 hides it, anim_03 .. anim_06 show it out of stars,
-		// cash, energy or photos.
-		Clips(hud._outOfStuff.gameObject, 6);
 		hud._spendTypeImages = Icons(typeof(QnHudController.SpendType));
 
 		// The free gift button opens the shop's energy tab, as the prefab wires it.

@@ -206,11 +206,17 @@ public static partial class SceneBuilder
 	// of the given clips plays, and hide it under the others and the idle state it rests in.
 	private static Transform Panel(QnElement panel, int clips, params string[] shows)
 	{
-		GameObject content = new GameObject("panel", typeof(RectTransform));
-		content.transform.SetParent(panel.transform, false);
 		Clips(panel.gameObject, clips);
 		Idle(panel);
-		Shows(panel, content, shows);
+		return Part(panel, "panel", shows);
+	}
+
+	// A part of an animated panel (a new child of that name) that its clips show as Shows says.
+	private static Transform Part(QnElement animated, string name, params string[] shows)
+	{
+		GameObject content = new GameObject(name, typeof(RectTransform));
+		content.transform.SetParent(animated.transform, false);
+		Shows(animated, content, shows);
 		return content.transform;
 	}
 
@@ -232,16 +238,18 @@ public static partial class SceneBuilder
 
 	// What the prefab's clips do to a part, applied at the start of the frame after a clip is played
 	// (as an Animator applies its curves on its next update, before the frame's coroutines go on):
-	// the part shows while one of the given clips plays, and hides otherwise.
+	// the part shows while one of the given clips plays, and hides otherwise; a banner's clip
+	// (once) hides it again at its end.
 	private class ClipCurves : MonoBehaviour
 	{
 		public GameObject content;
 		public string[] shows;
+		public bool once;
 
 		private void Update()
 		{
 			AnimatorStateInfo state = GetComponent<Animator>().GetCurrentAnimatorStateInfo(0);
-			bool shown = Array.Exists(shows, state.IsName);
+			bool shown = Array.Exists(shows, state.IsName) && !(once && state.normalizedTime >= 1f);
 			if (content.activeSelf != shown)
 			{
 				content.SetActive(shown);

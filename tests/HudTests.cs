@@ -163,7 +163,7 @@ public class HudTests
 	}
 
 	[Fact]
-	public void TheHintsMoreButtonOffersTheShopsHintsAndTheBackdropClosesIt()
+	public void TheHintsAndMagnetsMoreButtonsOfferTheShopsItemsAndTheBackdropClosesThem()
 	{
 		QnHudController hud = EnterLocation();
 		Assert.Null(GameObject.Find("black_back"));
@@ -172,10 +172,50 @@ public class HudTests
 		Assert.Equal("You are out of hints.", hud._outOfHelpText._textMeshProUgui.text);
 		// Input waits while the panel's clip shows it.
 		EngineHost.RunSeconds(1f);
+		Assert.Equal("5 HINTS", hud._outOfHelpShopItem._qnShopItem.title.text);
 		GameRun.Click("black_back");
 
 		Assert.Null(GameObject.Find("black_back"));
 		Assert.False(hud.BlackBackActive());
+		EngineHost.RunSeconds(1f);
+		Assert.Null(GameObject.Find("out_of_help_shop_item"));
+
+		GameRun.Click("magnet_more_button");
+		EngineHost.RunSeconds(1f);
+		Assert.Equal("You are out of magnets.", hud._outOfHelpText._textMeshProUgui.text);
+		Assert.Equal("5 MAGNETS", hud._outOfHelpShopItem._qnShopItem.title.text);
+	}
+
+	[Fact]
+	public void TheMapsPanelsShowOnlyUnderTheirClipsAndTheirCloseButtonsHideThem()
+	{
+		GameRun.Play(GameRun.NewSaveFolder());
+		GameRun.SkipOpening();
+		foreach (string close in new[] { "ho_search_close_button", "out_of_stars_close_button", "out_of_cash_close_button", "instructions_close_button", "ho_clue_window_close_button", "reward_window_close_button" })
+		{
+			Assert.Null(GameObject.Find(close));
+		}
+
+		GameRun.Click("01_01_front_of_the_house_pin");
+		EngineHost.RunSeconds(2f);
+		GameRun.Click("ho_search_close_button");
+		EngineHost.RunSeconds(2f);
+		Assert.Null(GameObject.Find("enter_location_button"));
+
+		// The butler's objective costs a star that a new game lacks; closing that notice shows the
+		// instructions once, whose pay-or-wait info opens and closes inside them.
+		GameRun.Click("objective_button");
+		EngineHost.RunSeconds(2f);
+		Assert.Null(GameObject.Find("out_of_cash_close_button"));
+		GameRun.Click("out_of_stars_close_button");
+		EngineHost.RunSeconds(2f);
+		Assert.Null(GameObject.Find("out_of_stars_close_button"));
+		GameRun.Click("pay_or_wait_button");
+		GameRun.Click("pay_or_wait_close_button");
+		GameRun.Click("instructions_close_button");
+		EngineHost.RunSeconds(2f);
+		Assert.Null(GameObject.Find("instructions_close_button"));
+		Assert.Null(GameObject.Find("pay_or_wait_close_button"));
 	}
 
 	[Fact]

@@ -53,6 +53,9 @@ public class SceneDriverTests
 		GameRun.Click("key");
 		Assert.True(QnGlobals.Instance.IsObjectiveComplete("Investigate house"));
 		Assert.Equal("key", hud._hoClueWindowItem._image.sprite.name);
+		EngineHost.RunSeconds(2f);
+		GameRun.Click("ho_clue_window_close_button");
+		EngineHost.RunSeconds(2f);
 		GameRun.Click(hud._backPortal.name);
 		EngineHost.RunSeconds(10f);
 		Assert.Equal("00_00_mg_amoebas", Active());

@@ -33,6 +33,9 @@ public class ShopTests
 		Assert.True(hud._outOfStuff._animator.GetCurrentAnimatorStateInfo(0).IsName("anim_04"));
 		Assert.False(hud._questionDialog.gameObject.activeSelf);
 		EngineHost.RunSeconds(1f);
+		GameRun.Click("out_of_cash_close_button");
+		EngineHost.RunSeconds(1f);
+		Assert.Null(GameObject.Find("out_of_cash_close_button"));
 
 		GameRun.Click("left_page_button");
 		EngineHost.RunSeconds(1f);
