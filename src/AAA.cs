@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,7 +20,7 @@ public class QnAudio : TGlobalSingleton<QnAudio>, QnSerializable
     float _musicVolume = 1;
     float _effectsVolume = 1;
 
-    int globalSourcesCount = 0;
+    List<string> _globalSounds = new List<string>();
     QnAudioContainer audioFiles;
     List<string> _temp = new List<string>();
 
@@ -106,7 +107,8 @@ public class QnAudio : TGlobalSingleton<QnAudio>, QnSerializable
             writer.WriteBool(true);
             if (_effects.Values.Count > 0)
             {
-                writer.WriteInt(_effects.Values.Count);
+                // Null entries, left by UnloadAllSounds, get no record, so they are not counted.
+                writer.WriteInt(_effects.Values.Count(effect => effect != null));
 
                 foreach (var effect in _effects.Values)
                 {
@@ -200,27 +202,24 @@ public class QnAudio : TGlobalSingleton<QnAudio>, QnSerializable
                     source.playOnAwake = false;
 
                     // Add throws on a name already in the table, so a second call throws at the
-                    // first clip. Init must have loaded _soundsBundle first.
+                    // first clip. Init must have loaded _soundsBundle first. OnLevelLoaded skips
+                    // these names.
                     _effects.Add(globalSounds[i].name, source);
+                    _globalSounds.Add(globalSounds[i].name);
                 }
             }
         }
-        // OnLevelLoaded skips this many entries.
-        globalSourcesCount += globalSounds.Length;
     }
 
     public void OnLevelLoaded(string sceneName)
     {
         // unload everything except global sounds
-        int index = 0;
         _temp.Clear();
         foreach (var audio in _effects)
         {
-            // The first globalSourcesCount entries in key order are skipped. Every later entry is
-            // destroyed and removed.
-            if (index < globalSourcesCount)
+            // The global sounds' entries are skipped. Every other entry is destroyed and removed.
+            if (_globalSounds.Contains(audio.Key))
             {
-                index++;
                 continue;
             }
             if (audio.Value != null)
@@ -270,9 +269,12 @@ public class QnAudio : TGlobalSingleton<QnAudio>, QnSerializable
                     audioSource.clip = audioFiles._AudioInfo[i]._clip;
                     audioSource.playOnAwake = false;
 
-                    // When clip names are duplicated, the first source stays in the table.
+                    // When clip names are duplicated, the first source stays in the table and the
+                    // new one is destroyed.
                     if (!_effects.ContainsKey(audioFiles._AudioInfo[i]._clip.name))
                         _effects.Add(audioFiles._AudioInfo[i]._clip.name, audioSource);
+                    else
+                        Destroy(audioSource);
                 }
             }
         }
@@ -481,7 +483,8 @@ public class QnAudio : TGlobalSingleton<QnAudio>, QnSerializable
 
         foreach (var effect in _effects)
         {
-            effect.Value.volume = targetVolume;
+            if (effect.Value != null)
+                effect.Value.volume = targetVolume;
         }
 
         // This also becomes the starting volume for every later PlayEffect.
@@ -605,7 +608,7 @@ public class QnAudio : TGlobalSingleton<QnAudio>, QnSerializable
 
     public void SetEffectVolume(string name, float targetVolume, float fadeTime = 0.1f)
     {
-        if (_effects.ContainsKey(name))
+        if (_effects.ContainsKey(name) && _effects[name] != null)
         {
             if (_effectCoroutines.ContainsKey(name))
             {
@@ -662,14 +665,14 @@ public class QnAudio : TGlobalSingleton<QnAudio>, QnSerializable
 
     public void ChangePitch(string name, float pitch)
     {
-        if (_effects.ContainsKey(name))
+        if (_effects.ContainsKey(name) && _effects[name] != null)
             _effects[name].pitch = pitch;
     }
 
     public float GetEffectDuration(string soundName)
     {
         float duration = 0f;
-        if (_effects.ContainsKey(soundName))
+        if (_effects.ContainsKey(soundName) && _effects[soundName] != null)
         {
             duration = _effects[soundName].clip.length;
         }
@@ -680,7 +683,7 @@ public class QnAudio : TGlobalSingleton<QnAudio>, QnSerializable
     public float GetEffectCurrentTime(string soundName)
     {
         float currentTime = 0f;
-        if (_effects.ContainsKey(soundName))
+        if (_effects.ContainsKey(soundName) && _effects[soundName] != null)
         {
             currentTime = _effects[soundName].time;
         }
@@ -920,12 +923,16 @@ public class QnAudio : TGlobalSingleton<QnAudio>, QnSerializable
         for(int i = 0; i < audioFiles._AudioInfo.Count; i++)
         {
             string e = audioFiles._AudioInfo[i]._clip.name;
+            // A name listed twice is already unloaded, and a global sound of the same name stays.
+            if (_effects[e] == null || _globalSounds.Contains(e))
+                continue;
             _effects[e].Stop();
             if (_effects[e].clip.preloadAudioData == false)
                 _effects[e].clip.UnloadAudioData();
 
-            // Keys stay in the table with null values, and PlayEffect then skips them. This needs
-            // audioFiles to have been set by OnLevelLoaded.
+            // The source is destroyed. Keys stay in the table with null values, and PlayEffect then
+            // skips them. This needs audioFiles to have been set by OnLevelLoaded.
+            Destroy(_effects[e]);
             _effects[e] = null;
         }
     }

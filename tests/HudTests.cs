@@ -247,6 +247,43 @@ public class HudTests
 	}
 
 	[Fact]
+	public void AScenesOwnSoundsGoWithItTheGlobalOnesStayAndUnloadingThemKeepsSoundAndSaveWorking()
+	{
+		GameRun.Start(GameRun.NewSaveFolder());
+		EngineHost.SceneBuilder = name =>
+		{
+			bool built = SceneBuilder.Build(name);
+			QnAudioContainer sounds = built ? GameObject.Find(name).GetComponentInChildren<QnAudioContainer>() : null;
+			if (sounds != null)
+			{
+				// Named before every global sound, and listed twice.
+				AudioClip clip = AudioClip.Create("ambience", 44100, 1, 44100, false);
+				sounds._AudioInfo.Add(new QnAudioInfo(clip, true, 1f));
+				sounds._AudioInfo.Add(new QnAudioInfo(clip, true, 1f));
+			}
+			return built;
+		};
+		// A new game opens the castle map, then its opening dialog: two scenes with sounds.
+		GameRun.Click("play_button");
+		EngineHost.RunSeconds(10f);
+		Assert.Equal("00_00_dialog", SceneManager.GetActiveScene().name);
+		QnAudio audio = QnAudio.Instance;
+		audio.PlayEffect("woman_scream_rec");
+		Assert.Contains(audio.GetComponents<AudioSource>(), s => s.clip != null && s.clip.name == "woman_scream_rec" && s.isPlaying);
+
+		audio.UnloadAllSounds();
+		QnHudController.Instance.ToggleSFX();
+		MemoryStream stream = new MemoryStream();
+		QnBinaryWriter writer = new QnBinaryWriter(stream, "audio");
+		audio.Serialize(1, writer);
+		writer.WriteInt(7);
+		byte[] bytes = stream.ToArray();
+		QnBinaryReader reader = new QnBinaryReader(new MemoryStream(bytes), bytes);
+		audio.Deserialize(1, reader);
+		Assert.Equal(7, reader.ReadInt());
+	}
+
+	[Fact]
 	public void ACutscenePlaysItsClipAndItsEndOnTheMapGivesTheInputBack()
 	{
 		QnHudController hud = GameRun.Play(GameRun.NewSaveFolder());
