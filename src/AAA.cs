@@ -309,6 +309,8 @@ public class QnAudio : TGlobalSingleton<QnAudio>, QnSerializable
     public void PlayAmbient(string ambientName)
     {
         LoadAmbient(ambientName);
+        // Raises the volume again after a StopAmbient, whose fade left it at 0.
+        SetAmbientVolume(1);
         _ambient.Play();
     }
 
@@ -591,9 +593,9 @@ public class QnAudio : TGlobalSingleton<QnAudio>, QnSerializable
             StopCoroutine(_musicCoroutine);
         }
 
-        // The fade always starts from 1, whatever the current volume. stop stays false, so the
-        // source keeps playing at volume 0 and IsCurrentMusicPlaying still returns true.
-        _musicCoroutine = StartCoroutine(MusicFadeEnumerator(1, 0, fadeoutTime));
+        // The fade always starts from 1, whatever the current volume. The source is stopped at 0,
+        // so a later PlayMusic starts it again.
+        _musicCoroutine = StartCoroutine(MusicFadeEnumerator(1, 0, fadeoutTime, true));
     }
 
     public void RewindMusic(float time = 0)
@@ -835,7 +837,7 @@ public class QnAudio : TGlobalSingleton<QnAudio>, QnSerializable
 
     /// <summary>
     /// Pause runs at target 0 and UnPause at target 1; any other target only changes the volume.
-    /// Volume is not set to the target after the loop.
+    /// The volumes are shares of the music volume. Volume is not set to the target after the loop.
     /// </summary>
     IEnumerator MusicPauseEnumerator(float startVolume, float targetVolume, float time)
     {
@@ -843,7 +845,7 @@ public class QnAudio : TGlobalSingleton<QnAudio>, QnSerializable
         float t = 0.0f;
         while (t < time)
         {
-            _music.volume = Mathf.Lerp(start, targetVolume, t / time);
+            _music.volume = Mathf.Lerp(start, targetVolume, t / time) * _musicVolume;
             yield return null;
             t += Time.deltaTime;
         }

@@ -247,6 +247,36 @@ public class HudTests
 	}
 
 	[Fact]
+	public void StoppedMusicAndAmbientPlayAgainAndResumedMusicKeepsItsVolume()
+	{
+		GameRun.Start(GameRun.NewSaveFolder());
+		QnAudio audio = QnAudio.Instance;
+		audio.StopMusic();
+		EngineHost.RunSeconds(1f);
+		audio.PlayMusic("menu");
+		EngineHost.RunSeconds(1f);
+		Assert.True(Music().isPlaying);
+		Assert.Equal(1f, Music().volume);
+
+		audio.SetMusicVolume(0.5f);
+		audio.PauseMusic();
+		EngineHost.RunSeconds(1f);
+		audio.ResumeMusic();
+		EngineHost.RunSeconds(1f);
+		Assert.True(Music().isPlaying);
+		Assert.InRange(Music().volume, 0.4f, 0.5f);
+
+		AudioSource ambient = audio.GetComponents<AudioSource>()[1];
+		audio.PlayAmbient("music");
+		audio.StopAmbient();
+		EngineHost.RunSeconds(1f);
+		audio.PlayAmbient("music");
+		EngineHost.RunSeconds(1f);
+		Assert.True(ambient.isPlaying);
+		Assert.Equal(1f, ambient.volume);
+	}
+
+	[Fact]
 	public void AScenesOwnSoundsGoWithItTheGlobalOnesStayAndUnloadingThemKeepsSoundAndSaveWorking()
 	{
 		GameRun.Start(GameRun.NewSaveFolder());
