@@ -1477,7 +1477,7 @@ public class SceneDialog : TSceneCode
 			Element("07_map2").transform.position = Element("items_place_holder").transform.position;
 		}
 	}
-	void Onch7BeforeChiefSentenceStart()
+	void OnCh7BeforeChiefSentenceStart()
 	{
 		if(_sentenceIndex == 1)
 		{
@@ -2003,7 +2003,7 @@ public class SceneDialog : TSceneCode
 			Element("12_lock").transform.position = Element("items_place_holder").transform.position;
 		}
 	}
-	void Onch12AfterWarningSentenceStart()
+	void OnCh12AfterWarningSentenceStart()
 	{
 		if (_sentenceIndex == 1)
 		{
@@ -2043,7 +2043,7 @@ public class SceneDialog : TSceneCode
 			Element("11_body1").transform.position = Element("items_place_holder").transform.position;
 		}
 	}
-	void OnCh11AfterResultsentenceStart()
+	void OnCh11AfterResultsSentenceStart()
 	{
 		if (_sentenceIndex == 1)
 		{
