@@ -461,7 +461,7 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
     {
         // The save timestamp must come first, because Deserialize parses it before anything else
         // to work out how long the game was closed.
-        writer.WriteString(System.DateTime.UtcNow.ToString());
+        writer.WriteString(System.DateTime.UtcNow.ToString("s"));
 
         // bg follow
         writer.WriteBool(_followBgClaimed);
@@ -482,17 +482,17 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
         // version 12
         if (version >= 12)
         {
-            writer.WriteString(_lastInvite.ToString());
+            writer.WriteString(_lastInvite.ToString("s"));
         }
 
         // version 13
         if (version >= 13)
         {
-            writer.WriteString(_lastSpin.ToString());
+            writer.WriteString(_lastSpin.ToString("s"));
             writer.WriteInt(_spinPrice);
         }
         
-        writer.WriteString(gameStartTime.ToString());
+        writer.WriteString(gameStartTime.ToString("s"));
 
         // special offer
         writer.WriteBool(_specialOfferTimerStarted);
@@ -588,7 +588,7 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
         }
 
         writer.WriteInt(_lastDailyRewardIndex);
-        writer.WriteString(_lastDailyRewardTime.ToString());
+        writer.WriteString(_lastDailyRewardTime.ToString("s"));
 
         writer.WriteBool(sharedChapterFb);
         writer.WriteBool(scrambleTutorialShown);

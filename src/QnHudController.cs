@@ -517,7 +517,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 		writer.WriteInt(_energyValue);
 		writer.WriteBool(_energyTimerActive);
 		writer.WriteInt(_energyTimerValue);
-		writer.WriteString(DateTime.UtcNow.ToString());
+		writer.WriteString(DateTime.UtcNow.ToString("s"));
 		writer.WriteInt(_hintValue);
 		writer.WriteInt(_magnetValue);
 	}
@@ -554,8 +554,8 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 		if (energyTimerActive)
 		{
 			DateTime now = DateTime.UtcNow;
-			// The timestamp was written with DateTime.ToString() using the current culture, so
-			// parsing depends on the same culture being active when the save is loaded.
+			// The timestamp is written in the sortable "s" form, which parses under any culture; an
+			// older save's culture text parses under the culture it was written in.
 			DateTime lastTimeCheck = DateTime.Parse(lastEnergyTimeCheck);
 			int timePassedSinceLastTimeCheck = (int)(now - lastTimeCheck).TotalSeconds;
 			int energyGained = timePassedSinceLastTimeCheck / ENERGY_TIMER_STEP;

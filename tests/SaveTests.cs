@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -28,9 +29,14 @@ public class SaveTests
 		globals.LastInvite = invite;
 		globals.SpinPrice = 345;
 		hud.Coins = 1234;
+		hud.MaxEnergy = 30;
+		hud.Energy = 25;
 		globals.ScheduleAction("01_01_gate", new QnGameAction(QnGameAction.QnGameActionType.CUSTOM, "open_gate"));
 		globals.ScheduleAction("01_02_hall", new QnGameAction(QnGameAction.QnGameActionType.CUSTOM, "light_hall"));
 
+		// Saved under one language's dates and read back under another's.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("en-US");
 		EngineHost.SendApplicationPause(true);
 		Assert.Equal(new[] { "profile_01_00_castle_map.sav", "profile_APPGLOBALS.sav", "profile_GAMEGLOBALS.sav" },
 			Directory.GetFiles(save, "*.sav", SearchOption.AllDirectories).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
@@ -39,14 +45,19 @@ public class SaveTests
 		globals.LastInvite = DateTime.MinValue;
 		globals.SpinPrice = 0;
 		hud.Coins = 0;
+		hud.Energy = 30;
 		globals.pendingActions.Clear();
+		CultureInfo.CurrentCulture = new CultureInfo("th-TH");
 		EngineHost.SendApplicationPause(false);
+		CultureInfo.CurrentCulture = culture;
 
 		Assert.Equal(7, globals.LastChapterInBuild);
 		Assert.True(globals.payOrWaitTutorialShown);
 		Assert.Equal(invite, globals.LastInvite);
 		Assert.Equal(345, globals.SpinPrice);
 		Assert.Equal(1234, hud.Coins);
+		Assert.Equal(25, hud.Energy);
+		Assert.True(hud.EnergyTimerActive);
 		Assert.Equal("open_gate", globals.pendingActions["01_01_gate"].name);
 		Assert.Equal("light_hall", globals.pendingActions["01_02_hall"].name);
 	}
