@@ -168,8 +168,9 @@ public class QnHoScoreInfo : QnBehaviour
             finalText.Show( 1f );
         }
 
-        // Reset star stuffs
+        // Reset star stuffs; with all five stars the last star is the one to fill
         _prevFillStar = null;
+        _fillStar = star[ star.Length - 1 ];
 
         // Set the appropriate star count
         for ( int i = 0; i < star.Length; i++ )

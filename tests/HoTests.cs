@@ -74,6 +74,25 @@ public class HoTests
 	}
 
 	[Fact]
+	public void ARoundThatEarnsTheFifthStarFillsTheLastStarAndTheScoreBar()
+	{
+		QnHudController hud = Enter("01_01_front_of_the_house");
+		// Earlier rounds left the location at four stars, 500,000 short of the fifth.
+		QnGlobals.Instance.selectedLocation.score = 6500000;
+		QnGlobals.Instance.selectedLocation.starCount = 4;
+		foreach (string item in Items)
+		{
+			Find(item, 0.5f);
+		}
+		EngineHost.RunSeconds(3f);
+
+		QnHoScoreInfo results = hud._hoScoreInfo._qnHoScoreInfo;
+		Assert.Equal(5, QnGlobals.Instance.selectedLocation.starCount);
+		Assert.Equal(1f, results.scoreFill.fillAmount);
+		Assert.All(results.star, s => Assert.Equal(1f, s._image.fillAmount));
+	}
+
+	[Fact]
 	public void AScrambledListCompletesByTheRealItemQuickFindsScoreMoreAndAMissCostsAccuracy()
 	{
 		QnHudController hud = Enter("02_04_prison");
