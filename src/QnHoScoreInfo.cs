@@ -374,6 +374,9 @@ public class QnHoScoreInfo : QnBehaviour
     {
         CancelInvoke( "StartStarFill" );
         CancelInvoke( "CompletedAnim" );
+        CancelInvoke( "PlayRewardAnim" );
+        CancelInvoke( "PlayRewardAnim2" );
+        CancelInvoke( "StarPuff" );
 
         if ( _fillRoutine != null )
         {
