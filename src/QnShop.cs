@@ -329,6 +329,8 @@ public class QnShop : TGlobalSingleton<QnShop>
             InitPages();
             ShowPage();
         }
+
+        _facebookFollowBg.Deactivate();
     }
 
     public void InviteFriendsClicked()
