@@ -87,7 +87,8 @@ public class QnLocation : QnEvent
 			this.completed.Hide(0f, true);
 			this.check.Hide(0f, true);
 			this.starsText._textMeshPro.text = "0/" + 5;
-			this.bar.GetComponent<Renderer>().material.SetFloat("_FillX", 0f);
+			this._barMaterial = this.bar.GetComponent<Renderer>().material;
+			this._barMaterial.SetFloat("_FillX", 0f);
 		}
 		if (this.currentState == QnEvent.EventState.DISABLED)
 		{
