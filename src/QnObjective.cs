@@ -149,6 +149,7 @@ public class QnObjective : QnBehaviour
         else if (_objective.type == Objective.ObjectiveType.TIMED)
         {
             buttonText._textMeshProUgui.text = game.GetLocalText("complete");
+            type._image.sprite = TPlainSingleton<QnHudController>.Instance.GetObjectiveIcon(ObjectiveIcon.TIMED);
         }
         else if (_objective.type == Objective.ObjectiveType.LAST_CHAPTER)
         {
