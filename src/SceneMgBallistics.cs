@@ -205,6 +205,10 @@ public class SceneMgBallistics : TSceneCode
 
 	public void OnFpDetectorCollisionEnter(GameObject target)
 	{
+		if(fpFoundRoutine!=null)														// is the coroutine running?
+		{
+			StopCoroutine(fpFoundRoutine);												// stop it, the newest print wins
+		}
 		int targetIndex	=	int.Parse(target.name.Substring(target.name.Length - 2));
 		fpFoundRoutine = StartCoroutine(FpFoundRoutine(targetIndex, 0.7f));
 	}
@@ -231,11 +235,11 @@ public class SceneMgBallistics : TSceneCode
 
 	public void OnFingerprintPointerDown (int index)									// OnPointerDown response
 	{
-		// Re-entering the print still being filled starts a new fill without stopping the old one,
-		// leaving both running.
+		// Re-entering the print still being filled restarts its fill, so only one fill runs.
 		if(fillRoutine != null && printId == index)										// is the coroutine running?
 		{
-			fillRoutine = StartCoroutine(CircleFill(index));							// We need the coroutine to continue, its a bug, i know
+			StopCoroutine(fillRoutine);													// stop it
+			fillRoutine = StartCoroutine(CircleFill(index));							// and fill again
 			return;
 		}
 		

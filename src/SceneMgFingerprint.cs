@@ -97,8 +97,9 @@ public class SceneMgFingerprint : TSceneCode {
 	}
 
 	public void OnFingerprintPointerDown(int index) {
-		// Pressing the same print again starts a new fill without stopping the running one.
+		// Pressing the same print again restarts its fill, so only one fill runs.
 		if (fillRoutine != null && printId == index) {
+			StopCoroutine(fillRoutine);
 			fillRoutine = StartCoroutine(CircleFill(index));
 			return;
 		}
@@ -218,6 +219,9 @@ public class SceneMgFingerprint : TSceneCode {
 	}
 
 	public void OnFpDetectorCollisionEnter(GameObject target) {
+		if (fpFoundRoutine != null) {
+			StopCoroutine(fpFoundRoutine);
+		}
 		int num = int.Parse(target.name.Substring(target.name.Length - 2));
 		// The clue must stay in the detector 0.7 s before the fill starts.
 		fpFoundRoutine = StartCoroutine(FpFoundRoutine(num, 0.7f));

@@ -100,7 +100,21 @@ public class MiniGameTests
 		EngineHost.RunSeconds(1.5f);
 		Assert.True(mg.casings[0].gameObject.activeSelf);
 		Assert.False(mg.casings[1].gameObject.activeSelf);
-		for (int found = 0; found < 6; found++)
+
+		// Two prints side by side: the lens slides onto the first, over both, onto the second and
+		// back over both, then rests; the first fills and counts once.
+		QnElement[] near = mg.signs.Where(x => x.gameObject.activeSelf).Take(2).ToArray();
+		Vector3 at = near[0].transform.position;
+		near[1].transform.position = at + new Vector3(1.2f, 0f, 0f);
+		EngineHost.Drag(mg.circleDrag.gameObject, at + new Vector3(0f, -3f, 0f), 30);
+		foreach (float x in new[] { 0f, 0.6f, 1.2f, 0.6f })
+		{
+			EngineHost.Drag(mg.circleDrag.gameObject, at + new Vector3(x, 0f, 0f), 1);
+		}
+		EngineHost.RunSeconds(2.5f);
+		Assert.Equal(new[] { near[0] }, mg.foundElements);
+		EngineHost.Drag(mg.circleDrag.gameObject, at + new Vector3(0f, -3f, 0f), 30);
+		for (int found = 1; found < 6; found++)
 		{
 			// A sign shows while its print is among the shown casings' clues.
 			QnElement sign = mg.signs.First(x => x.gameObject.activeSelf);
