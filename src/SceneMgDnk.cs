@@ -183,7 +183,8 @@ public class SceneMgDnk : TSceneCode {
 	}
 
 	/// <summary>
-	/// Fades a rejected particle out, then restarts its drift after the 0.3 s fade.
+	/// Fades a rejected particle out, then restarts its drift after the 0.3 s fade if the dish shown
+	/// holds it and has not restarted it already; otherwise ShowVirus brings it back with its dish.
 	/// </summary>
 	private IEnumerator HideVirus(int index) {
 		foreach (int outerKey in _virusRoutines.Keys) {
@@ -200,7 +201,9 @@ public class SceneMgDnk : TSceneCode {
 			}
 		}
 		yield return new WaitForSeconds(0.3f);
-		StartVirusMovement(index);
+		// A dish shows the first n ids of each type it holds, n being the type's count there.
+		Dictionary<int, int> shown = (_activeSample == 1) ? _A : _B;
+		if (!_virusRoutines.ContainsKey(index) && shown.ContainsKey((index - 1) / 5) && (index - 1) % 5 < shown[(index - 1) / 5]) StartVirusMovement(index);
 	}
 
 	/// <summary>

@@ -149,6 +149,17 @@ public class MiniGameTests
 		Func<int, int> type = id => (id - 1) / 5;
 		int[] both = dish(1).Select(type).Intersect(dish(2).Select(type)).ToArray();
 		Assert.Equal(3, both.Length);
+		// A pick of a type in one dish only, then one in the other dish: the mismatch sends each back
+		// to its own dish, the second drifting on in the dish shown, the first only when its dish is.
+		int first = shown().First(id => !both.Contains(type(id)));
+		GameRun.Click("virus_" + first.ToString("D2"));
+		EngineHost.RunSeconds(2f);
+		int second = dish(1).First(id => id != first && !both.Contains(type(id)));
+		GameRun.Click("virus_" + second.ToString("D2"));
+		EngineHost.RunSeconds(8f);
+		Assert.Contains(second, shown());
+		Assert.DoesNotContain(first, shown());
+		Assert.Contains(first, dish(2));
 		for (int match = 0; match < 3; match++)
 		{
 			pick(shown().Last(id => type(id) == both[match]));
