@@ -24,12 +24,13 @@ public class SceneMgLockpick : TSceneCode {
 		TPlainSingleton<QnHudController>.Instance.HideHUD();
 		if (TGlobalSingleton<QnGlobals>.Instance.pendingAction != null && TGlobalSingleton<QnGlobals>.Instance.pendingAction.parameters.Count > 0) {
 			// Expects two parameters, length then lock variant; a single parameter throws on
-			// parameters[1]. An out-of-range length is logged but still used.
+			// parameters[1]. A length that is not a number or out of range is logged and set to 5.
 			if (!int.TryParse(TGlobalSingleton<QnGlobals>.Instance.pendingAction.parameters[0], out combinationLength)) {
 				combinationLength = 5;
 				Debug.LogError("Provided MG parameter must be a number. (it is NOT)");
 			}
 			else if (combinationLength < 2 || combinationLength > 5) {
+				combinationLength = 5;
 				Debug.LogError("Provided MG parameter must be between 2 and 5, inclusive. (it is NOT)");
 			}
 			if (!int.TryParse(TGlobalSingleton<QnGlobals>.Instance.pendingAction.parameters[1], out mgType)) {
