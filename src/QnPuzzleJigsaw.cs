@@ -128,7 +128,7 @@ public class QnPuzzleJigsaw : QnBehaviour {
     void SetActive (bool yes) {
         for (int i = 0; i < _pieces.Count; ++i)
         {
-            if (_type == PuzzleType.HOLE && _emptyTile == i)
+            if (!yes || (_type == PuzzleType.HOLE && _emptyTile == i))
                 _pieces[i].go.GetComponent<QnDefaultEvent>().Disable();
             else
                 _pieces[i].go.GetComponent<QnDefaultEvent>().Enable();
