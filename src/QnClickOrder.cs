@@ -20,8 +20,7 @@ public class QnClickOrder : TSingleton<QnClickOrder> {
 	public override void PointerDown(PointerEventData eventData)
 	{
 		var ray = Physics2D.RaycastAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
-		// _current_click must be below the array length; after completion a further tap would
-		// index past the end.
+		// _current_click stays below the array length: completion and a miss both set it back to 0.
 		QnElement expectedElement = _click_order_elements[_current_click];
 		bool found = false;
 		if (ray.Length > 0)
@@ -49,6 +48,7 @@ public class QnClickOrder : TSingleton<QnClickOrder> {
 									if(_current_click>=_click_order_elements.Length)
 									{
 										taskOnCompleted?.Invoke();
+										_current_click = 0;
 									}
 								}
 								else
