@@ -100,7 +100,21 @@ public class MiniGameTests
 		EngineHost.RunSeconds(1.5f);
 		Assert.True(mg.casings[0].gameObject.activeSelf);
 		Assert.False(mg.casings[1].gameObject.activeSelf);
-		for (int found = 0; found < 6; found++)
+
+		// Two prints side by side: the lens slides onto the first, over both, onto the second and
+		// back over both, then rests; the first fills and counts once.
+		QnElement[] near = mg.signs.Where(x => x.gameObject.activeSelf).Take(2).ToArray();
+		Vector3 at = near[0].transform.position;
+		near[1].transform.position = at + new Vector3(1.2f, 0f, 0f);
+		EngineHost.Drag(mg.circleDrag.gameObject, at + new Vector3(0f, -3f, 0f), 30);
+		foreach (float x in new[] { 0f, 0.6f, 1.2f, 0.6f })
+		{
+			EngineHost.Drag(mg.circleDrag.gameObject, at + new Vector3(x, 0f, 0f), 1);
+		}
+		EngineHost.RunSeconds(2.5f);
+		Assert.Equal(new[] { near[0] }, mg.foundElements);
+		EngineHost.Drag(mg.circleDrag.gameObject, at + new Vector3(0f, -3f, 0f), 30);
+		for (int found = 1; found < 6; found++)
 		{
 			// A sign shows while its print is among the shown casings' clues.
 			QnElement sign = mg.signs.First(x => x.gameObject.activeSelf);
@@ -135,6 +149,17 @@ public class MiniGameTests
 		Func<int, int> type = id => (id - 1) / 5;
 		int[] both = dish(1).Select(type).Intersect(dish(2).Select(type)).ToArray();
 		Assert.Equal(3, both.Length);
+		// A pick of a type in one dish only, then one in the other dish: the mismatch sends each back
+		// to its own dish, the second drifting on in the dish shown, the first only when its dish is.
+		int first = shown().First(id => !both.Contains(type(id)));
+		GameRun.Click("virus_" + first.ToString("D2"));
+		EngineHost.RunSeconds(2f);
+		int second = dish(1).First(id => id != first && !both.Contains(type(id)));
+		GameRun.Click("virus_" + second.ToString("D2"));
+		EngineHost.RunSeconds(8f);
+		Assert.Contains(second, shown());
+		Assert.DoesNotContain(first, shown());
+		Assert.Contains(first, dish(2));
 		for (int match = 0; match < 3; match++)
 		{
 			pick(shown().Last(id => type(id) == both[match]));
