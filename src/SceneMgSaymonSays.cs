@@ -114,7 +114,7 @@ public class SceneMgSaymonSays : TSceneCode
     private void SetupGame()
     {
         // Easy mode switches itself off for good once currentLevelStep reaches easyModLastSteps.
-        if (currentLevelStep == currentMg.easyModLastSteps && currentMg.StartEasyMod)
+        if (currentLevelStep >= currentMg.easyModLastSteps && currentMg.StartEasyMod)
             currentMg.StartEasyMod = false;
         if (!currentMg.StartEasyMod)
         {
@@ -125,6 +125,8 @@ public class SceneMgSaymonSays : TSceneCode
                 currentMg.targets[i].Show(1f);
                 activeTargets[i] = currentMg.targets[i];
             }
+            // The new sequence is judged only once it has been shown.
+            DisableEvents();
             shuffleBag = new List<int>();
             RandomSolution(currentMg.startSteps);
             Invoke("StartShowingSteps", 2f);
@@ -141,6 +143,7 @@ public class SceneMgSaymonSays : TSceneCode
 
             }
             currentMg.targets[currentMg.targets.Length - 1].Hide(0, true);
+            DisableEvents();
 
             shuffleBag = new List<int>();
             RandomSolution(currentMg.startSteps);
@@ -190,11 +193,11 @@ public class SceneMgSaymonSays : TSceneCode
 
         if (currentStep == solutionSteps.Length - 1)
         {
-            // startSteps minus comboCount gives the checkbox for the round just cleared; a
-            // checkbox past the array end is skipped.
-            if (currentMg.startSteps - comboCount < CheckBoxes.Length)
+            // startSteps minus the first round's length gives the checkbox for the round just
+            // cleared; a checkbox past the array end is skipped.
+            if (currentMg.startSteps - (currentMg.endSteps - comboCount + 1) < CheckBoxes.Length)
             {
-                CheckBoxes[currentMg.startSteps - comboCount].Activate();
+                CheckBoxes[currentMg.startSteps - (currentMg.endSteps - comboCount + 1)].Activate();
             }
 
             currentLevelStep++;
@@ -242,8 +245,10 @@ public class SceneMgSaymonSays : TSceneCode
 
         DeAnimateHit(activeTargets[i].GetComponent<QnElement>());
         // Input comes back 0.2 seconds after the highlight fades, so a rapid second press is
-        // ignored.
-        Invoke("EnableEvents", 0.2f);
+        // ignored; not once the round is cleared (startSteps has grown past it), as the next
+        // round's SetupGame or the end follows.
+        if (currentMg.startSteps == solutionSteps.Length)
+            Invoke("EnableEvents", 0.2f);
         yield break;
     }
 

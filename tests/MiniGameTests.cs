@@ -271,10 +271,32 @@ public class MiniGameTests
 
 		repeat(sequence);
 		Assert.True(mg.CheckBoxes[0].gameObject.activeSelf);
+		// A press within the second after a round is cleared waits for the next sequence, after
+		// the last round too.
+		EngineHost.Click(targets[sequence.Last()].gameObject);
 		sequence = watch(6f);
 		Assert.Equal(3, sequence.Length);
 		repeat(sequence);
+		EngineHost.Click(targets[sequence.Last()].gameObject);
 		AssertEnds();
+		Assert.DoesNotContain(EngineHost.LogLines, l => l.StartsWith("Exception"));
+
+		// Started at one step, the rounds take 1, 2 and 3: the first ticks the first box.
+		GameRun.Play(GameRun.NewSaveFolder());
+		GameRun.SkipOpening();
+		EngineHost.SceneBuilder = name =>
+		{
+			SceneBuilder.Build(name);
+			GameObject.Find(name).GetComponent<SceneMgSaymonSays>().AllMgGames[1].startSteps = 1;
+			return true;
+		};
+		QnGame.Instance.CurrentSceneScript.SendMessage("GoToGameplayAction", "saymon_says");
+		EngineHost.RunSeconds(10f);
+		mg = (SceneMgSaymonSays)QnGame.Instance.CurrentSceneScript;
+		targets = mg.AllMgGames[1].targets;
+		GameRun.Click("tutorial_holder");
+		repeat(watch(6f));
+		Assert.True(mg.CheckBoxes[0].gameObject.activeSelf);
 	}
 
 	[Fact]
