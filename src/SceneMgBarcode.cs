@@ -221,8 +221,8 @@ public class SceneMgBarcode : TSceneCode {
 			yield return new WaitForSeconds (0.5f + 0.15f);
 			if(QnUtil.GetObjectIndex(element.name) == _activeType.correctIndex04)
 			{
-				// No input lock here, so further clicks are possible during the 2 seconds before
-				// the game ends.
+				// Input stays locked for the 2 seconds before the game ends.
+				game.DisableInputFor(2f);
 				Element("correct_mark_04").FadeIn (0.3f, 1f, -1f);
 				_activeType.selectElement.FadeOut (0.5f, 0f, -1f, true);
 				_activeType.clueSmallFound04.FadeIn (0.3f, 1f, -1f);

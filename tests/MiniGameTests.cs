@@ -73,6 +73,11 @@ public class MiniGameTests
 			EngineHost.RunSeconds(stage < 3 ? 2f : 0.8f);
 			Assert.NotNull(GameObject.Find("correct_mark_0" + (stage + 1)));
 		}
+		// Pressed again before the end, the last pick is not judged again.
+		EngineHost.RunSeconds(0.4f);
+		EngineHost.Click(groups[3].transform.GetChild(correct[3] - 1).gameObject);
+		EngineHost.RunSeconds(0.8f);
+		Assert.False(QnAudio.Instance.GetComponents<AudioSource>().Single(a => a.clip != null && a.clip.name == "mg_correct_click").isPlaying);
 		AssertEnds();
 	}
 
