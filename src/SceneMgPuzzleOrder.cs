@@ -24,7 +24,7 @@ public class SceneMgPuzzleOrder : TSceneCode
 
     private MgPuzzleOrder currentPuzzle;
     private List<int> shuffleBag = new List<int>();
-    private int puzzleIndex;
+    private int puzzleIndex = -1;
 
     private int[] currentTargetSet;
 
@@ -52,8 +52,7 @@ public class SceneMgPuzzleOrder : TSceneCode
                     puzzleIndex = i;
                 }
             }
-            // puzzleIndex starts at 0, never -1, so an unmatched name keeps puzzle 0 rather than
-            // falling back here.
+            // puzzleIndex starts at -1, so a name that matches nothing falls to the check below.
             if (puzzleIndex == -1)
             {
                 Debug.LogError("Wrong MG parameter!");
@@ -161,6 +160,8 @@ public class SceneMgPuzzleOrder : TSceneCode
         {
             _currentIndex = ReturnCurrentIndex(g);
             _startingPlaceholder = ReturnPlaceholderOfCurrentItem(_currentIndex);
+            // A drop away from every placeholder puts the item back where it started.
+            _currentPlaceholder = _startingPlaceholder;
            
             // During a drag the roles swap: placeholders receive raycasts and targets ignore them.
             for (int i = 0; i < currentPuzzle.Placeholders.Length; i++)
@@ -200,8 +201,7 @@ public class SceneMgPuzzleOrder : TSceneCode
                 currentPuzzle.Placeholders[i]._event.Disable();
                 currentPuzzle.Targets[i]._event.Enable();
             }
-            // _currentPlaceholder is not reset between drags, so a drop away from any placeholder
-            // uses the last one hovered, possibly from a previous drag.
+            // A drop away from any placeholder uses the last one hovered in this drag.
             if (_currentPlaceholder != _startingPlaceholder)
             {
                 if (CheckIfCanMoveTo(_currentPlaceholder))
@@ -247,8 +247,8 @@ public class SceneMgPuzzleOrder : TSceneCode
 
     private void SetItemPosition(int index)
     {
-        // z drops by 0.5 on every drag event, pulling the dragged item steadily toward the camera.
-        currentPuzzle.Targets[index].transform.position = new Vector3(_currentMousePosition.x, _currentMousePosition.y, currentPuzzle.Targets[index].transform.position.z - 0.5f);
+        // The dragged item is held 0.5 in front of the placeholders' row, over the resting items.
+        currentPuzzle.Targets[index].transform.position = new Vector3(_currentMousePosition.x, _currentMousePosition.y, currentPuzzle.Placeholders[0].transform.position.z - 0.5f);
     }
 
     private int ReturnCurrentIndex(GameObject g)

@@ -219,9 +219,12 @@ public class MiniGameTests
 			EngineHost.Drag(puzzle.Targets[piece].gameObject, puzzle.Placeholders[slot].transform.position, 10);
 			EngineHost.RunSeconds(1f);
 		};
-		// A piece dropped further than its neighbour's slot goes back.
+		// A piece dropped further than its neighbour's slot goes back; held for a second on the
+		// way, it stays in front of the camera.
 		int first = Enumerable.Range(0, 4).Single(piece => slotOf(piece) == 0);
-		move(first, 3);
+		EngineHost.Drag(puzzle.Targets[first].gameObject, puzzle.Placeholders[3].transform.position, 60);
+		Assert.True(puzzle.Targets[first].transform.position.z > Camera.main.transform.position.z);
+		EngineHost.RunSeconds(1f);
 		Assert.Equal(0, slotOf(first));
 		for (int slot = 0; slot < 4; slot++)
 		{
