@@ -79,8 +79,8 @@ public class SceneMgShooting : TSceneCode
 			OnTutorialHolderPointerUp();
 			
 			circle.Hide(0f, true);
-			// SamanthaKill uses _currentType, which is set only after the bundle arrives. If
-			// loading takes longer than 1 second, this call finds _currentType null.
+			// SamanthaKill uses _currentType, which is set only after the bundle arrives; if
+			// loading takes longer than 1 second, it waits for it.
 			Invoke("SamanthaKill", 1f);
 		}
 		else
@@ -162,6 +162,11 @@ public class SceneMgShooting : TSceneCode
 
 	void SamanthaKill()
 	{
+		if(_currentType == null)
+		{
+			Invoke("SamanthaKill", 0.1f);
+			return;
+		}
 		_currentType.onCircleHit01.Animate("anim_samantha_killed", 1f);
 		Invoke("StartCircle", 1f);
 	}
@@ -1086,6 +1091,7 @@ public class SceneMgShooting : TSceneCode
 	{
 		// Unload(true) also destroys assets loaded from the bundle, including those the
 		// instantiated opponent uses. If loading never finished, mgType is null here.
-		mgType.Unload(true);
+		if(mgType != null)
+			mgType.Unload(true);
 	}
 }
