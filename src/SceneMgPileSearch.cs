@@ -109,6 +109,7 @@ public class SceneMgPileSearch : TSceneCode
     {
         // Passing true also unloads objects loaded from the bundle, including the instantiated
         // layout's assets.
-        gameTypes.Unload(true);
+        if (gameTypes != null)
+            gameTypes.Unload(true);
     }
 }

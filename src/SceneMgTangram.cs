@@ -276,7 +276,8 @@ public class SceneMgTangram : TSceneCode
     {
         // Unloading with true also frees objects loaded from the bundle; sprite references are
         // cleared after it.
-        gameTypeBundle.Unload(true);
+        if (gameTypeBundle != null)
+            gameTypeBundle.Unload(true);
 
         for (int a = 0; a < pieces.Length; a++)
         {
