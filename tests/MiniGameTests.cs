@@ -73,6 +73,11 @@ public class MiniGameTests
 			EngineHost.RunSeconds(stage < 3 ? 2f : 0.8f);
 			Assert.NotNull(GameObject.Find("correct_mark_0" + (stage + 1)));
 		}
+		// Pressed again before the end, the last pick is not judged again.
+		EngineHost.RunSeconds(0.4f);
+		EngineHost.Click(groups[3].transform.GetChild(correct[3] - 1).gameObject);
+		EngineHost.RunSeconds(0.8f);
+		Assert.False(QnAudio.Instance.GetComponents<AudioSource>().Single(a => a.clip != null && a.clip.name == "mg_correct_click").isPlaying);
 		AssertEnds();
 	}
 
@@ -239,9 +244,12 @@ public class MiniGameTests
 			EngineHost.Drag(puzzle.Targets[piece].gameObject, puzzle.Placeholders[slot].transform.position, 10);
 			EngineHost.RunSeconds(1f);
 		};
-		// A piece dropped further than its neighbour's slot goes back.
+		// A piece dropped further than its neighbour's slot goes back; held for a second on the
+		// way, it stays in front of the camera.
 		int first = Enumerable.Range(0, 4).Single(piece => slotOf(piece) == 0);
-		move(first, 3);
+		EngineHost.Drag(puzzle.Targets[first].gameObject, puzzle.Placeholders[3].transform.position, 60);
+		Assert.True(puzzle.Targets[first].transform.position.z > Camera.main.transform.position.z);
+		EngineHost.RunSeconds(1f);
 		Assert.Equal(0, slotOf(first));
 		for (int slot = 0; slot < 4; slot++)
 		{
@@ -296,10 +304,32 @@ public class MiniGameTests
 
 		repeat(sequence);
 		Assert.True(mg.CheckBoxes[0].gameObject.activeSelf);
+		// A press within the second after a round is cleared waits for the next sequence, after
+		// the last round too.
+		EngineHost.Click(targets[sequence.Last()].gameObject);
 		sequence = watch(6f);
 		Assert.Equal(3, sequence.Length);
 		repeat(sequence);
+		EngineHost.Click(targets[sequence.Last()].gameObject);
 		AssertEnds();
+		Assert.DoesNotContain(EngineHost.LogLines, l => l.StartsWith("Exception"));
+
+		// Started at one step, the rounds take 1, 2 and 3: the first ticks the first box.
+		GameRun.Play(GameRun.NewSaveFolder());
+		GameRun.SkipOpening();
+		EngineHost.SceneBuilder = name =>
+		{
+			SceneBuilder.Build(name);
+			GameObject.Find(name).GetComponent<SceneMgSaymonSays>().AllMgGames[1].startSteps = 1;
+			return true;
+		};
+		QnGame.Instance.CurrentSceneScript.SendMessage("GoToGameplayAction", "saymon_says");
+		EngineHost.RunSeconds(10f);
+		mg = (SceneMgSaymonSays)QnGame.Instance.CurrentSceneScript;
+		targets = mg.AllMgGames[1].targets;
+		GameRun.Click("tutorial_holder");
+		repeat(watch(6f));
+		Assert.True(mg.CheckBoxes[0].gameObject.activeSelf);
 	}
 
 	[Fact]
