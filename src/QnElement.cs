@@ -743,6 +743,26 @@ public class QnElement : QnBehaviour
                 temp.a = from;
                 _image.color = temp;
             }
+            if (_textMeshPro)
+            {
+                if (from == -1)
+                {
+                    from = _textMeshPro.color.a;
+                }
+                temp = _textMeshPro.color;
+                temp.a = from;
+                _textMeshPro.color = temp;
+            }
+            if (_textMeshProUgui)
+            {
+                if (from == -1)
+                {
+                    from = _textMeshProUgui.color.a;
+                }
+                temp = _textMeshProUgui.color;
+                temp.a = from;
+                _textMeshProUgui.color = temp;
+            }
             StopFade();
             if (from != toAlpha)
             {

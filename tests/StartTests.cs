@@ -55,6 +55,19 @@ public class StartTests
 	}
 
 	[Fact]
+	public void TheStudioLogoFadesOutOverASecond()
+	{
+		GameRun.Fresh();
+		Program.Boot(Program.FindData(), GameRun.NewSaveFolder());
+		EngineHost.RunSeconds(2.5f);
+		GameObject logo = GameObject.Find("pella_ra_splash");
+		Assert.NotNull(logo);
+		Assert.InRange(logo.GetComponent<TMPro.TextMeshPro>().color.a, 0.3f, 0.7f);
+		EngineHost.RunSeconds(1f);
+		Assert.Null(GameObject.Find("pella_ra_splash"));
+	}
+
+	[Fact]
 	public void TheObbButtonUnderTheMouseFetchesTheExpansionFile()
 	{
 		GameRun.Fresh();
