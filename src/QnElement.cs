@@ -66,6 +66,7 @@ public class QnElement : QnBehaviour
     [HideInInspector] private QnElementInfo _elementSaveInfo = new QnElementInfo();
 
     private Coroutine _fadeRoutine, _flyawayRoutine;
+    private Coroutine _scaleRoutine, _shaderValueRoutine, _moveRoutine, _rotateRoutine;
 
     public void Reset()
     {
@@ -945,26 +946,38 @@ public class QnElement : QnBehaviour
 
     public void AnimateScale(float time, float scale, bool boomerang = false, System.Action callback = null)
     {
-        StopCoroutine("ScaleEnumerator");
-        StartCoroutine(ScaleEnumerator(time, scale, boomerang, callback));
+        if (_scaleRoutine != null)
+        {
+            StopCoroutine(_scaleRoutine);
+        }
+        _scaleRoutine = StartCoroutine(ScaleEnumerator(time, scale, boomerang, callback));
     }
 
     public void AnimateShaderValue(float time, int propertyId, float value)
     {
-        StopCoroutine("ShaderValueEnumerator");
-        StartCoroutine(ShaderValueEnumerator(time, propertyId, value));
+        if (_shaderValueRoutine != null)
+        {
+            StopCoroutine(_shaderValueRoutine);
+        }
+        _shaderValueRoutine = StartCoroutine(ShaderValueEnumerator(time, propertyId, value));
     }
 
     public void AnimateMove(float time, Vector3 pos, bool x = true, bool y = true, bool z = false)
     {
-        StopCoroutine("MoveEnumerator");
-        StartCoroutine(MoveEnumerator(time, pos, x, y, z));
+        if (_moveRoutine != null)
+        {
+            StopCoroutine(_moveRoutine);
+        }
+        _moveRoutine = StartCoroutine(MoveEnumerator(time, pos, x, y, z));
     }
 
     public void AnimateRotate(float time, Quaternion rotation)
     {
-        StopCoroutine("RotateEnumerator");
-        StartCoroutine(RotateEnumerator(time, rotation));
+        if (_rotateRoutine != null)
+        {
+            StopCoroutine(_rotateRoutine);
+        }
+        _rotateRoutine = StartCoroutine(RotateEnumerator(time, rotation));
     }
 
     public AnimationClip GetAnimationClip(string name)
