@@ -570,6 +570,7 @@ public class QnElement : QnBehaviour
                 transform.localScale = temp;
                 yield return new WaitForEndOfFrame();
             }
+            transform.localScale = originalScale;
         }
         _scaleEnumActive = false;
         yield return new WaitForEndOfFrame();
