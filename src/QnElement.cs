@@ -1095,13 +1095,13 @@ public class QnElement : QnBehaviour
         // Pauses early only when the requested duration ends before the clip would. For example,
         // with a 2 s clip, start 0 and duration 1.5, PauseAnimation runs after 1.5 s. A duration
         // of 2 or more lets the clip play out.
-        if (duration > 0 && duration < _duration - _time)
+        if (duration > 0 && duration < _duration * (1 - _time))
         {
             Invoke("PauseAnimation", duration);
         }
         // The returned value is the number of seconds to wait, scaled by speed. A 2 s clip at
-        // speed 2 returns 1. With a start time, the remaining part is _duration minus _time, where
-        // _time is the normalized offset rather than seconds.
+        // speed 2 returns 1. With a start time, only the part of the clip after the normalized
+        // offset _time remains.
         if (duration == 0)
         {
             if (time == Mathf.NegativeInfinity)
@@ -1110,7 +1110,7 @@ public class QnElement : QnBehaviour
             }
             else
             {
-                return (_duration - _time) / speed;
+                return _duration * (1 - _time) / speed;
             }
         }
         return duration / speed;
@@ -1134,7 +1134,7 @@ public class QnElement : QnBehaviour
         // The normalized time wraps with % 1, so a looping state reports only its position within
         // the current loop.
         float _currentTime = GetCurrentAnimationTime();
-        return (GetAnimationDuration() - _currentTime) / speed;
+        return GetAnimationDuration() * (1 - _currentTime) / speed;
     }
 
     private float GetCurrentAnimationTime()
@@ -1144,9 +1144,7 @@ public class QnElement : QnBehaviour
 
     private float GetAnimationDuration()
     {
-        // The clip length is divided by 100 here, so this value is on a different scale from the
-        // clip length that AnimateByClip uses.
-        return _animator.GetCurrentAnimatorStateInfo(0).length / 100.0f;
+        return _animator.GetCurrentAnimatorStateInfo(0).length;
     }
 
     public void SetAnimationSpeed(float speed)
