@@ -299,7 +299,10 @@ IBeginDragHandler, IEndDragHandler, IDragHandler {
 				// GenerateCallbackNames.
 				string callbackName = Regex.Replace(callbackNames[type], "[^a-zA-Z]", string.Empty);
 
-				game.CurrentSceneScript.SendMessage(callbackName, i, SendMessageOptions.DontRequireReceiver);
+				if (game != null && game.CurrentSceneScript != null)
+				{
+					game.CurrentSceneScript.SendMessage(callbackName, i, SendMessageOptions.DontRequireReceiver);
+				}
 			}
 			else if (game != null && game.CurrentSceneScript != null && callbackNames != null && callbackNames[type] != null)
 			{
@@ -424,8 +427,9 @@ IBeginDragHandler, IEndDragHandler, IDragHandler {
 			if (playSoundEffect) PlayEffect();
 			
 			if (glow) glow.Hide(0f, true);
-			// The pressed highlight stays visible after release until a click or exit hides it.
-			if (pressed) pressed.FadeIn(0.1f, 1f, -1f);
+			// The pressed highlight shows on a release still over the element (no exit since the
+			// press) and stays visible until a click or exit hides it.
+			if (pressed && clickCount > 0) pressed.FadeIn(0.1f, 1f, -1f);
 			
 			PointerUp(eventData);
 			

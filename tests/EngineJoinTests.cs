@@ -1,7 +1,9 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
-// How the game's own classes are joined through the engine: input blocking.
+// How the game's own classes are joined through the engine: input blocking, and the pressed
+// highlight of a press that slides off.
 public class EngineJoinTests
 {
 	[Fact]
@@ -17,5 +19,19 @@ public class EngineJoinTests
 
 		EngineHost.RunSeconds(1f);
 		Assert.False(game.disabledInput);
+	}
+
+	[Fact]
+	public void APressThatSlidesOffAPinLeavesItUnlit()
+	{
+		GameRun.Play(GameRun.NewSaveFolder());
+		GameRun.SkipOpening();
+		GameObject pin = GameObject.Find("01_01_front_of_the_house_pin");
+		EngineHost.Press(pin);
+		// The pointer leaves the pin, then lifts over another one: no click follows.
+		ExecuteEvents.Execute(pin, new PointerEventData(), ExecuteEvents.pointerExitHandler);
+		EngineHost.Release(GameObject.Find("01_04_basement_pin"));
+		EngineHost.RunSeconds(1f);
+		Assert.False(pin.GetComponent<QnLocation>().pressed.gameObject.activeSelf);
 	}
 }
