@@ -68,7 +68,8 @@ public class QnClickThrough : MonoBehaviour {
 		}
 
 		if(_currentIndex < _cts.Count) {
-			_cts[_currentIndex].Deactivate();
+			_cts[_currentIndex].Activate();
+			_cts[_currentIndex]._event.Enable();
 		}
 	}
 
