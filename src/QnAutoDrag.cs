@@ -87,7 +87,9 @@ public class QnAutoDrag : QnEvent
 	{
 		_objectIndex = QnUtil.GetObjectIndex (gameObject.name);
 		SetZ (transform.position.z);
-		shaderObject = gameObject.GetComponent<QnElement> ();
+		if (shaderObject == null) {
+			shaderObject = gameObject.GetComponent<QnElement> ();
+		}
 
 		if (animationDrag) {
 			if (animationObject != null) {
