@@ -35,6 +35,7 @@ public class QnFingerFollow : QnBehaviour
 		
 		if(additional != null) {
 			if(additional._particleSystem) {
+				CancelInvoke ("DeactivateAdditional");
 				additional.Activate();
 				additional._particleSystem.Play();
 			} else {
@@ -89,8 +90,8 @@ public class QnFingerFollow : QnBehaviour
 					_temp.z = Camera.main.transform.position.z + 1;
 					additional.transform.position = _temp;
 				} else {
-					_temp.x = _position.x;
-					_temp.y = _position.y;
+					_temp.x = transform.position.x;
+					_temp.y = transform.position.y;
 					_temp.z = additional.transform.position.z;
 					additional.transform.position = _temp;
 				}
