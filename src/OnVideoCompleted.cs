@@ -7,7 +7,7 @@ using UnityEngine;
 [System.AttributeUsage (System.AttributeTargets.Method, AllowMultiple = true)]
 public class OnVideoCompleted : System.Attribute
 {
-	public static string _videoObjectName;
+	public string _videoObjectName;
 	/// <summary>
 	/// Names the video object whose completion triggers the marked method; AllowMultiple permits
 	/// several videos.
