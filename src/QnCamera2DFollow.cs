@@ -32,7 +32,7 @@ public class QnCamera2DFollow : QnEvent
 		// Start requires target to be assigned; LateUpdate also reads it every frame.
 		m_OffsetZ = (transform.position - target.position).z;
 		m_CameraZ = transform.position.z;
-		m_LastTargetPosition = transform.position;
+		m_LastTargetPosition = target.position + new Vector3(offsetX, offsetY, 0f);
 		// Detaching from the parent keeps parent movement out of the follow position.
 		transform.parent = null;     // de-parenting for improved scrolling options
 
