@@ -66,6 +66,7 @@ public class QnElement : QnBehaviour
     [HideInInspector] private QnElementInfo _elementSaveInfo = new QnElementInfo();
 
     private Coroutine _fadeRoutine, _flyawayRoutine;
+    private Coroutine _scaleRoutine, _shaderValueRoutine, _moveRoutine, _rotateRoutine;
 
     public void Reset()
     {
@@ -569,6 +570,7 @@ public class QnElement : QnBehaviour
                 transform.localScale = temp;
                 yield return new WaitForEndOfFrame();
             }
+            transform.localScale = originalScale;
         }
         _scaleEnumActive = false;
         yield return new WaitForEndOfFrame();
@@ -742,6 +744,26 @@ public class QnElement : QnBehaviour
                 temp = _image.color;
                 temp.a = from;
                 _image.color = temp;
+            }
+            if (_textMeshPro)
+            {
+                if (from == -1)
+                {
+                    from = _textMeshPro.color.a;
+                }
+                temp = _textMeshPro.color;
+                temp.a = from;
+                _textMeshPro.color = temp;
+            }
+            if (_textMeshProUgui)
+            {
+                if (from == -1)
+                {
+                    from = _textMeshProUgui.color.a;
+                }
+                temp = _textMeshProUgui.color;
+                temp.a = from;
+                _textMeshProUgui.color = temp;
             }
             StopFade();
             if (from != toAlpha)
@@ -925,26 +947,38 @@ public class QnElement : QnBehaviour
 
     public void AnimateScale(float time, float scale, bool boomerang = false, System.Action callback = null)
     {
-        StopCoroutine("ScaleEnumerator");
-        StartCoroutine(ScaleEnumerator(time, scale, boomerang, callback));
+        if (_scaleRoutine != null)
+        {
+            StopCoroutine(_scaleRoutine);
+        }
+        _scaleRoutine = StartCoroutine(ScaleEnumerator(time, scale, boomerang, callback));
     }
 
     public void AnimateShaderValue(float time, int propertyId, float value)
     {
-        StopCoroutine("ShaderValueEnumerator");
-        StartCoroutine(ShaderValueEnumerator(time, propertyId, value));
+        if (_shaderValueRoutine != null)
+        {
+            StopCoroutine(_shaderValueRoutine);
+        }
+        _shaderValueRoutine = StartCoroutine(ShaderValueEnumerator(time, propertyId, value));
     }
 
     public void AnimateMove(float time, Vector3 pos, bool x = true, bool y = true, bool z = false)
     {
-        StopCoroutine("MoveEnumerator");
-        StartCoroutine(MoveEnumerator(time, pos, x, y, z));
+        if (_moveRoutine != null)
+        {
+            StopCoroutine(_moveRoutine);
+        }
+        _moveRoutine = StartCoroutine(MoveEnumerator(time, pos, x, y, z));
     }
 
     public void AnimateRotate(float time, Quaternion rotation)
     {
-        StopCoroutine("RotateEnumerator");
-        StartCoroutine(RotateEnumerator(time, rotation));
+        if (_rotateRoutine != null)
+        {
+            StopCoroutine(_rotateRoutine);
+        }
+        _rotateRoutine = StartCoroutine(RotateEnumerator(time, rotation));
     }
 
     public AnimationClip GetAnimationClip(string name)
@@ -1061,13 +1095,13 @@ public class QnElement : QnBehaviour
         // Pauses early only when the requested duration ends before the clip would. For example,
         // with a 2 s clip, start 0 and duration 1.5, PauseAnimation runs after 1.5 s. A duration
         // of 2 or more lets the clip play out.
-        if (duration > 0 && duration < _duration - _time)
+        if (duration > 0 && duration < _duration * (1 - _time))
         {
             Invoke("PauseAnimation", duration);
         }
         // The returned value is the number of seconds to wait, scaled by speed. A 2 s clip at
-        // speed 2 returns 1. With a start time, the remaining part is _duration minus _time, where
-        // _time is the normalized offset rather than seconds.
+        // speed 2 returns 1. With a start time, only the part of the clip after the normalized
+        // offset _time remains.
         if (duration == 0)
         {
             if (time == Mathf.NegativeInfinity)
@@ -1076,7 +1110,7 @@ public class QnElement : QnBehaviour
             }
             else
             {
-                return (_duration - _time) / speed;
+                return _duration * (1 - _time) / speed;
             }
         }
         return duration / speed;
@@ -1100,7 +1134,7 @@ public class QnElement : QnBehaviour
         // The normalized time wraps with % 1, so a looping state reports only its position within
         // the current loop.
         float _currentTime = GetCurrentAnimationTime();
-        return (GetAnimationDuration() - _currentTime) / speed;
+        return GetAnimationDuration() * (1 - _currentTime) / speed;
     }
 
     private float GetCurrentAnimationTime()
@@ -1110,9 +1144,7 @@ public class QnElement : QnBehaviour
 
     private float GetAnimationDuration()
     {
-        // The clip length is divided by 100 here, so this value is on a different scale from the
-        // clip length that AnimateByClip uses.
-        return _animator.GetCurrentAnimatorStateInfo(0).length / 100.0f;
+        return _animator.GetCurrentAnimatorStateInfo(0).length;
     }
 
     public void SetAnimationSpeed(float speed)
