@@ -115,7 +115,9 @@ public class QnElementInfo {
 		DeserializeAnimator(element._animator, element, reader);
 
 		// Behaviours are matched by index; a behaviour is only restored if the type name at that
-		// position equals the current component's type.
+		// position equals the current component's type. Its saved data carries no length, so at
+		// the first one that has no such component the rest of the element cannot be read in
+		// step and is left as it is.
 		QnBehaviour[] behav = element.gameObject.GetComponents<QnBehaviour>();
 		bool active = reader.ReadBool();
 		if(active){
@@ -124,14 +126,15 @@ public class QnElementInfo {
 				for(int i = 0; i < length; i ++)
 				{
 					// The flag is cleared first so each behaviour can be restored once per load.
-					if(behav[i] != null){
+					if(i < behav.Length && behav[i] != null){
 						behav[i]._serialized = false;
 					}
 					string type = reader.ReadString();
-					if(!behav[i]._serialized && type == behav[i].GetType().ToString()){
+					if(i < behav.Length && !behav[i]._serialized && type == behav[i].GetType().ToString()){
 						behav[i]._serialized = true;
 						behav[i].Deserialize(version, reader);
-					}
+					}else
+						return;
 				}
 			}
 		}
@@ -415,100 +418,109 @@ public class QnElementInfo {
 	public void DeserializeCamera(Camera cam, QnBinaryReader reader)
 	{
 		bool camera = reader.ReadBool();
-		// When the flag is true but no camera exists, the float is not consumed and the following
-		// reads shift; every single-component reader below does the same.
-		if(camera && cam != null){
+		// The saved value is read even when no camera exists, so the following reads stay in
+		// step; every single-component reader below does the same.
+		if(camera){
 			float ortho = reader.ReadFloat();
-			cam.orthographicSize = ortho;
+			if(cam != null)
+				cam.orthographicSize = ortho;
 		}
 	}
 
 	public void DeserializeCollider(Collider col, QnBinaryReader reader)
 	{
 		bool collider = reader.ReadBool();
-		if(collider && col != null){
+		if(collider){
 			bool enabled = reader.ReadBool();
-			col.enabled = enabled;
+			if(col != null)
+				col.enabled = enabled;
 		}
 	}
 
 	public void DeserializeCollider2D(Collider2D coll2d, QnBinaryReader reader)
 	{
 		bool coll = reader.ReadBool();
-		if(coll && coll2d != null)
+		if(coll)
 		{
 			bool enabled = reader.ReadBool();
-			coll2d.enabled = enabled;
+			if(coll2d != null)
+				coll2d.enabled = enabled;
 		}
 	}
 
 	public void DeserializeBoxCollider2D(BoxCollider2D boxcoll2d, QnBinaryReader reader)
 	{
 		bool boxColl = reader.ReadBool();
-		if(boxColl && boxcoll2d != null){
+		if(boxColl){
 			bool enabled = reader.ReadBool();
-			boxcoll2d.enabled = enabled;
+			if(boxcoll2d != null)
+				boxcoll2d.enabled = enabled;
 		}
 	}
 
 	public void DeserializePollygonCollider2D(PolygonCollider2D polygon, QnBinaryReader reader)
 	{
 		bool polyColl = reader.ReadBool();
-		if(polyColl && polygon != null){
+		if(polyColl){
 			bool enabled = reader.ReadBool();
-			polygon.enabled = enabled;
+			if(polygon != null)
+				polygon.enabled = enabled;
 		}
 	}
 
 	public void DeserializeRenderer(Renderer rend, QnBinaryReader reader)
 	{
 		bool renderer = reader.ReadBool();
-		if(renderer && rend != null)
+		if(renderer)
 		{
 			bool enabled = reader.ReadBool();
-			rend.enabled = enabled;
+			if(rend != null)
+				rend.enabled = enabled;
 		}
 	}
 
 	public void DeserializeSpriteRenderer(SpriteRenderer spriteRend, QnBinaryReader reader)
 	{
 		bool sprite = reader.ReadBool();
-		if(sprite && spriteRend != null){
+		if(sprite){
 			Color color = reader.ReadColor();
-			spriteRend.color = color;
+			if(spriteRend != null)
+				spriteRend.color = color;
 		}
 	}
 
 	public void DeserializeMeshRenderer(MeshRenderer meshRend, QnBinaryReader reader)
 	{
 		bool mesh = reader.ReadBool();
-		if(mesh && meshRend != null){
+		if(mesh){
 			bool enabled = reader.ReadBool();
-			meshRend.enabled = enabled;
+			if(meshRend != null)
+				meshRend.enabled = enabled;
 		}
 	}
 
 	public void DeserializeTextMesh(TextMesh textMesh, QnBinaryReader reader)
 	{
 		bool text = reader.ReadBool();
-		if(text && textMesh != null){
+		if(text){
 			string txt = reader.ReadString();
-			textMesh.text = txt;
+			if(textMesh != null)
+				textMesh.text = txt;
 		}
 	}
 
 	public void DeserializeAnimator(Animator animator, QnElement element, QnBinaryReader reader)
 	{
 		bool anim = reader.ReadBool();
-		if(anim && animator != null){
+		if(anim){
 			bool enabled = reader.ReadBool();
 			float speed = reader.ReadFloat();
 			string clip = reader.ReadString();
 			float normalizedTime = reader.ReadFloat();
 			
-			// Values are read even when the animator is not initialized, but then nothing is
-			// applied.
-			if(animator.isInitialized){
+			// Values are read even when the animator is missing or not initialized, but then
+			// nothing is applied.
+			if(animator != null && animator.isInitialized){
 				animator.enabled = enabled;
 
 				// Speed is only restored together with a clip that the element can find by name.

@@ -55,13 +55,20 @@ public class SaveTests
 	public void AMapKeepsItsHiddenMovedAndMovingElementsThroughASceneSwitch()
 	{
 		GameRun.Start(GameRun.NewSaveFolder());
+		// On the way back the map has lost the gate's event, the sign's event is of another
+		// type, and the lamp has lost its camera, animator, collider and sprite.
+		bool changed = false;
 		EngineHost.SceneBuilder = name =>
 		{
 			SceneBuilder.Build(name);
 			if (name == "01_00_castle_map")
 			{
+				Transform map = GameObject.Find(name).transform;
+				new GameObject("gate", changed ? new[] { typeof(QnElement) } : new[] { typeof(QnElement), typeof(QnDefaultEvent) }).transform.SetParent(map, false);
+				new GameObject("sign", typeof(QnElement), changed ? typeof(QnHint) : typeof(QnDefaultEvent)).transform.SetParent(map, false);
+				new GameObject("lamp", changed ? new[] { typeof(QnElement) } : new[] { typeof(Camera), typeof(Animator), typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(QnElement) }).transform.SetParent(map, false);
 				foreach (string element in new[] { "clue", "door", "cart" })
-					new GameObject(element, typeof(SpriteRenderer), typeof(QnElement)).transform.SetParent(GameObject.Find(name).transform, false);
+					new GameObject(element, typeof(SpriteRenderer), typeof(QnElement)).transform.SetParent(map, false);
 			}
 			return true;
 		};
@@ -72,11 +79,13 @@ public class SaveTests
 		element("clue").gameObject.SetActive(false);
 		element("door").transform.position = new Vector3(2f, 3f, 0f);
 		QnElement cart = element("cart");
-		cart.StartCoroutine(cart.MoveEnumerator(100f, new Vector3(50f, 0f, 0f), true, false, false));
+		foreach (QnElement moving in new[] { cart, element("lamp") })
+			moving.StartCoroutine(moving.MoveEnumerator(100f, new Vector3(50f, 0f, 0f), true, false, false));
 		EngineHost.RunSeconds(10f);
 
 		QnGame.Instance.SwitchScene("00_01_main_menu");
 		EngineHost.RunSeconds(10f);
+		changed = true;
 		QnGame.Instance.SwitchScene("01_00_castle_map");
 		EngineHost.RunSeconds(10f);
 
@@ -87,6 +96,10 @@ public class SaveTests
 		Assert.Equal(new Vector3(50f, 0f, 0f), cart._moveEnumPos);
 		Assert.InRange(cart._moveEnumTime, 70f, 89f);
 		Assert.InRange(cart.transform.position.x, 5.5f, 15f);
+		// What follows a dropped component is read in step; what follows a changed event is left.
+		Assert.Equal(new Vector3(50f, 0f, 0f), element("lamp")._moveEnumPos);
+		Assert.Equal(Vector3.one, element("sign").transform.localScale);
+		Assert.DoesNotContain(EngineHost.LogLines, l => l.StartsWith("Exception"));
 	}
 
 	[Fact]
