@@ -37,7 +37,7 @@ public class QnBinaryReader {
 		byte[] fileArray = _reader.ReadBytes((int)_memoryStream.Length);
 		byte[] elementNameArray = System.Text.Encoding.UTF8.GetBytes(elementName);
 		
-		for(int i=0; i<fileArray.Length;i++)
+		for(int i=0; i<=fileArray.Length-elementNameArray.Length;i++)
 		{
 			if(fileArray[i] == elementNameArray[0])
 			{

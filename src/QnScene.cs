@@ -190,13 +190,13 @@ public class QnScene : QnSerializable
 
         long offset = reader.FindBytes(bytes);
 
+        _elementSaveInfoArray.Clear();
+
         if (offset != -1)
         {
             reader.SetPosition ((int)offset + bytes.Length);
 
             int elementSaveInfoCount = reader.ReadInt();
-
-            _elementSaveInfoArray.Clear();
 
             for (int i = 0; i < elementSaveInfoCount; i++)
             {
