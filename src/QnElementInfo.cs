@@ -142,10 +142,9 @@ public class QnElementInfo {
 		//Read if Fade Enumerator was Running
 		if(element.gameObject.activeSelf){
 			// Running effects are stopped before restarting them from the saved values, so a load
-			// does not leave two copies running.
-			element.StopCoroutine("FadeEnumerator");
-			element.StopCoroutine("ScaleEnumerator");
-			element.StopCoroutine("MoveEnumerator");
+			// does not leave two copies running: the fade here, a scale, rotate or move by the
+			// element as it starts the saved one.
+			element.StopFade();
 			bool fade = reader.ReadBool();
 			if(fade){
 				float time = reader.ReadFloat();
@@ -174,14 +173,14 @@ public class QnElementInfo {
 				float toScale = reader.ReadFloat();
 				if(element.gameObject.transform.parent != null){
 					if(element.gameObject.transform.parent.gameObject.activeInHierarchy){
-						element.StartCoroutine(element.ScaleEnumerator(time, toScale, false, null));
+						element.AnimateScale(time, toScale);
 					}else{
 						element.transform.parent.gameObject.SetActive(true);
-						element.StartCoroutine(element.ScaleEnumerator(time, toScale, false, null));
+						element.AnimateScale(time, toScale);
 					}
 				}else{
 					element.Activate();
-					element.StartCoroutine(element.ScaleEnumerator(time, toScale, false, null));
+					element.AnimateScale(time, toScale);
 				}
 			}
 
@@ -191,14 +190,14 @@ public class QnElementInfo {
 				Quaternion toRot = reader.ReadQuaternion();
 				if(element.gameObject.transform.parent != null){
 					if(element.gameObject.transform.parent.gameObject.activeInHierarchy){
-						element.StartCoroutine(element.RotateEnumerator(time, toRot));
+						element.AnimateRotate(time, toRot);
 					}else{
 						element.transform.parent.gameObject.SetActive(true);
-						element.StartCoroutine(element.RotateEnumerator(time, toRot));
+						element.AnimateRotate(time, toRot);
 					}
 				}else{
 					element.Activate();
-					element.StartCoroutine(element.RotateEnumerator(time, toRot));
+					element.AnimateRotate(time, toRot);
 				}
 			}
 
@@ -211,14 +210,14 @@ public class QnElementInfo {
 				bool z = reader.ReadBool();
 				if(element.gameObject.transform.parent != null){
 					if(element.gameObject.transform.parent.gameObject.activeInHierarchy){
-						element.StartCoroutine(element.MoveEnumerator(time, toPos, x, y, z));
+						element.AnimateMove(time, toPos, x, y, z);
 					}else{
 						element.transform.parent.gameObject.SetActive(true);
-						element.StartCoroutine(element.MoveEnumerator(time, toPos, x, y, z));
+						element.AnimateMove(time, toPos, x, y, z);
 					}
 				}else{
 					element.Activate();
-					element.StartCoroutine(element.MoveEnumerator(time, toPos, x, y, z));
+					element.AnimateMove(time, toPos, x, y, z);
 				}
 			}
 		}
