@@ -65,7 +65,8 @@ public class QnElement : QnBehaviour
 
     [HideInInspector] private QnElementInfo _elementSaveInfo = new QnElementInfo();
 
-    private Coroutine _fadeRoutine, _flyawayRoutine;
+    [System.NonSerialized] public Coroutine _fadeRoutine;
+    private Coroutine _flyawayRoutine;
     private Coroutine _scaleRoutine, _shaderValueRoutine, _moveRoutine, _rotateRoutine;
 
     public void Reset()

@@ -143,7 +143,7 @@ public class QnElementInfo {
 		if(element.gameObject.activeSelf){
 			// Running effects are stopped before restarting them from the saved values, so a load
 			// does not leave two copies running: the fade here, a scale, rotate or move by the
-			// element as it starts the saved one.
+			// element as it starts the saved one. The restarted fade is kept as the element's own.
 			element.StopFade();
 			bool fade = reader.ReadBool();
 			if(fade){
@@ -153,17 +153,17 @@ public class QnElementInfo {
 				if(element.gameObject.transform.parent != null){
 					if(element.gameObject.transform.parent.gameObject.activeInHierarchy){
 						element.Activate();
-						element.StartCoroutine(element.FadeEnumerator(time, alpha, disable));
+						element._fadeRoutine = element.StartCoroutine(element.FadeEnumerator(time, alpha, disable));
 					}else{
 						// A coroutine cannot run on an inactive hierarchy, so an inactive parent
 						// is switched on before the effect restarts.
 						element.transform.parent.gameObject.SetActive(true);
 						element.Activate();
-						element.StartCoroutine(element.FadeEnumerator(time, alpha, disable));
+						element._fadeRoutine = element.StartCoroutine(element.FadeEnumerator(time, alpha, disable));
 					}
 				}else{
 					element.Activate();
-					element.StartCoroutine(element.FadeEnumerator(time, alpha, disable));
+					element._fadeRoutine = element.StartCoroutine(element.FadeEnumerator(time, alpha, disable));
 				}
 			}
 
