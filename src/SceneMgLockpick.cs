@@ -23,8 +23,8 @@ public class SceneMgLockpick : TSceneCode {
 	protected override void OnOpen() {
 		TPlainSingleton<QnHudController>.Instance.HideHUD();
 		if (TGlobalSingleton<QnGlobals>.Instance.pendingAction != null && TGlobalSingleton<QnGlobals>.Instance.pendingAction.parameters.Count > 0) {
-			// Expects two parameters, length then lock variant; a single parameter throws on
-			// parameters[1]. A length that is not a number or out of range is logged and set to 5.
+			// Takes the length, then the lock variant, which stays as set when it is not given. A
+			// length that is not a number or out of range is logged and set to 5.
 			if (!int.TryParse(TGlobalSingleton<QnGlobals>.Instance.pendingAction.parameters[0], out combinationLength)) {
 				combinationLength = 5;
 				Debug.LogError("Provided MG parameter must be a number. (it is NOT)");
@@ -33,7 +33,7 @@ public class SceneMgLockpick : TSceneCode {
 				combinationLength = 5;
 				Debug.LogError("Provided MG parameter must be between 2 and 5, inclusive. (it is NOT)");
 			}
-			if (!int.TryParse(TGlobalSingleton<QnGlobals>.Instance.pendingAction.parameters[1], out mgType)) {
+			if (TGlobalSingleton<QnGlobals>.Instance.pendingAction.parameters.Count > 1 && !int.TryParse(TGlobalSingleton<QnGlobals>.Instance.pendingAction.parameters[1], out mgType)) {
 				mgType = 1;
 				Debug.LogError("Provided MG parameter must be a number. (it is NOT)");
 			}

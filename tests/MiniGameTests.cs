@@ -229,6 +229,14 @@ public class MiniGameTests
 			}
 		}
 		AssertEnds();
+
+		// An action that gives the length alone opens the lock's first variant.
+		QnGlobals.Instance.pendingAction = new QnGameAction(QnGameAction.QnGameActionType.MINIGAME, "00_00_mg_lockpick");
+		QnGlobals.Instance.pendingAction.parameters.Add("3");
+		QnGame.Instance.SwitchScene("00_00_mg_lockpick");
+		EngineHost.RunSeconds(10f);
+		Assert.NotNull(GameObject.Find("lock_01"));
+		Assert.Null(GameObject.Find("lock_02"));
 	}
 
 	[Fact]
