@@ -211,16 +211,16 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
         public QnGlobals.HoType type;
         public int hoPlays;
 
-        public QnLocationInfo(string n, int sc, int ec, string an, int scr, int hscr, QnGlobals.HoType typ, int hpl)
+        public QnLocationInfo(string name, int starCount, int energyCost, string actualName, int score, int highscore, QnGlobals.HoType type, int hoPlays)
         {
-            name = n;
-            starCount = sc;
-            energyCost = 0;
-            actualName = an;
-            score = scr;
-            highscore = hscr;
-            type = typ;
-            hoPlays = hpl;
+            this.name = name;
+            this.starCount = starCount;
+            this.energyCost = 0;
+            this.actualName = actualName;
+            this.score = score;
+            this.highscore = highscore;
+            this.type = type;
+            this.hoPlays = hoPlays;
         }
 
         public QnLocationInfo(QnGlobals.QnLocationInfo loc)
@@ -253,10 +253,10 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
         public string name;
         public int starCount;
 
-        public QnCaseInfo(string n, int sc)
+        public QnCaseInfo(string name, int starCount)
         {
-            name = n;
-            starCount = sc;
+            this.name = name;
+            this.starCount = starCount;
         }
     }
 
