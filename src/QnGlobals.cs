@@ -1549,9 +1549,9 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
     /// Follow and rate rewards are granted when the app regains focus after the player was sent out
     /// to follow or rate; each check flag is cleared so the reward is given only once per trip.
     /// </summary>
-    void OnApplicationFocus(bool pauseStatus)
+    void OnApplicationFocus(bool hasFocus)
     {
-        if (pauseStatus)
+        if (hasFocus)
         {
             if (checkFacebookFollowBg)
             {
