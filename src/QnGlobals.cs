@@ -553,9 +553,9 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
             writer.WriteFloat(s._timeout);
         }
 
-        int objSz = _objectives.Count;
-        writer.WriteInt(objSz);
-        for (int i = 0; i < objSz; i++)
+        int objectiveCount = _objectives.Count;
+        writer.WriteInt(objectiveCount);
+        for (int i = 0; i < objectiveCount; i++)
         {
             writer.WriteInt((int)_objectives[i].currentState);
             writer.WriteString(_objectives[i].name);
@@ -579,9 +579,9 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
             writer.WriteString(v.Value.id);
             writer.WriteInt((int)v.Value.type);
             writer.WriteString(v.Value.name);
-            int psz = v.Value.parameters.Count;
-            writer.WriteInt(psz);
-            for (int j = 0; j < psz; j++)
+            int parameterCount = v.Value.parameters.Count;
+            writer.WriteInt(parameterCount);
+            for (int j = 0; j < parameterCount; j++)
             {
                 writer.WriteString(v.Value.parameters[j]);
             }
@@ -606,10 +606,10 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
         writer.WriteInt(_newChapterActualSeconds);
         writer.WriteBool(_showNewChapterScreen);
 
-        int s_size = unlockedAchievements.Count;
-        writer.WriteInt(s_size);
+        int achievementCount = unlockedAchievements.Count;
+        writer.WriteInt(achievementCount);
 
-        for (int i = 0; i < s_size; i++)
+        for (int i = 0; i < achievementCount; i++)
         {
             writer.WriteString(unlockedAchievements[i]);
         }
@@ -753,8 +753,8 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
         }
 
         _objectives.Clear();
-        int objSize = reader.ReadInt();
-        for (int i = 0; i < objSize; i++)
+        int objectiveCount = reader.ReadInt();
+        for (int i = 0; i < objectiveCount; i++)
         {
             Objective obj = new Objective();
             obj.currentState = (Objective.ObjectiveState)reader.ReadInt();
@@ -783,8 +783,8 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
         }
 
         pendingActions.Clear();
-        int actsize = reader.ReadInt();
-        for (int i = 0; i < actsize; i++)
+        int actionCount = reader.ReadInt();
+        for (int i = 0; i < actionCount; i++)
         {
             QnGameAction action = new QnGameAction();
             string sceneKey = reader.ReadString();
@@ -792,8 +792,8 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
             action.type = (QnGameAction.QnGameActionType)reader.ReadInt();
             action.name = reader.ReadString();
             pendingActions.Add(sceneKey, action);
-            int psize = reader.ReadInt();
-            for (int j = 0; j < psize; j++)
+            int parameterCount = reader.ReadInt();
+            for (int j = 0; j < parameterCount; j++)
             {
                 pendingActions[sceneKey].parameters.Add(reader.ReadString());
             }
@@ -887,8 +887,8 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
         }
 
         unlockedAchievements.Clear();
-        int u_size = reader.ReadInt();
-        for (int i = 0; i < u_size; i++)
+        int achievementCount = reader.ReadInt();
+        for (int i = 0; i < achievementCount; i++)
         {
             unlockedAchievements.Add(reader.ReadString());
         }
