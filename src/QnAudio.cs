@@ -646,8 +646,7 @@ public class QnAudio : TGlobalSingleton<QnAudio>, QnSerializable
         {
             // pitchRange is an upper bound, not a spread. For example, pitch 0.9 with pitchRange
             // 1.1 picks a value in [0.9, 1.1]. The default of 1 keeps the given pitch.
-            float newPitch = UnityEngine.Random.Range(pitch, pitchRange);
-            pitch = newPitch;
+            pitch = UnityEngine.Random.Range(pitch, pitchRange);
         }
 
         if (_effects[name] != null && _effects[name].clip != null)

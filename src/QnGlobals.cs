@@ -1347,26 +1347,22 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
 
     public void AddObjective(string name, int starCount, int time, int cash, Objective.ObjectiveType type, int imgId)
     {
-        Objective ob = new Objective(name, starCount, time, cash, type, imgId);
-        AddObjective(ob);
+        AddObjective(new Objective(name, starCount, time, cash, type, imgId));
     }
 
     public void AddObjective(string name, int starCount, int imgId)
     {
-        Objective ob = new Objective(name, starCount, 0, 0, Objective.ObjectiveType.DIALOGUE, imgId);
-        AddObjective(ob);
+        AddObjective(new Objective(name, starCount, 0, 0, Objective.ObjectiveType.DIALOGUE, imgId));
     }
 
     public void AddObjectiveInvestigation(string name, string location, string item, int imgId)
     {
-        Objective ob = new Objective(name, location, item, imgId);
-        AddObjective(ob);
+        AddObjective(new Objective(name, location, item, imgId));
     }
 
     public void AddObjectiveTimed(string name, int time, int cash, int imgId)
     {
-        Objective ob = new Objective(name, 0, time, cash, Objective.ObjectiveType.TIMED, imgId);
-        AddObjective(ob);
+        AddObjective(new Objective(name, 0, time, cash, Objective.ObjectiveType.TIMED, imgId));
     }
 
     public void AddObjective(Objective ob)
