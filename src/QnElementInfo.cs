@@ -119,8 +119,8 @@ public class QnElementInfo {
 		// the first one that has no such component the rest of the element cannot be read in
 		// step and is left as it is.
 		QnBehaviour[] behav = element.gameObject.GetComponents<QnBehaviour>();
-		bool active = reader.ReadBool();
-		if(active){
+		bool hasBehaviours = reader.ReadBool();
+		if(hasBehaviours){
 			int length = reader.ReadInt();
 			if(length > 0){
 				for(int i = 0; i < length; i ++)
@@ -351,10 +351,10 @@ public class QnElementInfo {
 			// Clip state is only read while the object is active and has a controller; otherwise
 			// the defaults above are stored.
 			if(animator.runtimeAnimatorController && animator.gameObject.activeSelf){
-				foreach(AnimationClip clips in animator.runtimeAnimatorController.animationClips){
+				foreach(AnimationClip animationClip in animator.runtimeAnimatorController.animationClips){
 					// Only layer 0 is checked; if several clips match, the last one wins.
-					if(animator.GetCurrentAnimatorStateInfo(0).IsName(clips.name)){
-						clip = clips.name;
+					if(animator.GetCurrentAnimatorStateInfo(0).IsName(animationClip.name)){
+						clip = animationClip.name;
 						// normalizedTime counts loops, e.g. 2.5 means halfway through the third
 						// play.
 						normalizedTime = animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
