@@ -1227,7 +1227,6 @@ public class QnGlobals : TGlobalSingleton<QnGlobals>, QnSerializable
         TPlainSingleton<QnHudController>.Instance.Magnet = 5;
         TPlainSingleton<QnHudController>.Instance.Hint = 15;
 
-        saveState = null;
         saveState = new QnSaveState("GAMEGLOBALS", this);
     }
 
