@@ -389,7 +389,7 @@ public class QnGame : TGlobalSingleton<QnGame>
     {
     }
 
-    private bool DoSave()
+    private bool ShouldSaveScene()
     {
         // Saves only in a chapter's main scene (chapter not 00 and sub-scene 00) or in the main
         // menu. It needs sceneName to be at least 5 characters long.
@@ -402,7 +402,7 @@ public class QnGame : TGlobalSingleton<QnGame>
         // does not happen twice.
         if (!savedOnPause && _saveManager != null && _saveManager.persistentSaveGame && !IsLoading())
         {
-            if (DoSave())
+            if (ShouldSaveScene())
             {
                 _saveManager.SaveCurrentScene();
             }
@@ -417,7 +417,7 @@ public class QnGame : TGlobalSingleton<QnGame>
         {
             if (_saveManager != null && _saveManager.persistentSaveGame && !IsLoading())
             {
-                if (DoSave())
+                if (ShouldSaveScene())
                 {
                     _saveManager.SaveCurrentScene();
                 }
@@ -450,7 +450,7 @@ public class QnGame : TGlobalSingleton<QnGame>
         {
             if (_saveManager != null && _saveManager.persistentSaveGame && !IsLoading())
             {
-                if (DoSave())
+                if (ShouldSaveScene())
                 {
                     _saveManager.SaveCurrentScene();
                 }
