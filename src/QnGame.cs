@@ -124,7 +124,7 @@ public class QnGame : TGlobalSingleton<QnGame>
             yield return QnAudio.Instance.Init();
             yield return LoadAssetBundles();
 
-            // This preloads chapter 1. The following argument is the same retry count passed to
+            // This preloads chapter 1. The following argument is the same cache version passed to
             // every bundle request.
             yield return assetBundleManager.PreloadChapter(1, 3);
 
