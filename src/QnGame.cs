@@ -393,7 +393,7 @@ public class QnGame : TGlobalSingleton<QnGame>
     {
         // Saves only in a chapter's main scene (chapter not 00 and sub-scene 00) or in the main
         // menu. It needs sceneName to be at least 5 characters long.
-        return (sceneName.Substring(0, 2) != "00" && sceneName.Substring(3, 2) == "00") || sceneName == "00_01_main_menu";
+        return (sceneName.Substring(0, 2) != "00" && sceneName.Substring(3, 2) == "00") || sceneName == QnGlobals.MAIN_MAP;
     }
 
     public void OnApplicationQuit()
