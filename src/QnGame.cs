@@ -719,7 +719,7 @@ public class QnGame : TGlobalSingleton<QnGame>
                 {
                     // Turning on another camera with the same name leaves the main camera
                     // disabled.
-                    Camera.main.GetComponent<Camera>().enabled = false;
+                    Camera.main.enabled = false;
                     camera.enabled = true;
                 }
             }
