@@ -737,8 +737,7 @@ public class QnGame : TGlobalSingleton<QnGame>
                 Debug.LogWarning("[QnGame] Loading asynchronously more than one level. Please test thoroughly.");
             }
 
-            AsyncOperation async = null;
-            async = SceneManager.LoadSceneAsync(levelName);
+            AsyncOperation async = SceneManager.LoadSceneAsync(levelName);
             _levelLoaders.Add(levelName, async);
             // Activation is held back until LoadAsyncAndActivateScene allows it.
             _levelLoaders[levelName].allowSceneActivation = false;
