@@ -321,7 +321,7 @@ public class QnAssetBundleManager : QnBehaviour
 	/// callback. Does nothing once assetLoadingInterrupted is set. The callback is not called when
 	/// no bundle comes back.
 	/// </summary>
-	public IEnumerator GetAssetBundle(string bundle, System.Action<AssetBundle> callback, int version = 3)
+	public IEnumerator GetAssetBundle(string bundleName, System.Action<AssetBundle> callback, int version = 3)
 	{
 		if(!TGlobalSingleton<QnGlobals>.Instance.assetLoadingInterrupted)
 		{
@@ -335,15 +335,15 @@ public class QnAssetBundleManager : QnBehaviour
 			string fullPath = string.Empty;
 			if(Application.platform == RuntimePlatform.WindowsPlayer)
 			{
-				fullPath = "file:///" + Application.dataPath + "/StreamingAssets/StandaloneWindows/" + bundle;
+				fullPath = "file:///" + Application.dataPath + "/StreamingAssets/StandaloneWindows/" + bundleName;
 			}
 			else if(Application.platform == RuntimePlatform.WindowsEditor)
 			{
-				fullPath = "file:///" + Application.dataPath + "/StreamingAssets/StandaloneWindows/" + bundle;
+				fullPath = "file:///" + Application.dataPath + "/StreamingAssets/StandaloneWindows/" + bundleName;
 			}
 			else if(Application.platform == RuntimePlatform.OSXPlayer) //main path for OS X
 			{
-				fullPath = "file:///" + Application.dataPath + "/Resources/Data/StreamingAssets/StandaloneOSXUniversal/" + bundle;
+				fullPath = "file:///" + Application.dataPath + "/Resources/Data/StreamingAssets/StandaloneOSXUniversal/" + bundleName;
 			}
 
 			// The using block disposes the request after the bundle is handed over; the bundle
@@ -374,7 +374,7 @@ public class QnAssetBundleManager : QnBehaviour
 				// calls into no-ops and makes PreloadChapter ask for a retry.
 				if(www.error != null)
 				{
-					Debug.Log("interrupted1 " + bundle);
+					Debug.Log("interrupted1 " + bundleName);
 					Debug.Log("Tried to load from: " + fullPath);
 
 					TGlobalSingleton<QnGlobals>.Instance.assetLoadingInterrupted = true;
@@ -493,34 +493,34 @@ public class QnAssetBundleManager : QnBehaviour
 		// loads.
 		TGlobalSingleton<QnGame>.Instance.ChapterPreloadOk = false;
 		
-		string[] ch = null;
+		string[] bundles = null;
 		
-		if(chapter == 1) ch = chapter1;
-		if(chapter == 2) ch = chapter2;
-		if(chapter == 3) ch = chapter3;
-		if(chapter == 4) ch = chapter4;
-		if(chapter == 5) ch = chapter5;
-		if(chapter == 6) ch = chapter6;
-		if(chapter == 7) ch = chapter7;
-		if(chapter == 8) ch = chapter8;
-		if(chapter == 9) ch = chapter9;
-		if(chapter == 10) ch = chapter10;
-		if(chapter == 11) ch = chapter11;
-		if(chapter == 12) ch = chapter12;
-		if(chapter == 13) ch = chapter13;
-		if(chapter == 14) ch = chapter14;
-		if(chapter == 15) ch = chapter15;
-		if(chapter == 16) ch = chapter16;
-		if(chapter == 17) ch = chapter17;
-		if(chapter == 18) ch = chapter18;
-		if(chapter == 19) ch = chapter19;
-		if(chapter == 20) ch = chapter20;
+		if(chapter == 1) bundles = chapter1;
+		if(chapter == 2) bundles = chapter2;
+		if(chapter == 3) bundles = chapter3;
+		if(chapter == 4) bundles = chapter4;
+		if(chapter == 5) bundles = chapter5;
+		if(chapter == 6) bundles = chapter6;
+		if(chapter == 7) bundles = chapter7;
+		if(chapter == 8) bundles = chapter8;
+		if(chapter == 9) bundles = chapter9;
+		if(chapter == 10) bundles = chapter10;
+		if(chapter == 11) bundles = chapter11;
+		if(chapter == 12) bundles = chapter12;
+		if(chapter == 13) bundles = chapter13;
+		if(chapter == 14) bundles = chapter14;
+		if(chapter == 15) bundles = chapter15;
+		if(chapter == 16) bundles = chapter16;
+		if(chapter == 17) bundles = chapter17;
+		if(chapter == 18) bundles = chapter18;
+		if(chapter == 19) bundles = chapter19;
+		if(chapter == 20) bundles = chapter20;
 		
 		// Bundles are cached one after another; each CacheBundle finishes before the next one
 		// starts.
-		for(int i = 0; i < ch.Length; ++i)
+		for(int i = 0; i < bundles.Length; ++i)
 		{
-			if(!IsAssetBundleCached(ch[i], version))
+			if(!IsAssetBundleCached(bundles[i], version))
 			{
 				// The bar is shown only during loading, and only when a bundle actually has to be
 				// cached.
@@ -529,7 +529,7 @@ public class QnAssetBundleManager : QnBehaviour
 					TPlainSingleton<QnHudController>.Instance._loadingBar.Show(1.0f);
 				}
 
-				yield return CacheBundle(ch[i], version);
+				yield return CacheBundle(bundles[i], version);
 			}
 			
 			if(TGlobalSingleton<QnGame>.Instance.CurrentSceneScript)
@@ -538,9 +538,9 @@ public class QnAssetBundleManager : QnBehaviour
 			}
 			else
 			{
-				// ch.Length+1 equals the number of updates made: one per bundle plus one after the
+				// bundles.Length+1 equals the number of updates made: one per bundle plus one after the
 				// loop, for example 16 for the 15 bundles of chapter1.
-				TPlainSingleton<QnHudController>.Instance.UpdateLoadingBar(ch.Length+1);
+				TPlainSingleton<QnHudController>.Instance.UpdateLoadingBar(bundles.Length+1);
 			}
 
 		}
@@ -551,7 +551,7 @@ public class QnAssetBundleManager : QnBehaviour
 		}
 		else
 		{
-			TPlainSingleton<QnHudController>.Instance.UpdateLoadingBar(ch.Length+1);
+			TPlainSingleton<QnHudController>.Instance.UpdateLoadingBar(bundles.Length+1);
 		}
 
 		// An error in any bundle, or a flag already set before this call, leads to the retry
