@@ -17,7 +17,7 @@ public class QnGameAction
 
 	public string id;
 
-	public QnGameAction.QnGameActionType type;
+	public QnGameActionType type;
 
 	public string name;
 
@@ -30,7 +30,7 @@ public class QnGameAction
 	{
 	}
 
-	public QnGameAction(QnGameAction.QnGameActionType type, string name)
+	public QnGameAction(QnGameActionType type, string name)
 	{
 		this.type = type;
 		this.name = name;
