@@ -124,7 +124,7 @@ public class QnGame : TGlobalSingleton<QnGame>
             yield return QnAudio.Instance.Init();
             yield return LoadAssetBundles();
 
-            // This preloads chapter 1. The following argument is the same retry count passed to
+            // This preloads chapter 1. The following argument is the same cache version passed to
             // every bundle request.
             yield return assetBundleManager.PreloadChapter(1, 3);
 
@@ -389,11 +389,11 @@ public class QnGame : TGlobalSingleton<QnGame>
     {
     }
 
-    private bool DoSave()
+    private bool ShouldSaveScene()
     {
         // Saves only in a chapter's main scene (chapter not 00 and sub-scene 00) or in the main
         // menu. It needs sceneName to be at least 5 characters long.
-        return (sceneName.Substring(0, 2) != "00" && sceneName.Substring(3, 2) == "00") || sceneName == "00_01_main_menu";
+        return (sceneName.Substring(0, 2) != "00" && sceneName.Substring(3, 2) == "00") || sceneName == QnGlobals.MAIN_MAP;
     }
 
     public void OnApplicationQuit()
@@ -402,7 +402,7 @@ public class QnGame : TGlobalSingleton<QnGame>
         // does not happen twice.
         if (!savedOnPause && _saveManager != null && _saveManager.persistentSaveGame && !IsLoading())
         {
-            if (DoSave())
+            if (ShouldSaveScene())
             {
                 _saveManager.SaveCurrentScene();
             }
@@ -417,7 +417,7 @@ public class QnGame : TGlobalSingleton<QnGame>
         {
             if (_saveManager != null && _saveManager.persistentSaveGame && !IsLoading())
             {
-                if (DoSave())
+                if (ShouldSaveScene())
                 {
                     _saveManager.SaveCurrentScene();
                 }
@@ -450,7 +450,7 @@ public class QnGame : TGlobalSingleton<QnGame>
         {
             if (_saveManager != null && _saveManager.persistentSaveGame && !IsLoading())
             {
-                if (DoSave())
+                if (ShouldSaveScene())
                 {
                     _saveManager.SaveCurrentScene();
                 }
@@ -719,7 +719,7 @@ public class QnGame : TGlobalSingleton<QnGame>
                 {
                     // Turning on another camera with the same name leaves the main camera
                     // disabled.
-                    Camera.main.GetComponent<Camera>().enabled = false;
+                    Camera.main.enabled = false;
                     camera.enabled = true;
                 }
             }
@@ -737,8 +737,7 @@ public class QnGame : TGlobalSingleton<QnGame>
                 Debug.LogWarning("[QnGame] Loading asynchronously more than one level. Please test thoroughly.");
             }
 
-            AsyncOperation async = null;
-            async = SceneManager.LoadSceneAsync(levelName);
+            AsyncOperation async = SceneManager.LoadSceneAsync(levelName);
             _levelLoaders.Add(levelName, async);
             // Activation is held back until LoadAsyncAndActivateScene allows it.
             _levelLoaders[levelName].allowSceneActivation = false;
