@@ -24,7 +24,7 @@ public class QnMissclick : QnAutoDrag
 		// Screen corners are converted to world space only once, so later camera moves are not
 		// reflected.
 		this._coords = Camera.main.ScreenToWorldPoint(new Vector3(0f, 0f, Camera.main.nearClipPlane));
-		this._coordsr = Camera.main.ScreenToWorldPoint(new Vector3((float)Camera.main.pixelWidth, (float)Camera.main.pixelHeight, Camera.main.nearClipPlane));
+		this._coordsr = Camera.main.ScreenToWorldPoint(new Vector3(Camera.main.pixelWidth, Camera.main.pixelHeight, Camera.main.nearClipPlane));
 		this.RecalculateHolderBounds();
 		this.smoothTime = 0f;
 		// A miss stays disarmed until a frame with no touches, so a touch already down at load
@@ -83,11 +83,11 @@ public class QnMissclick : QnAutoDrag
 		// Limits are recomputed every frame from the collider's extents, and the position is
 		// clamped right after to stay inside them.
 		this._bounds = base.Element.GetComponent<BoxCollider2D>().bounds.extents;
-		float num = this._coordsr.x - this._holderPosition.x - this._bounds.x;
-		float num2 = this._coords.x + this._holderPosition.x + this._bounds.x;
-		float num3 = this._coordsr.y - this._holderPosition.y - this._bounds.y;
-		float num4 = this._coords.y + this._holderPosition.y + this._bounds.y;
-		this.SetBounds(num, num2, num3, num4);
+		float minX = this._coordsr.x - this._holderPosition.x - this._bounds.x;
+		float maxX = this._coords.x + this._holderPosition.x + this._bounds.x;
+		float minY = this._coordsr.y - this._holderPosition.y - this._bounds.y;
+		float maxY = this._coords.y + this._holderPosition.y + this._bounds.y;
+		this.SetBounds(minX, maxX, minY, maxY);
 		base.transform.position = base.ClampPosition(base.transform.position);
 	}
 }
