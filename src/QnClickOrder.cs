@@ -19,20 +19,20 @@ public class QnClickOrder : TSingleton<QnClickOrder> {
 	
 	public override void PointerDown(PointerEventData eventData)
 	{
-		var ray = Physics2D.RaycastAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
+		var hits = Physics2D.RaycastAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
 		// _current_click stays below the array length: completion and a miss both set it back to 0.
 		QnElement expectedElement = _click_order_elements[_current_click];
 		bool found = false;
-		if (ray.Length > 0)
+		if (hits.Length > 0)
 		{
-			for (int i = 0; i < ray.Length; i++)
+			for (int i = 0; i < hits.Length; i++)
 			{
-				if (ray[i].collider)
+				if (hits[i].collider)
 				{
 					for(int m=0;m<_click_order_elements.Length;m++)
 					{	
 						// Hits are matched by object name, so elements need unique names.
-						if(_click_order_elements[m].gameObject.name == ray[i].collider.gameObject.name)
+						if(_click_order_elements[m].gameObject.name == hits[i].collider.gameObject.name)
 						{
 							if(_click_order_elements[m].IsVisible())
 							{
@@ -41,7 +41,7 @@ public class QnClickOrder : TSingleton<QnClickOrder> {
 								_click_order_elements[m].Hide(0, true);
 								taskOnClick?.Invoke(_click_order_elements[m].name);
 
-								if (ray[i].collider.gameObject.name == expectedElement.gameObject.name)
+								if (hits[i].collider.gameObject.name == expectedElement.gameObject.name)
 								{
 									taskOnHit?.Invoke(_click_order_elements[m].name);
 									_current_click++;
