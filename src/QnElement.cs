@@ -883,12 +883,12 @@ public class QnElement : QnBehaviour
         FadeIn(time, alpha, from);
         if (gameObject.transform.childCount > 0)
         {
-            foreach (Transform _transform in transform)
+            foreach (Transform child in transform)
             {
-                QnElement rce = _transform.GetComponent<QnElement>();
-                if (rce)
+                QnElement childElement = child.GetComponent<QnElement>();
+                if (childElement)
                 {
-                    rce.GroupFadeIn(time, alpha, from);
+                    childElement.GroupFadeIn(time, alpha, from);
                 }
             }
         }
@@ -902,12 +902,12 @@ public class QnElement : QnBehaviour
     {
         if (gameObject.transform.childCount > 0)
         {
-            foreach (Transform _transform in transform)
+            foreach (Transform child in transform)
             {
-                QnElement rce = _transform.GetComponent<QnElement>();
-                if (rce)
+                QnElement childElement = child.GetComponent<QnElement>();
+                if (childElement)
                 {
-                    rce.GroupFadeOut(time, alpha);
+                    childElement.GroupFadeOut(time, alpha);
                 }
             }
         }
@@ -918,12 +918,12 @@ public class QnElement : QnBehaviour
     {
         if (gameObject.transform.childCount > 0)
         {
-            foreach (Transform _transform in transform)
+            foreach (Transform child in transform)
             {
-                QnElement rce = _transform.GetComponent<QnElement>();
-                if (rce)
+                QnElement childElement = child.GetComponent<QnElement>();
+                if (childElement)
                 {
-                    rce.GroupShow();
+                    childElement.GroupShow();
                 }
             }
         }
@@ -934,12 +934,12 @@ public class QnElement : QnBehaviour
     {
         if (gameObject.transform.childCount > 0)
         {
-            foreach (Transform _transform in transform)
+            foreach (Transform child in transform)
             {
-                QnElement rce = _transform.GetComponent<QnElement>();
-                if (rce)
+                QnElement childElement = child.GetComponent<QnElement>();
+                if (childElement)
                 {
-                    rce.GroupHide();
+                    childElement.GroupHide();
                 }
             }
         }
