@@ -602,11 +602,11 @@ public class QnElement : QnBehaviour
         _rotateEnumActive = true;
         _rotateEnumTime = time;
         _rotateEnumRotation = rotation;
-        Quaternion _objectRotation = transform.localRotation;
+        Quaternion startRotation = transform.localRotation;
         for (float t = 0; t < time; t += Time.deltaTime)
         {
             _rotateEnumTime -= Time.deltaTime;
-            transform.localRotation = Quaternion.Lerp(_objectRotation, rotation, t / time);
+            transform.localRotation = Quaternion.Lerp(startRotation, rotation, t / time);
             yield return new WaitForEndOfFrame();
         }
         transform.localRotation = rotation;
@@ -621,7 +621,7 @@ public class QnElement : QnBehaviour
         _moveEnumX = x;
         _moveEnumY = y;
         _moveEnumZ = z;
-        Vector3 _objectPosition = transform.position;
+        Vector3 startPosition = transform.position;
         // Axes that are not selected keep their current value, so the lerp leaves them unchanged.
         if (!x)
         {
@@ -639,7 +639,7 @@ public class QnElement : QnBehaviour
         {
             _moveEnumTime -= Time.deltaTime;
             // This moves in world space, unlike scale and rotate, which work on local values.
-            transform.position = Vector3.Lerp(_objectPosition, pos, t / time);
+            transform.position = Vector3.Lerp(startPosition, pos, t / time);
             yield return null;
         }
         transform.position = pos;
@@ -1007,8 +1007,8 @@ public class QnElement : QnBehaviour
     {
         // Indexes below 10 are zero-padded, so 3 becomes anim_03 and 12 becomes anim_12. A
         // negative index is padded too, giving anim_0-1.
-        string _tempIndex = index < 10 ? "0" : string.Empty;
-        string animName = "anim_" + _tempIndex + index;
+        string zeroPad = index < 10 ? "0" : string.Empty;
+        string animName = "anim_" + zeroPad + index;
         float retVal = AnimateFx(animName, speed, startTime, duration);
         // Blocks input for the time the animation returns. The Fx variants skip this block.
         TGlobalSingleton<QnGame>.Instance.DisableInputFor(retVal);
@@ -1037,8 +1037,8 @@ public class QnElement : QnBehaviour
         {
             return -2.0f;
         }
-        string _tempIndex = index < 10 ? "0" : string.Empty;
-        string animName = "anim_" + _tempIndex + index;
+        string zeroPad = index < 10 ? "0" : string.Empty;
+        string animName = "anim_" + zeroPad + index;
         AnimationClip clip = GetAnimationClip(animName);
         return AnimateByClip(clip, speed, time, duration);
     }
@@ -1072,17 +1072,17 @@ public class QnElement : QnBehaviour
         {
             return -1.0f;
         }
-        float _time;
-        float _duration = clip.length;
+        float normalizedTime;
+        float clipLength = clip.length;
         if (time == Mathf.NegativeInfinity)
         {
-            _time = 0;
+            normalizedTime = 0;
         }
         else
         {
             // Turns a time in seconds into the normalized 0..1 start offset that Animator.Play
             // expects. For example, a 2 s clip started at time 0.5 gives 0.25.
-            _time = (1.0f / _duration) * time;
+            normalizedTime = (1.0f / clipLength) * time;
         }
         _animator.enabled = true;
         SetAnimationSpeed(speed);
@@ -1091,27 +1091,27 @@ public class QnElement : QnBehaviour
         // nothing plays.
         if (_animator.gameObject.activeInHierarchy)
         {
-            _animator.Play(clip.name, -1, _time);
+            _animator.Play(clip.name, -1, normalizedTime);
         }
         // Pauses early only when the requested duration ends before the clip would. For example,
         // with a 2 s clip, start 0 and duration 1.5, PauseAnimation runs after 1.5 s. A duration
         // of 2 or more lets the clip play out.
-        if (duration > 0 && duration < _duration * (1 - _time))
+        if (duration > 0 && duration < clipLength * (1 - normalizedTime))
         {
             Invoke("PauseAnimation", duration);
         }
         // The returned value is the number of seconds to wait, scaled by speed. A 2 s clip at
         // speed 2 returns 1. With a start time, only the part of the clip after the normalized
-        // offset _time remains.
+        // offset normalizedTime remains.
         if (duration == 0)
         {
             if (time == Mathf.NegativeInfinity)
             {
-                return _duration / speed;
+                return clipLength / speed;
             }
             else
             {
-                return _duration * (1 - _time) / speed;
+                return clipLength * (1 - normalizedTime) / speed;
             }
         }
         return duration / speed;
@@ -1134,8 +1134,8 @@ public class QnElement : QnBehaviour
         _animator.speed = speed;
         // The normalized time wraps with % 1, so a looping state reports only its position within
         // the current loop.
-        float _currentTime = GetCurrentAnimationTime();
-        return GetAnimationDuration() * (1 - _currentTime) / speed;
+        float currentTime = GetCurrentAnimationTime();
+        return GetAnimationDuration() * (1 - currentTime) / speed;
     }
 
     private float GetCurrentAnimationTime()
@@ -1302,7 +1302,7 @@ public class QnElement : QnBehaviour
         // Speed and strength are given in hundredths of a scale unit. Strength 7 on an initial x
         // scale of 1 gives a first peak of 1.07.
         float speed = _wobbleSpeed / 100;
-        Vector3 _tempV = transform.localScale;
+        Vector3 scale = transform.localScale;
         int wobbles = _wobbleAmount;
         // The peaks are based on _initialScale.x, not the current scale. The wobble also ends by
         // setting both x and y to _initialScale.x, so a non-uniform scale becomes uniform.
@@ -1317,36 +1317,36 @@ public class QnElement : QnBehaviour
                 // each swing.
                 while (transform.localScale.x < max)
                 {
-                    _tempV.x += speed;
-                    _tempV.y += speed;
-                    transform.localScale = _tempV;
+                    scale.x += speed;
+                    scale.y += speed;
+                    transform.localScale = scale;
                     yield return null;
                 }
-                _tempV.x = max;
-                _tempV.y = max;
+                scale.x = max;
+                scale.y = max;
             }
             else
             {
                 while (transform.localScale.x > min)
                 {
-                    _tempV.x -= speed;
-                    _tempV.y -= speed;
-                    transform.localScale = _tempV;
+                    scale.x -= speed;
+                    scale.y -= speed;
+                    transform.localScale = scale;
                     yield return null;
                 }
-                _tempV.x = min;
-                _tempV.y = min;
+                scale.x = min;
+                scale.y = min;
                 // Each full down-swing halves the overshoot. With an initial scale of 1, the peaks
                 // go 1.07, 1.035, 1.0175.
                 max = (max - _initialScale.x) / 2;
                 max += _initialScale.x;
             }
-            transform.localScale = _tempV;
+            transform.localScale = scale;
             yield return null;
         }
-        _tempV.x = _initialScale.x;
-        _tempV.y = _initialScale.x;
-        transform.localScale = _tempV;
+        scale.x = _initialScale.x;
+        scale.y = _initialScale.x;
+        transform.localScale = scale;
     }
 
     public void Flyaway(Vector3 target, float time)
