@@ -587,11 +587,9 @@ public class QnElement : QnBehaviour
     {
         // This needs _material, which exists only when a Renderer was found in Awake.
         float originalValue = _material.GetFloat(propertyId);
-        float newValue = value;
         for (float t = 0; t < time; t += Time.deltaTime)
         {
-            float tempVal = Mathf.Lerp(originalValue, newValue, t / time);
-            _material.SetFloat(propertyId, tempVal);
+            _material.SetFloat(propertyId, Mathf.Lerp(originalValue, value, t / time));
             yield return new WaitForEndOfFrame();
         }
         _material.SetFloat(propertyId, value);
