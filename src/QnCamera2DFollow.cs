@@ -130,20 +130,20 @@ public class QnCamera2DFollow : QnEvent
 	Vector3 ClampCameraTarget(Vector3 target)
 	{
 		// Bounds are looked up by name every frame; a missing bound leaves that side unlimited.
-		GameObject l = GameObject.Find("CameraLeftBound");
-		GameObject r = GameObject.Find("CameraRightBound");
-		GameObject t = GameObject.Find("CameraTopBound");
-		GameObject b = GameObject.Find("CameraBottomBound");
+		GameObject leftBound = GameObject.Find("CameraLeftBound");
+		GameObject rightBound = GameObject.Find("CameraRightBound");
+		GameObject topBound = GameObject.Find("CameraTopBound");
+		GameObject bottomBound = GameObject.Find("CameraBottomBound");
 		
 		float camHeight = GetComponent<Camera>().orthographicSize  ;
 
 		float camWidth = GetComponent<Camera>().orthographicSize * GetComponent<Camera>().aspect;
 		// Bounds are inset by the half view size, so the screen edge, not the centre, stops at the
 		// marker.
-		float left = l ? l.transform.position.x + camWidth : float.MinValue;
-		float right = r ? r.transform.position.x - camWidth : float.MaxValue;
-		float top = t ? t.transform.position.y - camHeight : float.MaxValue;
-		float bottom = b ? b.transform.position.y + camHeight : float.MinValue;
+		float left = leftBound ? leftBound.transform.position.x + camWidth : float.MinValue;
+		float right = rightBound ? rightBound.transform.position.x - camWidth : float.MaxValue;
+		float top = topBound ? topBound.transform.position.y - camHeight : float.MaxValue;
+		float bottom = bottomBound ? bottomBound.transform.position.y + camHeight : float.MinValue;
 		// When the level is narrower than the view, the camera is fixed at the midpoint instead of
 		// letting Clamp get inverted limits.
 		if (right < left)
