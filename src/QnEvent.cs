@@ -291,9 +291,9 @@ IBeginDragHandler, IEndDragHandler, IDragHandler {
 		{
 			// A nonzero index sends the callback name with its non-letter characters removed and
 			// passes the index, so numbered copies of an object share one handler.
-			int i = QnUtil.GetObjectIndex(gameObject.name);
+			int objectIndex = QnUtil.GetObjectIndex(gameObject.name);
 
-			if (i != 0)
+			if (objectIndex != 0)
 			{
 				// The indexer throws KeyNotFoundException if type was not registered in
 				// GenerateCallbackNames.
@@ -301,7 +301,7 @@ IBeginDragHandler, IEndDragHandler, IDragHandler {
 
 				if (game != null && game.CurrentSceneScript != null)
 				{
-					game.CurrentSceneScript.SendMessage(callbackName, i, SendMessageOptions.DontRequireReceiver);
+					game.CurrentSceneScript.SendMessage(callbackName, objectIndex, SendMessageOptions.DontRequireReceiver);
 				}
 			}
 			else if (game != null && game.CurrentSceneScript != null && callbackNames != null && callbackNames[type] != null)
