@@ -75,15 +75,15 @@ public class QnCamera : MonoBehaviour
     {
         // The start size is captured once, so the lerp runs from the size at the moment the zoom
         // begins.
-        float _cameraSize = transform.transform.GetComponent<Camera>().orthographicSize;
-        float _endSize = _zoomValue;
+        float startSize = transform.GetComponent<Camera>().orthographicSize;
+        float endSize = _zoomValue;
         for (float i = 0; i < _zoomTime; i += Time.deltaTime)
         {
-            transform.transform.GetComponent<Camera>().orthographicSize = Mathf.Lerp(_cameraSize, _endSize, i / _zoomTime);
+            transform.GetComponent<Camera>().orthographicSize = Mathf.Lerp(startSize, endSize, i / _zoomTime);
             yield return new WaitForEndOfFrame();
         }
         // Snaps to the exact end size, since the loop stops before i reaches _zoomTime.
-        transform.transform.GetComponent<Camera>().orthographicSize = _endSize;
+        transform.GetComponent<Camera>().orthographicSize = endSize;
         if (_zoomCallback != null)
         {
             // The callback is cleared after it fires so a later zoom without a callback does not
