@@ -87,14 +87,14 @@ public class QnDailyReward : TGlobalSingleton<QnDailyReward>
 		yield return new WaitForSeconds(1f);
 		// Decoy reward types for the packs that were not chosen, matching ENERGY, HINT, MAGNET and
 		// MONEY.
-		int[] rewarOrder = new int[]
+		int[] rewardOrder = new int[]
 		{
 			0,
 			1,
 			2,
 			3
 		};
-		QnUtil.Reshuffle(ref rewarOrder);
+		QnUtil.Reshuffle(ref rewardOrder);
 		// The index is read before OnDailyRewardClaimed, so the tab for the day being claimed is
 		// the one awarded.
 		int index = TGlobalSingleton<QnGlobals>.Instance.LastDailyRewardIndex;
@@ -114,29 +114,29 @@ public class QnDailyReward : TGlobalSingleton<QnDailyReward>
 			{
 				// A decoy that matches the real reward's type is replaced by the last shuffled
 				// entry.
-				if (rewarOrder[i] == (int)this._data.tabs[index].type)
+				if (rewardOrder[i] == (int)this._data.tabs[index].type)
 				{
-					rewarOrder[i] = rewarOrder[rewarOrder.Length - 1];
+					rewardOrder[i] = rewardOrder[rewardOrder.Length - 1];
 				}
 				// Fixed decoy amounts: ENERGY 50, HINT 10, MAGNET 5, MONEY 30.
-				if (rewarOrder[i] == 0)
+				if (rewardOrder[i] == 0)
 				{
 					count = 50;
 				}
-				else if (rewarOrder[i] == 3)
+				else if (rewardOrder[i] == 3)
 				{
 					count = 30;
 				}
-				else if (rewarOrder[i] == 2)
+				else if (rewardOrder[i] == 2)
 				{
 					count = 5;
 				}
-				else if (rewarOrder[i] == 1)
+				else if (rewardOrder[i] == 1)
 				{
 					count = 10;
 				}
 				this._packRewardsText[i]._textMeshProUgui.text = "+" + count;
-				this._packRewards[i]._image.sprite = TGlobalSingleton<QnReward>.Instance._rewards[rewarOrder[i]];
+				this._packRewards[i]._image.sprite = TGlobalSingleton<QnReward>.Instance._rewards[rewardOrder[i]];
 			}
 			QnUtil.SetImageSpriteSize(ref this._packRewards[i]._image, 1000f);
 		}
