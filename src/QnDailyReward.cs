@@ -220,12 +220,12 @@ public class QnDailyReward : TGlobalSingleton<QnDailyReward>
 	public void PayToContinueChain()
 	{
 		// A restore costs 5 coins per missed day, so 3 missed days cost 15.
-		string bodyText = "ARE YOU SURE\nYOU WANT TO SPEND " + TGlobalSingleton<QnGlobals>.Instance.MissedDays * 5 + " <sprite index=\"0\">?";
+		string bodyText = "ARE YOU SURE\nYOU WANT TO SPEND " + TGlobalSingleton<QnGlobals>.Instance.MissedDays * QnGame.MISSED_DAY_PRICE + " <sprite index=\"0\">?";
 		Action action = delegate
 		{
 			TPlainSingleton<QnHudController>.Instance.HideQuestionDialog();
 			// The streak moves on only when SpendCoins succeeds.
-			if (TPlainSingleton<QnHudController>.Instance.SpendCoins(TGlobalSingleton<QnGlobals>.Instance.MissedDays * 5))
+			if (TPlainSingleton<QnHudController>.Instance.SpendCoins(TGlobalSingleton<QnGlobals>.Instance.MissedDays * QnGame.MISSED_DAY_PRICE))
 			{
 				TGlobalSingleton<QnGlobals>.Instance.LastDailyRewardIndex += TGlobalSingleton<QnGlobals>.Instance.MissedDays;
 				// The index is kept on the last holder. With 7 holders, index 5 plus 3 missed days
@@ -314,8 +314,8 @@ public class QnDailyReward : TGlobalSingleton<QnDailyReward>
 					{
 						this.packsGroup.Hide(0f, true);
 						this.resetGroup.Show(1f);
-						this.dailyNotice._textMeshProUgui.text = "Oops you skipped a day! Do you want to restore the days for " + TGlobalSingleton<QnGlobals>.Instance.MissedDays * 5 + "<sprite index=0>? That will continue the streak as if it was never broken. If you reset the daily reward chain you will return to the Day 1 of the chain.";
-						this.continueButtonText._textMeshProUgui.text = "RESTORE FOR " + TGlobalSingleton<QnGlobals>.Instance.MissedDays * 5;
+						this.dailyNotice._textMeshProUgui.text = "Oops you skipped a day! Do you want to restore the days for " + TGlobalSingleton<QnGlobals>.Instance.MissedDays * QnGame.MISSED_DAY_PRICE + "<sprite index=0>? That will continue the streak as if it was never broken. If you reset the daily reward chain you will return to the Day 1 of the chain.";
+						this.continueButtonText._textMeshProUgui.text = "RESTORE FOR " + TGlobalSingleton<QnGlobals>.Instance.MissedDays * QnGame.MISSED_DAY_PRICE;
 					}
 					else
 					{
