@@ -51,7 +51,7 @@ public class QnMagnet : QnEvent {
 		_cooldown = true;
 		_paused = false;
 		
-		cooldownRoutine = StartCoroutine(CooldownRoutine(5f));
+		cooldownRoutine = StartCoroutine(CooldownRoutine(QnGame.MAGNET_TIME));
 	}
 	
 	public void StopMagnetCooldown()
