@@ -1206,7 +1206,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	/// </summary>
 	public bool GainedLastStar()
 	{
-		return TGlobalSingleton<QnGlobals>.Instance.selectedLocation.starCount > PreviousHoStars && TGlobalSingleton<QnGlobals>.Instance.selectedLocation.starCount == 5;
+		return TGlobalSingleton<QnGlobals>.Instance.selectedLocation.starCount > PreviousHoStars && TGlobalSingleton<QnGlobals>.Instance.selectedLocation.starCount == QnGame.MAX_STARS;
 	}
 
 	public void ShowHoScoreInfo(Objective ob)
