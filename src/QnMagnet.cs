@@ -90,9 +90,6 @@ public class QnMagnet : QnEvent {
 	
 	private IEnumerator CooldownRoutine(float time)
 	{
-		float start = 0;
-		
-		float cropValue = start;
 		int cdVal = 5;
 		TPlainSingleton<QnHudController>.Instance.ShowMagnetTime();
 		// While paused, t is stepped back by the frame time so the loop makes no progress; the
