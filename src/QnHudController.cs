@@ -318,7 +318,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	private int _coinsValue = 30;
 	private int _energyValue;
 
-	private int MAX_ENERGY;
+	private int _maxEnergy;
 	private int _energyTimerValue;
 	private const int ENERGY_TIMER_STEP = 120;
 	private bool _energyTimerActive;
@@ -351,11 +351,11 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 
 	public int MaxEnergy {
 		get {
-			return MAX_ENERGY;
+			return _maxEnergy;
 		}
 		set
 		{
-			MAX_ENERGY = value;
+			_maxEnergy = value;
 			UpdateEnergy(_energyValue);
 		}
 	}
@@ -502,7 +502,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	/// </summary>
 	public void Serialize(int version, QnBinaryWriter writer)
 	{
-		writer.WriteInt(MAX_ENERGY);
+		writer.WriteInt(_maxEnergy);
 		writer.WriteInt(_coinsValue);
 		// Only the first LastChapter entries of the 100-slot arrays are written, so LastChapter
 		// must not exceed 100.
@@ -524,7 +524,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 
 	public void Deserialize(int version, QnBinaryReader reader)
 	{
-		MAX_ENERGY = reader.ReadInt();
+		_maxEnergy = reader.ReadInt();
 		_coinsValue = reader.ReadInt();
 		UpdateCoins(_coinsValue);
 		for (int i = 0; i < TGlobalSingleton<QnGlobals>.Instance.LastChapter; i++)
@@ -573,13 +573,13 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 			_energyValue += energyGained;
 			// A full bar zeroes the timer so UpdateEnergy below does not restart it from a stale
 			// remainder.
-			if (_energyValue >= MAX_ENERGY)
+			if (_energyValue >= _maxEnergy)
 			{
 				_energyTimerValue = 0;
 			}
-			// Gains can overshoot the cap; clamping keeps energy within 0..MAX_ENERGY before the
+			// Gains can overshoot the cap; clamping keeps energy within 0.._maxEnergy before the
 			// bar is redrawn.
-			_energyValue = Mathf.Clamp(_energyValue, 0, MAX_ENERGY);
+			_energyValue = Mathf.Clamp(_energyValue, 0, _maxEnergy);
 		}
 
 		// Called after _energyValue is set so the timer restarts whenever loaded energy is below
@@ -953,12 +953,12 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	public void UpdateEnergy(int value)
 	{
 		_energyValue = value;
-		_energy.text = _energyValue.ToString() + "/" + MAX_ENERGY;
-		// Clamp01 keeps the fill within 0..1 even if energy exceeds the cap; with MAX_ENERGY 0 the
+		_energy.text = _energyValue.ToString() + "/" + _maxEnergy;
+		// Clamp01 keeps the fill within 0..1 even if energy exceeds the cap; with _maxEnergy 0 the
 		// division is float and yields NaN or infinity rather than throwing.
-		float newTime = Mathf.Clamp01((float)_energyValue / (float)MAX_ENERGY);
+		float newTime = Mathf.Clamp01((float)_energyValue / (float)_maxEnergy);
 		_energyBarFill.fillAmount = newTime;
-		if (_energyValue < MAX_ENERGY && !_energyTimerActive)
+		if (_energyValue < _maxEnergy && !_energyTimerActive)
 		{
 			// A zero timer means no partial tick is pending, so a fresh full step is started; a
 			// non-zero value is a remainder restored from a save.
@@ -971,10 +971,10 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 			InvokeRepeating("EnergyTimer", 0.0001f, 1f);
 			// Seconds until full. Example: cap 30, energy 27: (30 - 27) * 120 = 360 s until the
 			// notification fires.
-			int timeFull = ((MAX_ENERGY - _energyValue) * ENERGY_TIMER_STEP);
+			int timeFull = ((_maxEnergy - _energyValue) * ENERGY_TIMER_STEP);
 			UTNotifications.Manager.Instance.ScheduleNotification(timeFull, TGlobalSingleton<QnGame>.Instance.GetLocalText("notification_title"), TGlobalSingleton<QnGame>.Instance.GetLocalText("notification_text_energy"));
 		}
-		else if (_energyValue >= MAX_ENERGY && _energyTimerActive)
+		else if (_energyValue >= _maxEnergy && _energyTimerActive)
 		{
 			StopEnergyTimer();
 		}
