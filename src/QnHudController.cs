@@ -956,8 +956,8 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 		_energy.text = _energyValue.ToString() + "/" + _maxEnergy;
 		// Clamp01 keeps the fill within 0..1 even if energy exceeds the cap; with _maxEnergy 0 the
 		// division is float and yields NaN or infinity rather than throwing.
-		float newTime = Mathf.Clamp01((float)_energyValue / (float)_maxEnergy);
-		_energyBarFill.fillAmount = newTime;
+		float fill = Mathf.Clamp01((float)_energyValue / _maxEnergy);
+		_energyBarFill.fillAmount = fill;
 		if (_energyValue < _maxEnergy && !_energyTimerActive)
 		{
 			// A zero timer means no partial tick is pending, so a fresh full step is started; a
