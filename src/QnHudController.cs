@@ -1769,16 +1769,12 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 
 	public bool UseHint()
 	{
-		bool retVal = true;
-
-		return retVal;
+		return true;
 	}
 
 	public bool UseMagnet()
 	{
-		bool retVal = true;
-
-		return retVal;
+		return true;
 	}
 
 	public void UpdateMagnetTime(int val)
