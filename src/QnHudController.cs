@@ -1823,8 +1823,8 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	{
 		for (int i = 0; i < _objectives.objectives.Length; ++i)
 		{
-			Objective targetObjectives = TGlobalSingleton<QnGlobals>.Instance.GetActiveObjective(i);
-			if (targetObjectives == null)
+			Objective targetObjective = TGlobalSingleton<QnGlobals>.Instance.GetActiveObjective(i);
+			if (targetObjective == null)
 			{
 				_objectives.objectives[i].Hide();
 			}
@@ -1833,10 +1833,10 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 				Sprite sprite = null;
 				for (int j = 0; j < data.objectives.Count; j++)
 				{
-					if (targetObjectives.name == data.objectives[j].name)
+					if (targetObjective.name == data.objectives[j].name)
 					{
 						sprite = data.objectives[j].thumbnail;
-						targetObjectives.cluePopup = data.objectives[j].cluePopup;
+						targetObjective.cluePopup = data.objectives[j].cluePopup;
 						TGlobalSingleton<QnGlobals>.Instance.currentObjective = data.objectives[j].cluePopup;
 						break;
 					}
@@ -1845,7 +1845,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 						continue;
 					}
 				}
-				_objectives.objectives[i]._qnObjective.SetObjective(targetObjectives, sprite);
+				_objectives.objectives[i]._qnObjective.SetObjective(targetObjective, sprite);
 				sprite = null;
 				_objectives.objectives[i].Show();
 			}
