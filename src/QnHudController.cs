@@ -2726,17 +2726,17 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	/// </summary>
 	public void SpendStar(QnObjective objective)
 	{
-		Vector3 temp = center.transform.position;
+		Vector3 target = center.transform.position;
 		if (objective != null)
 		{
-			temp = objective.star.transform.position;
+			target = objective.star.transform.position;
 		}
 		_starSpendHolder.Show();
 		_starSpendStar.Hide(0f,false);
 		_starSpendStar.transform.localPosition = new Vector3(0.0f, 0.5f, 0f);
 		_starSpendStar.transform.localScale = Vector3.one;
 		TGlobalSingleton<QnGame>.Instance.DisableInputFor(1.0f);
-		StartCoroutine(SpendStarRoutine(temp));
+		StartCoroutine(SpendStarRoutine(target));
 	}
 
 	IEnumerator SpendStarRoutine(Vector3 position)
