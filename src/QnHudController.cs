@@ -2788,11 +2788,11 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	/// Reads the clip number from the name after dropping the first two and last four characters.
 	/// Example: "c_03.mp4" gives "03", slot 2. A name that does not parse throws FormatException.
 	/// </summary>
-	private int ReturnClipNum(string c)
+	private int ReturnClipNum(string clipName)
 	{
-		string fullScene = c.Substring(2);
-		fullScene = fullScene.Remove(fullScene.Length - 4);
-		int val = int.Parse(fullScene);
+		string clipNumber = clipName.Substring(2);
+		clipNumber = clipNumber.Remove(clipNumber.Length - 4);
+		int val = int.Parse(clipNumber);
 		return val - 1;
 	}
 
