@@ -18,12 +18,12 @@ public class QnCheatGameplay : QnBehaviour
         TGlobalSingleton<QnGlobals>.Instance.ClearObjectives();
 
         // id must be numeric here; chapter buttons get zero-padded ids like "03".
-        int cnum = int.Parse(id);
-        TGlobalSingleton<QnGlobals>.Instance.CurrentChapter = cnum;
+        int chapter = int.Parse(id);
+        TGlobalSingleton<QnGlobals>.Instance.CurrentChapter = chapter;
 
         // LastChapter is only ever raised, never lowered, by jumping.
-        if (cnum > TGlobalSingleton<QnGlobals>.Instance.LastChapter)
-            TGlobalSingleton<QnGlobals>.Instance.LastChapter = cnum;
+        if (chapter > TGlobalSingleton<QnGlobals>.Instance.LastChapter)
+            TGlobalSingleton<QnGlobals>.Instance.LastChapter = chapter;
 
         game.SwitchScene(TGlobalSingleton<QnGlobals>.Instance.GetCaseMapLevel(id));
     }

@@ -19,10 +19,10 @@ public class QnCheats : TSingleton<QnCheats>
             // two-digit form.
             if (i > 0) // skip chapter 1
             {
-                var b = Instantiate(button);
-                b.transform.SetParent(buttonHolder.transform);
-                b.GetComponent<QnCheatGameplay>().id = (i + 1).ToString("D2");
-                b.transform.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>().text = (i + 1).ToString();
+                var chapterButton = Instantiate(button);
+                chapterButton.transform.SetParent(buttonHolder.transform);
+                chapterButton.GetComponent<QnCheatGameplay>().id = (i + 1).ToString("D2");
+                chapterButton.transform.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>().text = (i + 1).ToString();
             }
         }
         Hide();
@@ -81,10 +81,10 @@ public class QnCheats : TSingleton<QnCheats>
             Destroy(gameplay_holder.transform.GetChild(i).gameObject);
         for (int i = 0; i < gp.actions.Count; i++)
         {
-            var g = Instantiate(gameplay_button);
-            g.transform.SetParent(gameplay_holder.transform);
-            g.GetComponent<QnCheatGameplay>().id = gp.actions[i].id;
-            g.transform.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>().text = gp.actions[i].name;
+            var actionButton = Instantiate(gameplay_button);
+            actionButton.transform.SetParent(gameplay_holder.transform);
+            actionButton.GetComponent<QnCheatGameplay>().id = gp.actions[i].id;
+            actionButton.transform.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>().text = gp.actions[i].name;
         }
     }
 
