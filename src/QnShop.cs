@@ -468,7 +468,7 @@ public class QnShop : TGlobalSingleton<QnShop>
         {
             InitPages();
             ShowPage();
-            widthPadding = (float) 15;
+            widthPadding = 15f;
 
             _shopHorizontalLayout.spacing = -5f;
             _shopHorizontalLayout.padding.left = 0;
