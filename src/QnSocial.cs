@@ -144,7 +144,7 @@ public class QnSocial : TGlobalSingleton<QnSocial>
             if (isConnected)
             {
                 _shareCallback = shareCallback;
-                FB.ShareLink(link, title, desc, photo, OnShareSuccess);
+                FB.ShareLink(link, title, desc, photo, OnShareResult);
             }
             else
             {
@@ -157,7 +157,7 @@ public class QnSocial : TGlobalSingleton<QnSocial>
     /// Cancelled or errored shares skip the callback. Both success paths, with or without a PostId,
     /// invoke it. The callback is cleared after every result so it cannot fire twice.
     /// </summary>
-    void OnShareSuccess(IShareResult result)
+    void OnShareResult(IShareResult result)
     {
         if (result.Cancelled || !String.IsNullOrEmpty(result.Error))
         {
