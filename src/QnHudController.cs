@@ -337,7 +337,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	private bool _dailyRewardAnimation;
 	private bool _shopRewardAnimation;
 	private bool _outOfHelpRewardAnimation;
-	private bool _keepBb;
+	private bool _keepBlackBack;
 	private bool _exitDialogShown;
 
 	[HideInInspector]
@@ -1153,12 +1153,12 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	}
 
 	/// <summary>
-	/// _keepBb holds the backdrop during the zoom tutorials so the usual close paths leave it in
+	/// _keepBlackBack holds the backdrop during the zoom tutorials so the usual close paths leave it in
 	/// place until HideZoomScrollTutorial clears the flag.
 	/// </summary>
 	public void HideBlackBack()
 	{
-		if (_blackBackActive && !_keepBb)
+		if (_blackBackActive && !_keepBlackBack)
 		{
 			_blackBack.FadeOut(0.3f, 0, -1, true);
 			_blackBackActive = false;
@@ -1183,7 +1183,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 
 	public void EnterLocation(bool save = true)
 	{
-		_keepBb = false;
+		_keepBlackBack = false;
 		if (TGlobalSingleton<QnGlobals>.Instance.selectedLocation != null)
 		{
 			TGlobalSingleton<QnGame>.Instance.SwitchScene(TGlobalSingleton<QnGlobals>.Instance.selectedLocation.name);
@@ -2507,12 +2507,12 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	}
 
 	/// <summary>
-	/// Sets _keepBb so the backdrop stays through the zoom-in, zoom-out and scroll steps until
+	/// Sets _keepBlackBack so the backdrop stays through the zoom-in, zoom-out and scroll steps until
 	/// HideZoomScrollTutorial releases it.
 	/// </summary>
 	public void ShowZoomInTutorial()
 	{
-		_keepBb = true;
+		_keepBlackBack = true;
 		if (Application.platform == RuntimePlatform.WSAPlayerARM)
 		{
 			_hoZoomInTut.Show(1.0f);
@@ -2570,7 +2570,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 
 	public void HideZoomScrollTutorial()
 	{
-		_keepBb = false;
+		_keepBlackBack = false;
 		_hoZoomScroll.Hide(0.0f, true);
 		_hoZoomMoveMouse.Hide(0.0f, true);
 	}
