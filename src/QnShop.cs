@@ -71,7 +71,7 @@ public class QnShop : TGlobalSingleton<QnShop>
 
     public QnElement _watchVideoButton;
 
-    private RectTransform _scrollAreaWidth;
+    private RectTransform _scrollArea;
 
     private bool _initialized = false;
 
@@ -108,7 +108,7 @@ public class QnShop : TGlobalSingleton<QnShop>
             // The first child of the scroll rect is the items row whose width SwitchItems later
             // sets.
             _itemsHolder = _itemsHolderHolder.transform.GetChild(0);
-            _scrollAreaWidth = _itemsHolder.GetComponent<RectTransform>();
+            _scrollArea = _itemsHolder.GetComponent<RectTransform>();
 
             for (int i = 0; i < _tabsHolder.transform.childCount; i++)
             {
@@ -451,7 +451,7 @@ public class QnShop : TGlobalSingleton<QnShop>
             itemCount += ShowCashItems();
         }
 
-        float widthPadding;
+        float scrollAreaWidth;
 
         // In the editor, items scroll with width 3.6 per item, for example 5 items give 18. On
         // devices, paging shows three items at a fixed width of 15.
@@ -462,18 +462,18 @@ public class QnShop : TGlobalSingleton<QnShop>
 
             _shopHorizontalLayout.spacing = -2f;
 
-            widthPadding = itemCount * 3.6f;
+            scrollAreaWidth = itemCount * 3.6f;
         }
         else
         {
             InitPages();
             ShowPage();
-            widthPadding = 15f;
+            scrollAreaWidth = 15f;
 
             _shopHorizontalLayout.spacing = -5f;
             _shopHorizontalLayout.padding.left = 0;
         }
-        _scrollAreaWidth.sizeDelta = new Vector2(widthPadding, _scrollAreaWidth.sizeDelta.y);
+        _scrollArea.sizeDelta = new Vector2(scrollAreaWidth, _scrollArea.sizeDelta.y);
 
         _itemsHolderHolder.horizontalNormalizedPosition = 0f;
     }
