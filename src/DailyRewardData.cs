@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Reward list; tabs are consumed outside these files.
+/// Daily rewards in day order; QnDailyReward takes the tab at the day's index.
 /// </summary>
 [CreateAssetMenu(fileName = "DailyRewardData", menuName = "Data/Daily Reward", order = 3)]
 public class DailyRewardData : ScriptableObject
