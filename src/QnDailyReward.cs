@@ -87,14 +87,14 @@ public class QnDailyReward : TGlobalSingleton<QnDailyReward>
 		yield return new WaitForSeconds(1f);
 		// Decoy reward types for the packs that were not chosen, matching ENERGY, HINT, MAGNET and
 		// MONEY.
-		int[] rewarOrder = new int[]
+		int[] rewardOrder = new int[]
 		{
 			0,
 			1,
 			2,
 			3
 		};
-		QnUtil.Reshuffle(ref rewarOrder);
+		QnUtil.Reshuffle(ref rewardOrder);
 		// The index is read before OnDailyRewardClaimed, so the tab for the day being claimed is
 		// the one awarded.
 		int index = TGlobalSingleton<QnGlobals>.Instance.LastDailyRewardIndex;
@@ -114,29 +114,29 @@ public class QnDailyReward : TGlobalSingleton<QnDailyReward>
 			{
 				// A decoy that matches the real reward's type is replaced by the last shuffled
 				// entry.
-				if (rewarOrder[i] == (int)this._data.tabs[index].type)
+				if (rewardOrder[i] == (int)this._data.tabs[index].type)
 				{
-					rewarOrder[i] = rewarOrder[rewarOrder.Length - 1];
+					rewardOrder[i] = rewardOrder[rewardOrder.Length - 1];
 				}
 				// Fixed decoy amounts: ENERGY 50, HINT 10, MAGNET 5, MONEY 30.
-				if (rewarOrder[i] == 0)
+				if (rewardOrder[i] == 0)
 				{
 					count = 50;
 				}
-				else if (rewarOrder[i] == 3)
+				else if (rewardOrder[i] == 3)
 				{
 					count = 30;
 				}
-				else if (rewarOrder[i] == 2)
+				else if (rewardOrder[i] == 2)
 				{
 					count = 5;
 				}
-				else if (rewarOrder[i] == 1)
+				else if (rewardOrder[i] == 1)
 				{
 					count = 10;
 				}
 				this._packRewardsText[i]._textMeshProUgui.text = "+" + count;
-				this._packRewards[i]._image.sprite = TGlobalSingleton<QnReward>.Instance._rewards[rewarOrder[i]];
+				this._packRewards[i]._image.sprite = TGlobalSingleton<QnReward>.Instance._rewards[rewardOrder[i]];
 			}
 			QnUtil.SetImageSpriteSize(ref this._packRewards[i]._image, 1000f);
 		}
@@ -220,12 +220,12 @@ public class QnDailyReward : TGlobalSingleton<QnDailyReward>
 	public void PayToContinueChain()
 	{
 		// A restore costs 5 coins per missed day, so 3 missed days cost 15.
-		string bodyText = "ARE YOU SURE\nYOU WANT TO SPEND " + TGlobalSingleton<QnGlobals>.Instance.MissedDays * 5 + " <sprite index=\"0\">?";
+		string bodyText = "ARE YOU SURE\nYOU WANT TO SPEND " + TGlobalSingleton<QnGlobals>.Instance.MissedDays * QnGame.MISSED_DAY_PRICE + " <sprite index=\"0\">?";
 		Action action = delegate
 		{
 			TPlainSingleton<QnHudController>.Instance.HideQuestionDialog();
 			// The streak moves on only when SpendCoins succeeds.
-			if (TPlainSingleton<QnHudController>.Instance.SpendCoins(TGlobalSingleton<QnGlobals>.Instance.MissedDays * 5))
+			if (TPlainSingleton<QnHudController>.Instance.SpendCoins(TGlobalSingleton<QnGlobals>.Instance.MissedDays * QnGame.MISSED_DAY_PRICE))
 			{
 				TGlobalSingleton<QnGlobals>.Instance.LastDailyRewardIndex += TGlobalSingleton<QnGlobals>.Instance.MissedDays;
 				// The index is kept on the last holder. With 7 holders, index 5 plus 3 missed days
@@ -314,8 +314,8 @@ public class QnDailyReward : TGlobalSingleton<QnDailyReward>
 					{
 						this.packsGroup.Hide(0f, true);
 						this.resetGroup.Show(1f);
-						this.dailyNotice._textMeshProUgui.text = "Oops you skipped a day! Do you want to restore the days for " + TGlobalSingleton<QnGlobals>.Instance.MissedDays * 5 + "<sprite index=0>? That will continue the streak as if it was never broken. If you reset the daily reward chain you will return to the Day 1 of the chain.";
-						this.continueButtonText._textMeshProUgui.text = "RESTORE FOR " + TGlobalSingleton<QnGlobals>.Instance.MissedDays * 5;
+						this.dailyNotice._textMeshProUgui.text = "Oops you skipped a day! Do you want to restore the days for " + TGlobalSingleton<QnGlobals>.Instance.MissedDays * QnGame.MISSED_DAY_PRICE + "<sprite index=0>? That will continue the streak as if it was never broken. If you reset the daily reward chain you will return to the Day 1 of the chain.";
+						this.continueButtonText._textMeshProUgui.text = "RESTORE FOR " + TGlobalSingleton<QnGlobals>.Instance.MissedDays * QnGame.MISSED_DAY_PRICE;
 					}
 					else
 					{

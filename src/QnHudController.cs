@@ -318,7 +318,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	private int _coinsValue = 30;
 	private int _energyValue;
 
-	private int MAX_ENERGY;
+	private int _maxEnergy;
 	private int _energyTimerValue;
 	private const int ENERGY_TIMER_STEP = 120;
 	private bool _energyTimerActive;
@@ -337,7 +337,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	private bool _dailyRewardAnimation;
 	private bool _shopRewardAnimation;
 	private bool _outOfHelpRewardAnimation;
-	private bool _keepBb;
+	private bool _keepBlackBack;
 	private bool _exitDialogShown;
 
 	[HideInInspector]
@@ -351,11 +351,11 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 
 	public int MaxEnergy {
 		get {
-			return MAX_ENERGY;
+			return _maxEnergy;
 		}
 		set
 		{
-			MAX_ENERGY = value;
+			_maxEnergy = value;
 			UpdateEnergy(_energyValue);
 		}
 	}
@@ -502,7 +502,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	/// </summary>
 	public void Serialize(int version, QnBinaryWriter writer)
 	{
-		writer.WriteInt(MAX_ENERGY);
+		writer.WriteInt(_maxEnergy);
 		writer.WriteInt(_coinsValue);
 		// Only the first LastChapter entries of the 100-slot arrays are written, so LastChapter
 		// must not exceed 100.
@@ -524,7 +524,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 
 	public void Deserialize(int version, QnBinaryReader reader)
 	{
-		MAX_ENERGY = reader.ReadInt();
+		_maxEnergy = reader.ReadInt();
 		_coinsValue = reader.ReadInt();
 		UpdateCoins(_coinsValue);
 		for (int i = 0; i < TGlobalSingleton<QnGlobals>.Instance.LastChapter; i++)
@@ -573,13 +573,13 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 			_energyValue += energyGained;
 			// A full bar zeroes the timer so UpdateEnergy below does not restart it from a stale
 			// remainder.
-			if (_energyValue >= MAX_ENERGY)
+			if (_energyValue >= _maxEnergy)
 			{
 				_energyTimerValue = 0;
 			}
-			// Gains can overshoot the cap; clamping keeps energy within 0..MAX_ENERGY before the
+			// Gains can overshoot the cap; clamping keeps energy within 0.._maxEnergy before the
 			// bar is redrawn.
-			_energyValue = Mathf.Clamp(_energyValue, 0, MAX_ENERGY);
+			_energyValue = Mathf.Clamp(_energyValue, 0, _maxEnergy);
 		}
 
 		// Called after _energyValue is set so the timer restarts whenever loaded energy is below
@@ -953,12 +953,12 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	public void UpdateEnergy(int value)
 	{
 		_energyValue = value;
-		_energy.text = _energyValue.ToString() + "/" + MAX_ENERGY;
-		// Clamp01 keeps the fill within 0..1 even if energy exceeds the cap; with MAX_ENERGY 0 the
+		_energy.text = _energyValue.ToString() + "/" + _maxEnergy;
+		// Clamp01 keeps the fill within 0..1 even if energy exceeds the cap; with _maxEnergy 0 the
 		// division is float and yields NaN or infinity rather than throwing.
-		float newTime = Mathf.Clamp01((float)_energyValue / (float)MAX_ENERGY);
-		_energyBarFill.fillAmount = newTime;
-		if (_energyValue < MAX_ENERGY && !_energyTimerActive)
+		float fill = Mathf.Clamp01((float)_energyValue / _maxEnergy);
+		_energyBarFill.fillAmount = fill;
+		if (_energyValue < _maxEnergy && !_energyTimerActive)
 		{
 			// A zero timer means no partial tick is pending, so a fresh full step is started; a
 			// non-zero value is a remainder restored from a save.
@@ -971,10 +971,10 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 			InvokeRepeating("EnergyTimer", 0.0001f, 1f);
 			// Seconds until full. Example: cap 30, energy 27: (30 - 27) * 120 = 360 s until the
 			// notification fires.
-			int timeFull = ((MAX_ENERGY - _energyValue) * ENERGY_TIMER_STEP);
+			int timeFull = ((_maxEnergy - _energyValue) * ENERGY_TIMER_STEP);
 			UTNotifications.Manager.Instance.ScheduleNotification(timeFull, TGlobalSingleton<QnGame>.Instance.GetLocalText("notification_title"), TGlobalSingleton<QnGame>.Instance.GetLocalText("notification_text_energy"));
 		}
-		else if (_energyValue >= MAX_ENERGY && _energyTimerActive)
+		else if (_energyValue >= _maxEnergy && _energyTimerActive)
 		{
 			StopEnergyTimer();
 		}
@@ -1153,12 +1153,12 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	}
 
 	/// <summary>
-	/// _keepBb holds the backdrop during the zoom tutorials so the usual close paths leave it in
+	/// _keepBlackBack holds the backdrop during the zoom tutorials so the usual close paths leave it in
 	/// place until HideZoomScrollTutorial clears the flag.
 	/// </summary>
 	public void HideBlackBack()
 	{
-		if (_blackBackActive && !_keepBb)
+		if (_blackBackActive && !_keepBlackBack)
 		{
 			_blackBack.FadeOut(0.3f, 0, -1, true);
 			_blackBackActive = false;
@@ -1183,7 +1183,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 
 	public void EnterLocation(bool save = true)
 	{
-		_keepBb = false;
+		_keepBlackBack = false;
 		if (TGlobalSingleton<QnGlobals>.Instance.selectedLocation != null)
 		{
 			TGlobalSingleton<QnGame>.Instance.SwitchScene(TGlobalSingleton<QnGlobals>.Instance.selectedLocation.name);
@@ -1206,7 +1206,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	/// </summary>
 	public bool GainedLastStar()
 	{
-		return TGlobalSingleton<QnGlobals>.Instance.selectedLocation.starCount > PreviousHoStars && TGlobalSingleton<QnGlobals>.Instance.selectedLocation.starCount == 5;
+		return TGlobalSingleton<QnGlobals>.Instance.selectedLocation.starCount > PreviousHoStars && TGlobalSingleton<QnGlobals>.Instance.selectedLocation.starCount == QnGame.MAX_STARS;
 	}
 
 	public void ShowHoScoreInfo(Objective ob)
@@ -1769,16 +1769,12 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 
 	public bool UseHint()
 	{
-		bool retVal = true;
-
-		return retVal;
+		return true;
 	}
 
 	public bool UseMagnet()
 	{
-		bool retVal = true;
-
-		return retVal;
+		return true;
 	}
 
 	public void UpdateMagnetTime(int val)
@@ -1827,8 +1823,8 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	{
 		for (int i = 0; i < _objectives.objectives.Length; ++i)
 		{
-			Objective targetObjectives = TGlobalSingleton<QnGlobals>.Instance.GetActiveObjective(i);
-			if (targetObjectives == null)
+			Objective targetObjective = TGlobalSingleton<QnGlobals>.Instance.GetActiveObjective(i);
+			if (targetObjective == null)
 			{
 				_objectives.objectives[i].Hide();
 			}
@@ -1837,10 +1833,10 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 				Sprite sprite = null;
 				for (int j = 0; j < data.objectives.Count; j++)
 				{
-					if (targetObjectives.name == data.objectives[j].name)
+					if (targetObjective.name == data.objectives[j].name)
 					{
 						sprite = data.objectives[j].thumbnail;
-						targetObjectives.cluePopup = data.objectives[j].cluePopup;
+						targetObjective.cluePopup = data.objectives[j].cluePopup;
 						TGlobalSingleton<QnGlobals>.Instance.currentObjective = data.objectives[j].cluePopup;
 						break;
 					}
@@ -1849,7 +1845,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 						continue;
 					}
 				}
-				_objectives.objectives[i]._qnObjective.SetObjective(targetObjectives, sprite);
+				_objectives.objectives[i]._qnObjective.SetObjective(targetObjective, sprite);
 				sprite = null;
 				_objectives.objectives[i].Show();
 			}
@@ -2511,12 +2507,12 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	}
 
 	/// <summary>
-	/// Sets _keepBb so the backdrop stays through the zoom-in, zoom-out and scroll steps until
+	/// Sets _keepBlackBack so the backdrop stays through the zoom-in, zoom-out and scroll steps until
 	/// HideZoomScrollTutorial releases it.
 	/// </summary>
 	public void ShowZoomInTutorial()
 	{
-		_keepBb = true;
+		_keepBlackBack = true;
 		if (Application.platform == RuntimePlatform.WSAPlayerARM)
 		{
 			_hoZoomInTut.Show(1.0f);
@@ -2574,7 +2570,7 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 
 	public void HideZoomScrollTutorial()
 	{
-		_keepBb = false;
+		_keepBlackBack = false;
 		_hoZoomScroll.Hide(0.0f, true);
 		_hoZoomMoveMouse.Hide(0.0f, true);
 	}
@@ -2730,17 +2726,17 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	/// </summary>
 	public void SpendStar(QnObjective objective)
 	{
-		Vector3 temp = center.transform.position;
+		Vector3 target = center.transform.position;
 		if (objective != null)
 		{
-			temp = objective.star.transform.position;
+			target = objective.star.transform.position;
 		}
 		_starSpendHolder.Show();
 		_starSpendStar.Hide(0f,false);
 		_starSpendStar.transform.localPosition = new Vector3(0.0f, 0.5f, 0f);
 		_starSpendStar.transform.localScale = Vector3.one;
 		TGlobalSingleton<QnGame>.Instance.DisableInputFor(1.0f);
-		StartCoroutine(SpendStarRoutine(temp));
+		StartCoroutine(SpendStarRoutine(target));
 	}
 
 	IEnumerator SpendStarRoutine(Vector3 position)
@@ -2792,11 +2788,11 @@ public class QnHudController : TPlainSingleton<QnHudController> , QnSerializable
 	/// Reads the clip number from the name after dropping the first two and last four characters.
 	/// Example: "c_03.mp4" gives "03", slot 2. A name that does not parse throws FormatException.
 	/// </summary>
-	private int ReturnClipNum(string c)
+	private int ReturnClipNum(string clipName)
 	{
-		string fullScene = c.Substring(2);
-		fullScene = fullScene.Remove(fullScene.Length - 4);
-		int val = int.Parse(fullScene);
+		string clipNumber = clipName.Substring(2);
+		clipNumber = clipNumber.Remove(clipNumber.Length - 4);
+		int val = int.Parse(clipNumber);
 		return val - 1;
 	}
 

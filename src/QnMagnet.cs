@@ -51,7 +51,7 @@ public class QnMagnet : QnEvent {
 		_cooldown = true;
 		_paused = false;
 		
-		cooldownRoutine = StartCoroutine(CooldownRoutine(5f));
+		cooldownRoutine = StartCoroutine(CooldownRoutine(QnGame.MAGNET_TIME));
 	}
 	
 	public void StopMagnetCooldown()
@@ -90,9 +90,6 @@ public class QnMagnet : QnEvent {
 	
 	private IEnumerator CooldownRoutine(float time)
 	{
-		float start = 0;
-		
-		float cropValue = start;
 		int cdVal = 5;
 		TPlainSingleton<QnHudController>.Instance.ShowMagnetTime();
 		// While paused, t is stepped back by the frame time so the loop makes no progress; the
