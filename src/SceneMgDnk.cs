@@ -41,12 +41,12 @@ public class SceneMgDnk : TSceneCode {
 	private List<int> _combination = new List<int>();
 
 	/// <summary>
-	/// Type id to particle count shown in dish 1; _B is the same for dish 2. Types in _combination
+	/// Type id to particle count shown in dish 1; _dishB is the same for dish 2. Types in _combination
 	/// appear in both dishes, one with 1 and one with 2 particles.
 	/// </summary>
-	private Dictionary<int, int> _A = new Dictionary<int, int>();
+	private Dictionary<int, int> _dishA = new Dictionary<int, int>();
 
-	private Dictionary<int, int> _B = new Dictionary<int, int>();
+	private Dictionary<int, int> _dishB = new Dictionary<int, int>();
 
 	protected override void OnOpen() {
 		TPlainSingleton<QnHudController>.Instance.HideHUD();
@@ -61,39 +61,39 @@ public class SceneMgDnk : TSceneCode {
 	/// </summary>
 	private void SetupCombination() {
 		_combination.Clear();
-		int num = -1;
+		int roll = -1;
 		for (int i = 0; i < 3; i++) {
 			do {
 				// Redraws until unseen, so differentViruses must be at least 3 or this loop never
 				// ends.
-				num = UnityEngine.Random.Range(0, differentViruses);
+				roll = UnityEngine.Random.Range(0, differentViruses);
 			}
-			while (_combination.Contains(num));
-			_combination.Add(num);
+			while (_combination.Contains(roll));
+			_combination.Add(roll);
 		}
 		for (int j = 0; j < differentViruses; j++) {
-			// Random.Range with ints excludes the max, so num is 1 or 2.
-			num = UnityEngine.Random.Range(1, 3);
+			// Random.Range with ints excludes the max, so roll is 1 or 2.
+			roll = UnityEngine.Random.Range(1, 3);
 			if (_combination.Contains(j)) {
-				if (num == 1) {
-					_A.Add(j, 1);
-					_B.Add(j, 2);
+				if (roll == 1) {
+					_dishA.Add(j, 1);
+					_dishB.Add(j, 2);
 				}
 				else {
-					_A.Add(j, 2);
-					_B.Add(j, 1);
+					_dishA.Add(j, 2);
+					_dishB.Add(j, 1);
 				}
 				continue;
 			}
-			if (num == 1) {
+			if (roll == 1) {
 				// Caps each dish near half the types. With differentViruses 10 the cap is 4, so
 				// overflow goes to the other dish.
-				if (_A.Count < differentViruses / 2 - 1) _A.Add(j, 2);
-				else _B.Add(j, 2);
+				if (_dishA.Count < differentViruses / 2 - 1) _dishA.Add(j, 2);
+				else _dishB.Add(j, 2);
 			}
-			if (num == 2) {
-				if (_B.Count < differentViruses / 2 - 1) _B.Add(j, 2);
-				else _A.Add(j, 2);
+			if (roll == 2) {
+				if (_dishB.Count < differentViruses / 2 - 1) _dishB.Add(j, 2);
+				else _dishA.Add(j, 2);
 			}
 		}
 		for (int k = 0; k < _combination.Count; k++) {
@@ -128,14 +128,14 @@ public class SceneMgDnk : TSceneCode {
 
 	public void ShowVirus() {
 		if (_activeSample == 1) {
-			foreach (KeyValuePair<int, int> item in _A) {
+			foreach (KeyValuePair<int, int> item in _dishA) {
 				AddVirus(item.Key, item.Value);
 			}
 			return;
 		}
 		if (_activeSample == 2) {
-			foreach (KeyValuePair<int, int> item2 in _B) {
-				AddVirus(item2.Key, item2.Value);
+			foreach (KeyValuePair<int, int> item in _dishB) {
+				AddVirus(item.Key, item.Value);
 			}
 			return;
 		}
@@ -143,20 +143,20 @@ public class SceneMgDnk : TSceneCode {
 
 	/// <summary>
 	/// Type t owns particle ids t*5+1 to t*5+5; e.g. type 3 is 16 to 20. Particles already picked
-	/// count toward ammount but are not restarted.
+	/// count toward amount but are not restarted.
 	/// </summary>
-	private void AddVirus(int type, int ammount) {
-		int num = type * 5 + 1;
-		int num2 = 0;
-		for (int i = num; i < num + 5; i++) {
+	private void AddVirus(int type, int amount) {
+		int firstId = type * 5 + 1;
+		int counted = 0;
+		for (int i = firstId; i < firstId + 5; i++) {
 			if (!_used.Contains(i)) {
-				num2++;
+				counted++;
 				StartVirusMovement(i);
 			}
 			else {
-				num2++;
+				counted++;
 			}
-			if (num2 == ammount) break;
+			if (counted == amount) break;
 		}
 	}
 
@@ -175,9 +175,9 @@ public class SceneMgDnk : TSceneCode {
 		// 70 ids cover 14 types of five; picked particles stay visible.
 		for (int i = 1; i <= 70; i++) {
 			if (!_used.Contains(i)) {
-				QnElement qnElement = Element("virus_" + i.ToString("D2"));
-				qnElement.transform.position = new Vector3(qnElement.transform.position.x, qnElement.transform.position.y, -1f);
-				qnElement.FadeOut(0.3f);
+				QnElement virus = Element("virus_" + i.ToString("D2"));
+				virus.transform.position = new Vector3(virus.transform.position.x, virus.transform.position.y, -1f);
+				virus.FadeOut(0.3f);
 			}
 		}
 	}
@@ -195,14 +195,14 @@ public class SceneMgDnk : TSceneCode {
 		_virusRoutines.Remove(index);
 		for (int i = 1; i <= 70; i++) {
 			if (i == index) {
-				QnElement temp = Element("virus_" + i.ToString("D2"));
-				temp.transform.position = new Vector3(temp.transform.position.x, temp.transform.position.y, -1f);
-				temp.FadeOut(0.3f);
+				QnElement virus = Element("virus_" + i.ToString("D2"));
+				virus.transform.position = new Vector3(virus.transform.position.x, virus.transform.position.y, -1f);
+				virus.FadeOut(0.3f);
 			}
 		}
 		yield return new WaitForSeconds(0.3f);
 		// A dish shows the first n ids of each type it holds, n being the type's count there.
-		Dictionary<int, int> shown = (_activeSample == 1) ? _A : _B;
+		Dictionary<int, int> shown = (_activeSample == 1) ? _dishA : _dishB;
 		if (!_virusRoutines.ContainsKey(index) && shown.ContainsKey((index - 1) / 5) && (index - 1) % 5 < shown[(index - 1) / 5]) StartVirusMovement(index);
 	}
 
@@ -220,16 +220,16 @@ public class SceneMgDnk : TSceneCode {
 			float speed = Random.Range(6, 10);
 			float radius = 2.8f;
 			// 0.017453292 is pi/180, converting degrees to radians.
-			float num = virus_circle.transform.position.x + radius * Mathf.Cos(0.017453292f * angle);
-			float num2 = virus_circle.transform.position.y + radius * Mathf.Sin(0.017453292f * angle);
-			virus.transform.position = new Vector3(num, num2, -1f);
+			float x = virus_circle.transform.position.x + radius * Mathf.Cos(0.017453292f * angle);
+			float y = virus_circle.transform.position.y + radius * Mathf.Sin(0.017453292f * angle);
+			virus.transform.position = new Vector3(x, y, -1f);
 			angle += Random.Range(90, 270);
 			if (angle > 360f) {
 				angle -= 360f;
 			}
-			num = virus_circle.transform.position.x + radius * Mathf.Cos(0.017453292f * angle);
-			num2 = virus_circle.transform.position.y + radius * Mathf.Sin(0.017453292f * angle);
-			virus.Flyaway(new Vector3(num, num2, -1f), speed);
+			x = virus_circle.transform.position.x + radius * Mathf.Cos(0.017453292f * angle);
+			y = virus_circle.transform.position.y + radius * Mathf.Sin(0.017453292f * angle);
+			virus.Flyaway(new Vector3(x, y, -1f), speed);
 			float delayBetween = speed + Random.Range(1, 3);
 			yield return new WaitForSeconds(delayBetween);
 			// Stops looping once picked; a missing key means HideViruses or a pick cleared it.
@@ -277,13 +277,13 @@ public class SceneMgDnk : TSceneCode {
 			}
 			_virusB = index;
 		}
-		QnElement qnElement = Element("virus_" + index.ToString("D2"));
-		qnElement.SetColider2DState(false);
+		QnElement virus = Element("virus_" + index.ToString("D2"));
+		virus.SetColider2DState(false);
 		// Moves to z -20 so the picked particle draws in front of the floating ones.
-		qnElement.transform.position = new Vector3(qnElement.transform.position.x, qnElement.transform.position.y, -20f);
+		virus.transform.position = new Vector3(virus.transform.position.x, virus.transform.position.y, -20f);
 		game.DisableInputFor(_flyawayDurations);
 		// _activeSample is 1 or 2 here, selecting flyaways[0] or [1].
-		qnElement.Flyaway(flyaways[_activeSample - 1].transform.position, _flyawayDurations);
+		virus.Flyaway(flyaways[_activeSample - 1].transform.position, _flyawayDurations);
 		if (_virusA != -1 && _virusB != -1) {
 			if (CompareViruses()) {
 				Invoke("OnVirusMatch", _flyawayDurations);
@@ -339,10 +339,10 @@ public class SceneMgDnk : TSceneCode {
 	/// True when both picks fall in the same five-id block; e.g. 16 and 19 match, 15 and 16 do not.
 	/// </summary>
 	private bool CompareViruses() {
-		for (int num = 0; num < 14; num++) {
-			int num2 = num * 5 + 1;
-			int num3 = num * 5 + 5;
-			if (_virusA >= num2 && _virusA <= num3 && _virusB >= num2 && _virusB <= num3) {
+		for (int type = 0; type < 14; type++) {
+			int firstId = type * 5 + 1;
+			int lastId = type * 5 + 5;
+			if (_virusA >= firstId && _virusA <= lastId && _virusB >= firstId && _virusB <= lastId) {
 				return true;
 			}
 		}
