@@ -73,9 +73,9 @@ public class SceneMgFingerprint : TSceneCode {
 		}
 		// mgType must be an exact MgType name, or Enum.Parse throws; its value selects the print
 		// set.
-		int num = (int)System.Enum.Parse(typeof(MgType), mgType);
+		int printSet = (int)System.Enum.Parse(typeof(MgType), mgType);
 		for (int i = 0; i < sharpPrint.Length; i++) {
-			if (i == num) {
+			if (i == printSet) {
 				sharpPrint[i].Show();
 				blurPrint[i].Show();
 				clues = new QnElement[clueGroup[i].transform.childCount];
@@ -113,23 +113,23 @@ public class SceneMgFingerprint : TSceneCode {
 	private void SetClues() {
 		// Fisher-Yates shuffle; the first three after shuffling become the active clues.
 		for (int i = 0; i < clues.Length; i++) {
-			QnElement qnElement = clues[i];
-			int num = UnityEngine.Random.Range(i, clues.Length);
-			clues[i] = clues[num];
-			clues[num] = qnElement;
+			QnElement clue = clues[i];
+			int swapIndex = UnityEngine.Random.Range(i, clues.Length);
+			clues[i] = clues[swapIndex];
+			clues[swapIndex] = clue;
 		}
 		for (int j = 0; j < clues.Length; j++) {
 			// Names end in a two-digit number, which maps to its target, e.g. clue_04 to
 			// clueTargets[3].
-			int num2 = int.Parse(clues[j].name.Substring(clues[j].name.Length - 2));
+			int clueNumber = int.Parse(clues[j].name.Substring(clues[j].name.Length - 2));
 			if (j < 3) {
 				clues[j].Show();
-				clueTargets[num2 - 1].Show();
+				clueTargets[clueNumber - 1].Show();
 				clues[j].transform.position = checkMarks[j].transform.position;
 			}
 			else {
 				clues[j].Hide();
-				clueTargets[num2 - 1].Hide();
+				clueTargets[clueNumber - 1].Hide();
 			}
 		}
 	}
@@ -159,10 +159,10 @@ public class SceneMgFingerprint : TSceneCode {
 
 	private void FingerprintFound(int index) {
 		audioSystem.PlayEffect("mg_correct_glow");
-		int num = index - 1;
-		string text = "clue_" + index.ToString("D2");
+		int foundIndex = index - 1;
+		string clueName = "clue_" + index.ToString("D2");
 		for (int i = 0; i < clues.Length; i++) {
-			if (clues[i].name == text) {
+			if (clues[i].name == clueName) {
 				clues[i].Hide();
 				checkMarks[i].Show();
 				checkMarks[i].transform.position = clues[i].transform.position;
@@ -172,7 +172,7 @@ public class SceneMgFingerprint : TSceneCode {
 			}
 		}
 		clueTargets[index - 1].Deactivate();
-		_found[num] = true;
+		_found[foundIndex] = true;
 		UpdateText();
 		fillCircle.AnimateFx(1);
 		printId = -1;
@@ -193,9 +193,9 @@ public class SceneMgFingerprint : TSceneCode {
 			if (_found[j - 1]) {
 				clues[j - 1].transform.GetChild(0).gameObject.SetActive(value: true);
 				if (clues[j - 1].gameObject.activeInHierarchy) {
-					for (int num = 3; num > 0; num--) {
-						if ((j - zoomLvl * 3) % num == 0) {
-							checkMarks[num - 1].Show();
+					for (int mark = 3; mark > 0; mark--) {
+						if ((j - zoomLvl * 3) % mark == 0) {
+							checkMarks[mark - 1].Show();
 							break;
 						}
 					}
@@ -222,9 +222,9 @@ public class SceneMgFingerprint : TSceneCode {
 		if (fpFoundRoutine != null) {
 			StopCoroutine(fpFoundRoutine);
 		}
-		int num = int.Parse(target.name.Substring(target.name.Length - 2));
+		int index = int.Parse(target.name.Substring(target.name.Length - 2));
 		// The clue must stay in the detector 0.7 s before the fill starts.
-		fpFoundRoutine = StartCoroutine(FpFoundRoutine(num, 0.7f));
+		fpFoundRoutine = StartCoroutine(FpFoundRoutine(index, 0.7f));
 	}
 
 	public void OnFpDetectorCollisionStay(GameObject target) {
