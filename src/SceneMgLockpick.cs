@@ -70,16 +70,16 @@ public class SceneMgLockpick : TSceneCode {
 	}
 
 	private void OnPinPointerUp(int index) {
-		// num is the extra delay spent sliding the pick to a different pin, 0 or 0.5 s.
-		float num = 0f;
+		// slideDelay is the extra delay spent sliding the pick to a different pin, 0 or 0.5 s.
+		float slideDelay = 0f;
 		if (_activeMgType.pick_holder.transform.position.x != _activeMgType.pins[index - 1].transform.position.x) {
-			num += 0.5f;
-			_activeMgType.pick_holder.AnimateMove(num, new Vector3(_activeMgType.pins[index - 1].transform.position.x, 0f, 0f), true, false, false);
+			slideDelay += 0.5f;
+			_activeMgType.pick_holder.AnimateMove(slideDelay, new Vector3(_activeMgType.pins[index - 1].transform.position.x, 0f, 0f), true, false, false);
 		}
-		game.DisableInputFor(num + 1f);
-		StartCoroutine(DelayedMove(_activeMgType.pick_holder, new Vector3(_activeMgType.pins[index - 1].transform.position.x, 1.3f, 0f), num));
-		StartCoroutine(DelayedMove(_activeMgType.pins[index - 1], new Vector3(_activeMgType.pins[index - 1].transform.position.x, 2.3f, 0f), num, 0.45f));
-		StartCoroutine(DelayedMove(_activeMgType.pick_holder, new Vector3(_activeMgType.pins[index - 1].transform.position.x, 0.47f, 0f), num + 0.5f));
+		game.DisableInputFor(slideDelay + 1f);
+		StartCoroutine(DelayedMove(_activeMgType.pick_holder, new Vector3(_activeMgType.pins[index - 1].transform.position.x, 1.3f, 0f), slideDelay));
+		StartCoroutine(DelayedMove(_activeMgType.pins[index - 1], new Vector3(_activeMgType.pins[index - 1].transform.position.x, 2.3f, 0f), slideDelay, 0.45f));
+		StartCoroutine(DelayedMove(_activeMgType.pick_holder, new Vector3(_activeMgType.pins[index - 1].transform.position.x, 0.47f, 0f), slideDelay + 0.5f));
 		// Only the next pin in order counts; earlier correct pins stay raised.
 		if (_combination[_guessed] == index) {
 			_guessed++;
@@ -98,7 +98,7 @@ public class SceneMgLockpick : TSceneCode {
 		for (int i = 0; i < combinationLength; i++) {
 			// Resets only the first combinationLength pins, leaving the preset extras raised; the
 			// glow and sound coroutines start once per pin.
-			StartCoroutine(DelayedMove(_activeMgType.pins[i], new Vector3(_activeMgType.pins[i].transform.position.x, 1.2f, 0f), num + 0.75f, 0.25f));
+			StartCoroutine(DelayedMove(_activeMgType.pins[i], new Vector3(_activeMgType.pins[i].transform.position.x, 1.2f, 0f), slideDelay + 0.75f, 0.25f));
 			StartCoroutine(FadeOutGreenDelayed(1f, index));
 			StartCoroutine(DelayedSoundDown(1f));
 		}
