@@ -136,15 +136,15 @@ public class SceneMgBallistics : TSceneCode
 				// screen and not yet found.
 				if(_activeClues[j] == i)												// You found it! Reveal the word
 				{
-					bool isFound = true;
+					bool notFoundYet = true;
 					for (int k = 0; k < foundElements.Count; k++)						// Already found that word?
 					{
 						if(foundElements[k].name.Equals(signs[i].name))					// Yes! Dont show it.
 						{
-							isFound = false;
+							notFoundYet = false;
 						}
 					}
-					if(isFound)															// It hasnt found before!
+					if(notFoundYet)															// It hasnt found before!
 					{
 						signs[i].Show (1f);												// So show it!
 					}
