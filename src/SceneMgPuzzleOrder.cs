@@ -35,7 +35,7 @@ public class SceneMgPuzzleOrder : TSceneCode
     private int _currentIndex;
     private int _currentRandIndex;
 
-    private Vector2 _ammountMoved;
+    private Vector2 _amountMoved;
     private Vector2 _lastMousePosition;
     private Vector2 _currentMousePosition;
     private Collider2D _hit;
@@ -44,10 +44,10 @@ public class SceneMgPuzzleOrder : TSceneCode
     {
         if (TGlobalSingleton<QnGlobals>.Instance.pendingAction != null && TGlobalSingleton<QnGlobals>.Instance.pendingAction.parameters.Count > 0)
         {
-            string x = TGlobalSingleton<QnGlobals>.Instance.pendingAction.parameters[0];
+            string puzzleName = TGlobalSingleton<QnGlobals>.Instance.pendingAction.parameters[0];
             for (int i = 0; i < AllPuzzles.Length; i++)
             {
-                if (AllPuzzles[i].name == x)
+                if (AllPuzzles[i].name == puzzleName)
                 {
                     puzzleIndex = i;
                 }
@@ -67,7 +67,7 @@ public class SceneMgPuzzleOrder : TSceneCode
 
         // Must run after puzzleIndex is settled, since every puzzle but that one gets hidden and
         // disabled.
-        HideAllUnnecesseryAssets();
+        HideAllUnnecessaryAssets();
         currentPuzzle = AllPuzzles[puzzleIndex];
 
         if (currentPuzzle.Placeholders.Length != currentPuzzle.Targets.Length)
@@ -81,7 +81,7 @@ public class SceneMgPuzzleOrder : TSceneCode
         SetupGame();
     }
 
-    private void HideAllUnnecesseryAssets()
+    private void HideAllUnnecessaryAssets()
     {
         for (int i = 0; i < AllPuzzles.Length; i++)
         {
@@ -178,7 +178,7 @@ public class SceneMgPuzzleOrder : TSceneCode
         if (UnityEngine.Input.touchCount == 1 || UnityEngine.Input.mousePresent)
         {
             _currentMousePosition = Camera.main.ScreenToWorldPoint(new Vector3(UnityEngine.Input.mousePosition.x, UnityEngine.Input.mousePosition.y));
-            _ammountMoved = _lastMousePosition - _currentMousePosition;
+            _amountMoved = _lastMousePosition - _currentMousePosition;
             _lastMousePosition = _currentMousePosition;
             SetItemPosition(_currentIndex);
             _hit = QnUtil.PointerRaycast();
@@ -210,11 +210,11 @@ public class SceneMgPuzzleOrder : TSceneCode
 
                     // The target already in the destination slot is sent back to the dragged
                     // item's starting slot, so each move is a swap.
-                    int placeholderToBeSwitched = currentTargetSet[_currentPlaceholder];
+                    int swappedTarget = currentTargetSet[_currentPlaceholder];
 
                     currentTargetSet[_currentPlaceholder] = _currentIndex;
-                    currentPuzzle.Targets[placeholderToBeSwitched].transform.DOMove((currentPuzzle.Placeholders[_startingPlaceholder].transform.position), 0.5f, false);
-                    currentTargetSet[_startingPlaceholder] = placeholderToBeSwitched;
+                    currentPuzzle.Targets[swappedTarget].transform.DOMove((currentPuzzle.Placeholders[_startingPlaceholder].transform.position), 0.5f, false);
+                    currentTargetSet[_startingPlaceholder] = swappedTarget;
                 }
                 else
                 {
