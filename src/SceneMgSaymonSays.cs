@@ -52,16 +52,18 @@ public class SceneMgSaymonSays : TSceneCode
     private int currentLevelStep;
     private int currentStep;
     private int[] playerSteps;
-    private int[] solutionSteps; protected override void OnOpen()
+    private int[] solutionSteps;
+
+    protected override void OnOpen()
     {
 
         audioSystem.ChangeMusic("mg_gun_game");
         if (TGlobalSingleton<QnGlobals>.Instance.pendingAction != null && TGlobalSingleton<QnGlobals>.Instance.pendingAction.parameters.Count > 0)
         {
-            string x = TGlobalSingleton<QnGlobals>.Instance.pendingAction.parameters[0];
+            string gameName = TGlobalSingleton<QnGlobals>.Instance.pendingAction.parameters[0];
             for (int i = 0; i < AllMgGames.Length; i++)
             {
-                if (AllMgGames[i].name == x)
+                if (AllMgGames[i].name == gameName)
                 {
                     // currentMgIndex starts at -1, so a name that matches nothing falls to the
                     // check below.
@@ -83,7 +85,7 @@ public class SceneMgSaymonSays : TSceneCode
         }
 
 
-        HideAllUnnecesseryAssets();
+        HideAllUnnecessaryAssets();
         currentMg = AllMgGames[currentMgIndex];
         hud.HideHUD();
         for (int i = 0; i < currentMg.targets.Length; i++)
@@ -252,10 +254,10 @@ public class SceneMgSaymonSays : TSceneCode
         yield break;
     }
 
-    private IEnumerator WaitFor(float i)
+    private IEnumerator WaitFor(float seconds)
     {
 
-        yield return new WaitForSeconds(i);
+        yield return new WaitForSeconds(seconds);
 
     }
 
@@ -348,10 +350,10 @@ public class SceneMgSaymonSays : TSceneCode
     }
 
 
-    private void RandomSolution(int y)
+    private void RandomSolution(int length)
     {
-        solutionSteps = new int[y];
-        playerSteps = new int[y];
+        solutionSteps = new int[length];
+        playerSteps = new int[length];
         for (int i = 0; i < solutionSteps.Length; i++)
         {
             solutionSteps[i] = GiveMeRandomNumber();
@@ -407,7 +409,7 @@ public class SceneMgSaymonSays : TSceneCode
         return -1;
     }
 
-    private void HideAllUnnecesseryAssets()
+    private void HideAllUnnecessaryAssets()
     {
         for (int i = 0; i < AllMgGames.Length; i++)
         {
