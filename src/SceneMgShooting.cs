@@ -95,13 +95,13 @@ public class SceneMgShooting : TSceneCode
 			"mg_shooting_" + mg_type.ToLower(),
 			delegate(AssetBundle bundle)
 			{
-				mgType = bundle;
+				typeBundle = bundle;
 			},
 			3
 		));
 
-		// If the bundle callback never ran, mgType is still null and this line throws.
-		GameObject mgInstance = Instantiate (mgType.LoadAsset<GameObject>(mg_type), Element("00_00_mg_shooting").transform);
+		// If the bundle callback never ran, typeBundle is still null and this line throws.
+		GameObject mgInstance = Instantiate (typeBundle.LoadAsset<GameObject>(mg_type), Element("00_00_mg_shooting").transform);
 
 		_currentType = mgInstance.GetComponent<QnMgShootingType>();
 
@@ -131,7 +131,7 @@ public class SceneMgShooting : TSceneCode
 		hud.HideLoading();
 	}
 
-	private AssetBundle mgType;
+	private AssetBundle typeBundle;
 
 	/// <summary>
 	/// The minigame type comes from the first parameter of the pending action. Without one, the
@@ -176,7 +176,7 @@ public class SceneMgShooting : TSceneCode
 		StartCirclePhase(1);
 	}
 
-	private QnElement _temp;
+	private QnElement _clickedElement;
 	private bool gameClick;
 
 	protected override void OnUpdate () 
@@ -188,19 +188,19 @@ public class SceneMgShooting : TSceneCode
 		{
 			gameClick = true;
 
-			_temp = QnUtil.GraphicRaycast();
+			_clickedElement = QnUtil.GraphicRaycast();
 
-			if(_temp != null)
+			if(_clickedElement != null)
 			{
 				// Clicks on the help or skip buttons are caught by the raycast first, so they
 				// never count as shots.
-				if(_temp.name == "help_button")
+				if(_clickedElement.name == "help_button")
 				{
 					gameClick = false;
 					OnHelpButtonPointerUp();
 				}
 
-				if(_temp.name == "skip_button")
+				if(_clickedElement.name == "skip_button")
 				{
 					gameClick = false;
 					OnSkipButtonPointerUp();
@@ -1090,8 +1090,8 @@ public class SceneMgShooting : TSceneCode
     protected override void OnDestroy ()
 	{
 		// Unload(true) also destroys assets loaded from the bundle, including those the
-		// instantiated opponent uses. If loading never finished, mgType is null here.
-		if(mgType != null)
-			mgType.Unload(true);
+		// instantiated opponent uses. If loading never finished, typeBundle is null here.
+		if(typeBundle != null)
+			typeBundle.Unload(true);
 	}
 }
