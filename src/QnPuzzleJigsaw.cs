@@ -102,7 +102,7 @@ public class QnPuzzleJigsaw : QnBehaviour {
                 BoxCollider2D pieceCol = pieceObject.AddComponent<BoxCollider2D>();
                 pieceCol.size = new Vector2(sr.sprite.rect.width / 100f, sr.sprite.rect.height / 100f);
 
-                _pieces.Add(new Tile(pieceObject, (type == PuzzleType.HOLE && _emptyTile == x * yPieces + y)? true : false));
+                _pieces.Add(new Tile(pieceObject, type == PuzzleType.HOLE && _emptyTile == x * yPieces + y));
                 // Recorded before shuffling, so index i always holds the solved position of tile
                 // i.
                 _originalPositions.Add (pieceObject.transform.position);
@@ -275,10 +275,10 @@ public class QnPuzzleJigsaw : QnBehaviour {
     		this.go = go;
     	}
 
-        public Tile(GameObject go, bool hol)
+        public Tile(GameObject go, bool hole)
         {
             this.go = go;
-            this.hole = hol;
+            this.hole = hole;
         }
     }
 
