@@ -26,8 +26,8 @@ public class SceneMgTangram : TSceneCode
     {
         // Waits for the bundle named after the photo; the callback stores it before LoadAsset runs
         // below, so the load must finish first.
-        yield return this.StartCoroutine(game.assetBundleManager.GetAssetBundle("mg_tangram_" + this.photo, unityObject => {
-                this.gameTypeBundle = unityObject;
+        yield return this.StartCoroutine(game.assetBundleManager.GetAssetBundle("mg_tangram_" + this.photo, bundle => {
+                this.gameTypeBundle = bundle;
             }, 3));
         GameObject gameType = Instantiate(gameTypeBundle.LoadAsset<GameObject>("t_" + this.photo));
         gameType.transform.SetParent(Element("photo_holder").transform);
