@@ -1,6 +1,8 @@
 using UnityEngine;
 
-
+/// <summary>
+/// Holds the visual pieces a shooting minigame scene uses for hit and miss feedback.
+/// </summary>
 public class QnMgShootingType : QnBehaviour
 {
     public QnElement onCircleHit01;
@@ -15,9 +17,6 @@ public class QnMgShootingType : QnBehaviour
 
     public QnElement background;
 
-    /// <summary>
-    /// Holds the visual pieces a shooting minigame scene uses for hit and miss feedback.
-    /// </summary>
     public int cover;
 
     public QnElement[] additional;
