@@ -42,7 +42,7 @@ public class SceneMgLockpick : TSceneCode {
 		for (int i = 0; i < _mgTypes.Length; i++) {
 			// The variant is picked by the last two digits of the object name, e.g. "..._01" for
 			// mgType 1.
-			if (int.TryParse(_mgTypes[i].name.Substring(_mgTypes[i].name.Length - 2, 2), out int result) && result == mgType) {
+			if (int.TryParse(_mgTypes[i].name.Substring(_mgTypes[i].name.Length - 2, 2), out int variant) && variant == mgType) {
 				_activeMgType = _mgTypes[i];
 			}
 			else {
