@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening this scene changes no element.
-/// </summary>
 public class SceneAphotecaryS4 : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening this alley changes no element.
-/// </summary>
 public class SceneBackAlleyS3 : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; this location needs no special handling on open.
-/// </summary>
 public class SceneBank : TSceneCode
 {
     protected override void OnSerialize(int version, QnBinaryWriter writer)

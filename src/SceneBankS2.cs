@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening this bank changes no element.
-/// </summary>
 public class SceneBankS2 : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening this basement changes no element.
-/// </summary>
 public class SceneBasementRH : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening the betting house changes no element.
-/// </summary>
 public class SceneBettingHouse : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

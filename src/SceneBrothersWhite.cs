@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override, so this location saves nothing and changes nothing on open.
-/// </summary>
 public class SceneBrothersWhite : TSceneCode
 {
     protected override void OnSerialize(int version, QnBinaryWriter writer)

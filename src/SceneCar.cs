@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening the car changes no element.
-/// </summary>
 public class SceneCar : TSceneCode
 {
 

@@ -1,6 +1,3 @@
 using UnityEngine;
 
-/// <summary>
-/// Has no behaviour of its own beyond TSceneCode.
-/// </summary>
 public class SceneCastleMap : TSceneCode { }

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening this cave changes no element.
-/// </summary>
 public class SceneCave2S3 : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening this crime scene changes no element.
-/// </summary>
 public class SceneCrimeSceneS3 : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

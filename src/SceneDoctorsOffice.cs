@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening this office changes no element.
-/// </summary>
 public class SceneDoctorsOffice : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

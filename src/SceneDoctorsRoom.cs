@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// All hooks are empty, including OnHoFinished, so finishing the hidden-object search here triggers
-/// nothing.
-/// </summary>
 public class SceneDoctorsRoom : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

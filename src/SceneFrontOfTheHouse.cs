@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Location placeholder; the hooks do nothing, so the base scene behaviour runs alone.
-/// </summary>
 public class SceneFrontOfTheHouse : TSceneCode
 {
     protected override void OnSerialize(int version, QnBinaryWriter writer)

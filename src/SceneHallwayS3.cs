@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening this hallway changes no element.
-/// </summary>
 public class SceneHallwayS3 : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override, so opening this map changes no element.
-/// </summary>
 public class SceneHospitalMap : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

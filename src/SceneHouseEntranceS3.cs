@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override, so this entrance saves nothing and changes nothing.
-/// </summary>
 public class SceneHouseEntranceS3 : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

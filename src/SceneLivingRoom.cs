@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening this living room changes no element.
-/// </summary>
 public class SceneLivingRoom : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

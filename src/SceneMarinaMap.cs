@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Map placeholder; nothing is saved and nothing runs on open or update.
-/// </summary>
 public class SceneMarinaMap : TSceneCode
 {
     protected override void OnSerialize(int version, QnBinaryWriter writer)

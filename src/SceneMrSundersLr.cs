@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening this room changes no element.
-/// </summary>
 public class SceneMrSundersLr : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening this home changes no element.
-/// </summary>
 public class SceneMrWhitesHome : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

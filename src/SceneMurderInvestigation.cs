@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override, so this scene saves nothing and changes nothing.
-/// </summary>
 public class SceneMurderInvestigation : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

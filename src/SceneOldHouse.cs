@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Location placeholder with empty overrides and no saved state.
-/// </summary>
 public class SceneOldHouse : TSceneCode
 {
     protected override void OnSerialize(int version, QnBinaryWriter writer)

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening the old road changes no element.
-/// </summary>
 public class SceneOldRoad : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Location placeholder; the overrides, including the item-found hook, do nothing.
-/// </summary>
 public class ScenePark : TSceneCode
 {
     protected override void OnSerialize(int version, QnBinaryWriter writer)

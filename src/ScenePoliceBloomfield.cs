@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override, so this station saves nothing and changes nothing.
-/// </summary>
 public class ScenePoliceBloomfield : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening the police station changes no element.
-/// </summary>
 public class ScenePoliceStation : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

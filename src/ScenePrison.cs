@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Location placeholder; the hooks are empty, including the finish hook.
-/// </summary>
 public class ScenePrison : TSceneCode
 {
     protected override void OnSerialize(int version, QnBinaryWriter writer)

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening the reception changes no element.
-/// </summary>
 public class SceneReception : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override, so this house keeps no state and changes nothing.
-/// </summary>
 public class SceneReportersHouse : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

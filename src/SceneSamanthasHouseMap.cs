@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override, so this map keeps no saved state and changes nothing.
-/// </summary>
 public class SceneSamanthasHouseMap : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

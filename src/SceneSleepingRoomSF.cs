@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override, so this room saves nothing and changes nothing on open.
-/// </summary>
 public class SceneSleepingRoomSF : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening the cafe changes no element.
-/// </summary>
 public class SceneStarsCafe : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// All hooks are empty, including OnHoFinished, so this location reacts to nothing specially.
-/// </summary>
 public class SceneTheHouse : TSceneCode
 {
     protected override void OnSerialize(int version, QnBinaryWriter writer)

@@ -2,9 +2,6 @@ using UnityEngine;
 
 public class SceneToBeContinuedScreen : TSceneCode
 {
-    /// <summary>
-    /// Scene keeps no state, so there is nothing to save or restore.
-    /// </summary>
     protected override void OnSerialize(int version, QnBinaryWriter writer)
     {
 

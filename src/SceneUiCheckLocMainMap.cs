@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Placeholder scene; every hook is empty and nothing is stored.
-/// </summary>
 public class SceneUiCheckLocMainMap : TSceneCode
 {
 

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Every hook is an empty override; opening this workroom changes no element.
-/// </summary>
 public class SceneWorkroomSF : TSceneCode
 {
 	protected override void OnSerialize(int version, QnBinaryWriter writer)

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Location placeholder; the hooks are empty and nothing is stored.
-/// </summary>
 public class SceneYacht : TSceneCode
 {
     protected override void OnSerialize(int version, QnBinaryWriter writer)
