@@ -94,7 +94,7 @@ public class QnHoScoreInfo : QnBehaviour
        
         // Five is the top star count; the completed badge animates only when the fifth star was
         // earned in this run.
-        if ( stars == 5 )
+        if ( stars == QnGame.MAX_STARS )
         {
             if ( stars > prevstars )
             {
@@ -113,23 +113,23 @@ public class QnHoScoreInfo : QnBehaviour
 
         // A new star below five needs two fills: the previous star is finished first, then the new
         // star is filled.
-        if ( stars > prevstars && stars < 5) // if we got a new star 
+        if ( stars > prevstars && stars < QnGame.MAX_STARS) // if we got a new star 
         {
             _twoStarsFill = true;
             // Example: 300 still needed against a level of 1000 gives a starting fill of 1 − 0.3 =
             // 0.7.
-            _lastFill = 1f - Mathf.Clamp01((float) locStarScore / (float) TGlobalSingleton<QnGame>.Instance._hoStarLevels[prevstars]);
+            _lastFill = 1f - Mathf.Clamp01((float) locStarScore / TGlobalSingleton<QnGame>.Instance._hoStarLevels[prevstars]);
         }
-        else if ( stars == 5 )
+        else if ( stars == QnGame.MAX_STARS )
         {
             _twoStarsFill = false;
             // With five stars, index stars − 1 keeps the read inside the five star levels.
-            _lastFill = 1f - Mathf.Clamp01((float) locStarScore / (float) TGlobalSingleton<QnGame>.Instance._hoStarLevels[stars-1]);
+            _lastFill = 1f - Mathf.Clamp01((float) locStarScore / TGlobalSingleton<QnGame>.Instance._hoStarLevels[stars-1]);
         }
         else
         {
             _twoStarsFill = false;
-            _lastFill = 1f - Mathf.Clamp01((float) locStarScore / (float) TGlobalSingleton<QnGame>.Instance._hoStarLevels[stars]);
+            _lastFill = 1f - Mathf.Clamp01((float) locStarScore / TGlobalSingleton<QnGame>.Instance._hoStarLevels[stars]);
         }
 
         // Store visualization fill amount for star animation
@@ -147,7 +147,7 @@ public class QnHoScoreInfo : QnBehaviour
             nextStarScore.text = QnUtil.FormatNumber( starScore ); // set the remaining amount toward next star if there are any to go 
             // The end fill uses the same rule: the fraction of the current star level already
             // covered.
-            _fillAmount = 1f - Mathf.Clamp01((float) starScore / (float) TGlobalSingleton<QnGame>.Instance._hoStarLevels[stars]); 
+            _fillAmount = 1f - Mathf.Clamp01((float) starScore / TGlobalSingleton<QnGame>.Instance._hoStarLevels[stars]); 
                        
         }
 

@@ -52,8 +52,8 @@ public class QnLocation : QnEvent
 		{
 			this.starCountValue = TGlobalSingleton<QnGlobals>.Instance.locations[this.locationName].starCount;
 			// Five stars is the maximum. Reaching it swaps the star for the completed mark.
-			this.starsText._textMeshPro.text = this.starCountValue + "/" + 5;
-			if (this.starCountValue == 5)
+			this.starsText._textMeshPro.text = this.starCountValue + "/" + QnGame.MAX_STARS;
+			if (this.starCountValue == QnGame.MAX_STARS)
 			{
 				this.completed.Show(1f);
 				this.check.Show(1f);
@@ -74,7 +74,7 @@ public class QnLocation : QnEvent
 			if (this.starCountValue > 0)
 			{
 				// Each star fills a fifth of the bar, so 3 stars give 0.6.
-				this._barMaterial.SetFloat("_FillX", 0.2f * (float)this.starCountValue);
+				this._barMaterial.SetFloat("_FillX", 0.2f * this.starCountValue);
 			}
 			else
 			{
@@ -86,7 +86,7 @@ public class QnLocation : QnEvent
 			TGlobalSingleton<QnGlobals>.Instance.AddLocation(this);
 			this.completed.Hide(0f, true);
 			this.check.Hide(0f, true);
-			this.starsText._textMeshPro.text = "0/" + 5;
+			this.starsText._textMeshPro.text = "0/" + QnGame.MAX_STARS;
 			this._barMaterial = this.bar.GetComponent<Renderer>().material;
 			this._barMaterial.SetFloat("_FillX", 0f);
 		}
