@@ -40,7 +40,7 @@ public class QnHoBar : QnBehaviour
         Init();
         // Stops a running countdown so restarting always begins again from a full bar.
         StopCountdown();
-        _cropRoutine = StartCoroutine( Countdown( 3 ) );
+        _cropRoutine = StartCoroutine( Countdown( QnGame.COMBO_TIME ) );
     }
 
     public void StopCountdown()
