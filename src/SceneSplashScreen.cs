@@ -256,8 +256,8 @@ public class SceneSplashScreen : MonoBehaviour
         }
         else
         {
-            QnGlobals.Instance.currentSceneName = "00_01_main_menu";
-            QnGame.Instance.SwitchScene("00_01_main_menu");
+            QnGlobals.Instance.currentSceneName = QnGlobals.MAIN_MAP;
+            QnGame.Instance.SwitchScene(QnGlobals.MAIN_MAP);
         }
     }
 
