@@ -14,21 +14,21 @@ public class SceneMainMenu : TSceneCode
     private Vector3 _coords;
     private Vector3 _coordsr;
 
-    private Vector3 temp;
-    private Vector3 temp2;
+    private Vector3 _movedPopupPosition;
+    private Vector3 _openedPopupPosition;
     private QnCase _case;
 
     public int speed2 = 4;
     public float MINSCALE2 = 2f;
     public float MAXSCALE2 = 5f;
-    private Vector3 _holderPosition2;
-    private Vector3 _holderScale2;
+    private Vector3 _holderPosition;
+    private Vector3 _holderScale;
 
     public float minPinchSpeed2 = 5f;
     public float varianceInDistances2 = 5f;
-    Vector2 _prevDist2 = new Vector2(0,0);
-    Vector2 _curDist2 = new Vector2(0,0);
-    float _touchDelta2 = 0f;
+    Vector2 _prevDist = new Vector2(0,0);
+    Vector2 _curDist = new Vector2(0,0);
+    float _touchDelta = 0f;
 
     private bool _pinching;
 
@@ -49,8 +49,8 @@ public class SceneMainMenu : TSceneCode
         hud.ShowMainMenuHUD();
         hud.DisableObjectivesInfo();
 
-        _holderScale2 = holder.transform.localScale;
-        _holderPosition2 = holder.transform.position;
+        _holderScale = holder.transform.localScale;
+        _holderPosition = holder.transform.position;
         _sceneCamera = Camera.main;
         // World corners of the screen at the near plane, used for the drag bounds.
         _coords = _sceneCamera.ScreenToWorldPoint(new Vector3(0, 0, _sceneCamera.nearClipPlane));
@@ -91,34 +91,34 @@ public class SceneMainMenu : TSceneCode
 
         // Unlocks every case from the game's first chapter up to LastChapter; a missing case
         // element is skipped.
-        for (int a = startingChapter; a <= QnGlobals.Instance.LastChapter; a++)
+        for (int chapter = startingChapter; chapter <= QnGlobals.Instance.LastChapter; chapter++)
         {
-            if (Element("case_" + a.ToString("D2")))
+            if (Element("case_" + chapter.ToString("D2")))
             {
-                Debug.Log(Element("case_" + a.ToString("D2"))._qnCase.currentState);
-                if (Element("case_" + a.ToString("D2"))._qnCase.currentState == QnEvent.EventState.DISABLED)
+                Debug.Log(Element("case_" + chapter.ToString("D2"))._qnCase.currentState);
+                if (Element("case_" + chapter.ToString("D2"))._qnCase.currentState == QnEvent.EventState.DISABLED)
                 {
-                    Element("case_" + a.ToString("D2"))._qnCase.Unlock();
+                    Element("case_" + chapter.ToString("D2"))._qnCase.Unlock();
 
                     // Hides the hatching over the map areas opened by these chapters.
-                    if (a == 1)
+                    if (chapter == 1)
                     {
                         Element("hatching_01").Hide(0f, true);
                     }
-                    else if (a >= 6 && a <= 8)
+                    else if (chapter >= 6 && chapter <= 8)
                     {
                         Element("hatching_02").Hide(0f, true);
                     }
-                    else if (a == 11)
+                    else if (chapter == 11)
                     {
                         Element("hatching_05").Hide(0f, true);
                     }
-                    else if (a == 15)
+                    else if (chapter == 15)
                     {
                         Element("hatching_05").Hide(0f, true);
                         Element("hatching_03").Hide(0f, true);
                     }
-                    else if (a == 16)
+                    else if (chapter == 16)
                     {
                         Element("hatching_03").Hide(0f, true);
                     }
@@ -134,18 +134,18 @@ public class SceneMainMenu : TSceneCode
     {
         if (_case)
         {
-            temp = _case.popupAttacher.transform.position;
-            temp.z = popup.transform.position.z;
-            popup.transform.position = temp;
+            _movedPopupPosition = _case.popupAttacher.transform.position;
+            _movedPopupPosition.z = popup.transform.position.z;
+            popup.transform.position = _movedPopupPosition;
         }
     }
 
     protected override void OnUpdate()
     {
-        Pinchez();
+        Pinch();
     }
 
-    private void Pinchez()
+    private void Pinch()
     { 
         if (Input.touchCount == 2 && Input.GetTouch(0).phase == TouchPhase.Moved && Input.GetTouch(1).phase == TouchPhase.Moved)
         {
@@ -155,21 +155,21 @@ public class SceneMainMenu : TSceneCode
                 HidePopup();
             }
 
-            _curDist2 = Input.GetTouch(0).position - Input.GetTouch(1).position;
+            _curDist = Input.GetTouch(0).position - Input.GetTouch(1).position;
             // Previous distance is rebuilt by subtracting each touch's deltaPosition.
-            _prevDist2 = ((Input.GetTouch(0).position - Input.GetTouch(0).deltaPosition) - (Input.GetTouch(1).position - Input.GetTouch(1).deltaPosition));
-            _touchDelta2 = _curDist2.magnitude - _prevDist2.magnitude;
+            _prevDist = ((Input.GetTouch(0).position - Input.GetTouch(0).deltaPosition) - (Input.GetTouch(1).position - Input.GetTouch(1).deltaPosition));
+            _touchDelta = _curDist.magnitude - _prevDist.magnitude;
 
             // 200 pixels of distance change alter the scale by 1, and the result is clamped to
             // 0.8..1.5.
-            _holderScale2.x += _touchDelta2 / 200f;
-            _holderScale2.y += _touchDelta2 / 200f;
+            _holderScale.x += _touchDelta / 200f;
+            _holderScale.y += _touchDelta / 200f;
 
-            _holderScale2.x = Mathf.Clamp(_holderScale2.x, 0.8f, 1.5f);
+            _holderScale.x = Mathf.Clamp(_holderScale.x, 0.8f, 1.5f);
             // y is clamped from x, so both axes keep the same scale.
-            _holderScale2.y = Mathf.Clamp(_holderScale2.x, 0.8f, 1.5f);
+            _holderScale.y = Mathf.Clamp(_holderScale.x, 0.8f, 1.5f);
 
-            holder.transform.localScale = _holderScale2;
+            holder.transform.localScale = _holderScale;
             RecalculateHolderBounds();
 
             if (_case)
@@ -191,7 +191,7 @@ public class SceneMainMenu : TSceneCode
         _bounds = holder.GetComponent<BoxCollider2D>().bounds.extents;
         // Bounds need recalculating after every scale change, because the collider extents grow
         // with scale.
-        holder.SetBounds(_coordsr.x - _holderPosition2.x - _bounds.x, _coords.x + _holderPosition2.x + _bounds.x, _coordsr.y - _holderPosition2.y - _bounds.y, _coords.y + _holderPosition2.y + _bounds.y);
+        holder.SetBounds(_coordsr.x - _holderPosition.x - _bounds.x, _coords.x + _holderPosition.x + _bounds.x, _coordsr.y - _holderPosition.y - _bounds.y, _coords.y + _holderPosition.y + _bounds.y);
         holder.transform.position = holder.ClampPosition(holder.transform.position);
     }
 
@@ -232,9 +232,9 @@ public class SceneMainMenu : TSceneCode
         if (!holder.IsDragging())
         {
             _case = Element("case_" + index.ToString("D2")).GetComponent<QnCase>();
-            temp2 = _case.popupAttacher.transform.position;
-            temp2.z = popup.transform.position.z;
-            popup.transform.position = temp2;
+            _openedPopupPosition = _case.popupAttacher.transform.position;
+            _openedPopupPosition.z = popup.transform.position.z;
+            popup.transform.position = _openedPopupPosition;
 
             locationName._textMeshPro.text = game.GetLocalText("chapter_" + index.ToString("D2"));
             locationImage._spriteRenderer.sprite = Resources.Load<Sprite>("_chapter_thumbnails/ch" + index);
