@@ -259,8 +259,7 @@ public class SceneDialog : TSceneCode
 				additionalObject.GetComponent<QnElement>().SetupComponents();
 				elements.Add(additionalObject.GetComponent<QnElement>());
 
-				QnElement[] v = additionalObject.GetComponentsInChildren<QnElement>();
-				elements.AddRange(v);
+				elements.AddRange(additionalObject.GetComponentsInChildren<QnElement>());
 			}
 		}
 
